@@ -1,0 +1,17 @@
+using System;
+
+/// <summary>
+/// The handle can only be set from inside this class.
+/// </summary>
+public sealed class WindowHandleEventArgs2 : EventArgs
+{
+	private IntPtr handle;
+	public IntPtr Handle()
+	{
+		return this.handle;
+	}
+	private void SetHandle(IntPtr value)
+	{
+		this.handle = value;
+	}
+}

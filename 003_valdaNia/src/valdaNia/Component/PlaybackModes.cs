@@ -1,0 +1,12 @@
+namespace valdaNia.Component
+{
+    public enum PlaybackModes
+    {
+        /// <summary>
+        /// Idle is value zero, the default for an unassigned PlaybackModes.
+        /// </summary>
+        Idle,
+        Playing,
+        Paused
+    }
+}

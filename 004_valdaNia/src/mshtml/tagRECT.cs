@@ -1,0 +1,35 @@
+#pragma warning disable CS1591
+
+namespace mshtml
+{
+    
+    
+    /// <summary>
+    /// tagRECT Structure
+    /// </summary>
+    [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Sequential, Pack=4)]
+    [System.Runtime.InteropServices.TypeIdentifierAttribute("3050F1C5-98B5-11CF-BB82-00AA00BDCE0B", "mshtml.tagRECT")]
+    public struct tagRECT
+    {
+        
+        /// <summary>
+        /// left Field
+        /// </summary>
+        public int left;
+        
+        /// <summary>
+        /// top Field
+        /// </summary>
+        public int top;
+        
+        /// <summary>
+        /// right Field
+        /// </summary>
+        public int right;
+        
+        /// <summary>
+        /// bottom Field
+        /// </summary>
+        public int bottom;
+    }
+}

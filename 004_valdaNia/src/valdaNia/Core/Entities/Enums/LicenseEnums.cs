@@ -1,0 +1,36 @@
+using System;
+
+using System.ComponentModel;
+namespace valdaNia.Core.Entities.Enums
+{
+    public enum LicenseModes
+    {
+        [Description("Trial Version")]
+        Unregistered,
+        [Description("Free Edition")]
+        Freeware,
+        [Description("Standard Edition")]
+        Home,
+        [Description("Standard Edition")]
+        Standard,
+        [Description("Enterprise Edition")]
+        Enterprise,
+        [Description("Player")]
+        Player,
+        [Description("Evaluation Version")]
+        Evaluation,
+        [Description("Component")]
+        Component,
+        [Description("OEM Player")]
+        OEMPlayer
+    }
+
+    public enum LicenseStatuses
+    {
+        Ok = 0,
+        WrongKey,
+        V3,
+        UpgradeExpired,
+        TrialExpired
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using valdaNia.Core.Entities.Enums;
+
+namespace valdaNia.Core.Exceptions
+{
+    public class MacroAbortException : Exception
+    {
+        public MacroAbortException() { }
+        public MacroAbortException(string message, bool browserClosed) : base(message)
+        {
+            // True maps to BrowserClosed and false to BrowserCrashed.
+            ErrorCode = browserClosed ? MacroErrorCodes.BrowserClosed : MacroErrorCodes.BrowserCrashed;
+        }
+        
+        public MacroAbortException(string message): base(message) { }
+        public MacroAbortException(string message, MacroErrorCodes errorCode): base(message)
+        {
+            ErrorCode = errorCode;
+        }
+        /// <summary>
+        /// The optional info is not kept, so ErrorCode stays Aborted.
+        /// </summary>
+        public MacroAbortException(string message, object optionalInfo): base(message) { }
+        public MacroAbortException(string message, Exception innerException) : base(message, innerException) { }
+
+        /// <summary>
+        /// Every constructor that takes no code leaves this default of Aborted.
+        /// </summary>
+        public MacroErrorCodes ErrorCode { get; set; } = MacroErrorCodes.Aborted;
+    }
+}

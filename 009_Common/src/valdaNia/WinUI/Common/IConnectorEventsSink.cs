@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace valdaNia.WinUI.Common
+{
+	/// <summary>
+	/// Receives automation commands that are waiting to be handled.
+	/// </summary>
+	public interface IConnectorEventsSink : IWin32Window
+	{
+		void OnCommandPending(ConnectorComAdapter adapter, string cookie, string commandName, string param);
+	}
+}

@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+using valdaNia.DialogManager.Logic;
+
+namespace valdaNia.DialogManager.WinUI
+{
+    public partial class LoginDialogForm : HookDialogForm
+    {
+    }
+}

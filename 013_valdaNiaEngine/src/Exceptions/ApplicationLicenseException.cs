@@ -1,0 +1,14 @@
+using System;
+
+namespace valdaNia.Engine.Exceptions
+{
+    /// <summary>
+    /// Raised when a licence check prevents an operation.
+    /// </summary>
+    public class ApplicationLicenseException: Exception
+    {
+        public ApplicationLicenseException(string message): base(message)
+        {
+        }
+    }
+}
