@@ -24,6 +24,8 @@ namespace IIMCONNECTORLib {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(2)]
         public extern virtual void Start([In] bool allowAllToAccessPipe, [In, MarshalAs(UnmanagedType.BStr)] string pipeUuid, [In, MarshalAs(UnmanagedType.BStr)] string creatorUuid, [In] int hWndParent);
+        public virtual extern event _IConnectorEvents2_OnCommandPendingEventHandler OnCommandPending;
+        public virtual extern event _IConnectorEvents2_OnErrorEventHandler OnError;
     }
 
 

@@ -139,6 +139,9 @@ namespace IIMCONNECTORLib
             }
         }
     
+        event _IConnectorEvents2_OnCommandPendingEventHandler _IConnectorEvents2_Event.OnCommandPending { add { add_OnCommandPending(value); } remove { remove_OnCommandPending(value); } }
+        event _IConnectorEvents2_OnErrorEventHandler _IConnectorEvents2_Event.OnError { add { add_OnError(value); } remove { remove_OnError(value); } }
+
         // Constructor.
         public _IConnectorEvents2_EventProvider ( Object container )
         {
