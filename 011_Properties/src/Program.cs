@@ -5,6 +5,8 @@ using System.Resources;
 using System.Runtime.CompilerServices;
 using Microsoft.Win32;
 
+[assembly: InternalsVisibleTo("valdaNia.Tests")]
+
 internal sealed class TrialRegistry
 {
     private static class TrialLimits
@@ -223,5 +225,16 @@ internal sealed class TrialRegistry
         sb = sb.Insert(0, StaticBucket.Derive1(684521135)[(int)toConvert]);
         // Lowercased because DecodeValue lowercases before looking digits up.
         return sb.ToString().ToLowerInvariant();
+    }
+}
+
+internal static class Program
+{
+    // Install time: old registry values are rewritten, then the trial start is recorded with the
+    // day count the installer passes as the first argument.
+    private static void Main(string[] args)
+    {
+        TrialRegistry.CleanupRegistry();
+        TrialRegistry.CheckTrial(args.Length > 0 ? int.Parse(args[0]) : 0);
     }
 }

@@ -1,0 +1,26 @@
+using System.Resources;
+using Xunit;
+
+namespace valdaNia.Tests.InstallHelper
+{
+    public class TrialRegistryTests
+    {
+        [Theory]
+        [InlineData("")]
+        [InlineData("   ")]
+        public void DecodeValue_EmptyAfterTrim_IsZero(string value)
+        {
+            // The digit alphabet is a hidden string; an empty value never reaches it.
+            Assert.Equal(0, TrialRegistry.DecodeValue(value, 0x28));
+        }
+
+        [Fact]
+        public void Start_StopsAtFirstHiddenName_BeforeAnyRegistryAccess()
+        {
+            // CleanupRegistry opens its key by a hidden name: without the string table the start
+            // ends there and CheckTrial is never reached.
+            var ex = Assert.Throws<MissingManifestResourceException>(() => TrialRegistry.CleanupRegistry());
+            Assert.Contains("684521462", ex.Message);
+        }
+    }
+}
