@@ -6,7 +6,6 @@ namespace mshtml
 
     [ComImport]
     [Guid("3050F80F-98B5-11CF-BB82-00AA00BDCE0B")]
-    [TypeIdentifier]
     public interface IHTMLElement4
     {
         /// <summary>

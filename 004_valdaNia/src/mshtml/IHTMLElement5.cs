@@ -6,7 +6,6 @@ namespace mshtml
 
     [ComImport]
     [Guid("3051045D-98B5-11CF-BB82-00AA00BDCE0B")]
-    [TypeIdentifier]
     public interface IHTMLElement5
     {
         void _VtblGap1_32();

@@ -9,7 +9,6 @@ namespace mshtml
     [ComImport]
     [Guid("3050F1F7-98B5-11CF-BB82-00AA00BDCE0B")]
     [DefaultMember("item")]
-    [TypeIdentifier]
     public interface IHTMLFormElement : IEnumerable
     {
 

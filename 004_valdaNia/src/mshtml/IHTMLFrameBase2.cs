@@ -6,7 +6,6 @@ namespace mshtml
 
     [ComImport]
     [Guid("3050F6DB-98B5-11CF-BB82-00AA00BDCE0B")]
-    [TypeIdentifier]
     public interface IHTMLFrameBase2
     {
         /// <summary>

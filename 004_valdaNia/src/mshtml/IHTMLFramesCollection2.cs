@@ -8,7 +8,6 @@ namespace mshtml
 
     [ComImport]
     [Guid("332C4426-26CB-11D0-B483-00C04FD90119")]
-    [TypeIdentifier]
     [DefaultMember("item")]
     public interface IHTMLFramesCollection2
     {

@@ -6,7 +6,6 @@ namespace mshtml
 
     [ComImport]
     [Guid("30510433-98B5-11CF-BB82-00AA00BDCE0B")]
-    [TypeIdentifier]
     public interface IHTMLIFrameElement3
     {
 		void _VtblGap1_1();

@@ -6,8 +6,7 @@ namespace mshtml
 
     [ComImport]
     [Guid("3050F240-98B5-11CF-BB82-00AA00BDCE0B")]
-    [TypeIdentifier]
-    public interface IHTMLImgElement
+    public partial interface IHTMLImgElement
     {
 		/// <summary>
 		/// Eighteen slots skipped before alt and src.

@@ -6,8 +6,7 @@ namespace mshtml
 
     [ComImport]
     [Guid("3050F5D2-98B5-11CF-BB82-00AA00BDCE0B")]
-    [TypeIdentifier]
-    public interface IHTMLInputElement
+    public partial interface IHTMLInputElement
     {
         [DispId(2000)]
 		string type { [DispId(2000)][return: MarshalAs(UnmanagedType.BStr)]get; [DispId(2000)][param: In, MarshalAs(UnmanagedType.BStr)]set; }

@@ -11,7 +11,6 @@ namespace mshtml
     /// </summary>
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Reflection.DefaultMemberAttribute("item")]
-    [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("3050F244-98B5-11CF-BB82-00AA00BDCE0B")]
     public interface IHTMLSelectElement : System.Collections.IEnumerable
     {

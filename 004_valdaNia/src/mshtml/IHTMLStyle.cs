@@ -11,8 +11,7 @@ namespace mshtml
     /// </summary>
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("3050F25E-98B5-11CF-BB82-00AA00BDCE0B")]
-    [System.Runtime.InteropServices.TypeIdentifierAttribute()]
-    public interface IHTMLStyle
+    public partial interface IHTMLStyle
     {
         
         /// <summary>

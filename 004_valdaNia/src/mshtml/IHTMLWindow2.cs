@@ -11,9 +11,8 @@ namespace mshtml
     /// </summary>
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Reflection.DefaultMemberAttribute("item")]
-    [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("332C4427-26CB-11D0-B483-00C04FD90119")]
-    public interface IHTMLWindow2 : mshtml.IHTMLFramesCollection2
+    public partial interface IHTMLWindow2 : mshtml.IHTMLFramesCollection2
     {
         
         /// <summary>

@@ -11,7 +11,6 @@ namespace mshtml
     /// </summary>
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("3050F4AE-98B5-11CF-BB82-00AA00BDCE0B")]
-    [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface IHTMLWindow3
     {
         

@@ -8,7 +8,6 @@ namespace mshtml
     /// <summary>
     /// _COORD_SYSTEM
     /// </summary>
-    [System.Runtime.InteropServices.TypeIdentifierAttribute("3050F1C5-98B5-11CF-BB82-00AA00BDCE0B", "mshtml._COORD_SYSTEM")]
     public enum _COORD_SYSTEM
     {
         
