@@ -9,20 +9,6 @@ namespace SHDocVw
         bool Busy { get; }
 
         string LocationURL { get; }
-
-        string LocationName { get; }
-
-        tagREADYSTATE ReadyState { get; }
-
-        void Navigate(string URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers);
-
-        void GoBack();
-
-        void GoForward();
-
-        void Refresh();
-
-        void Stop();
     }
 
     public enum OLECMDID
@@ -45,13 +31,6 @@ namespace SHDocVw
         READYSTATE_LOADED = 2,
         READYSTATE_INTERACTIVE = 3,
         READYSTATE_COMPLETE = 4,
-    }
-
-    /// <summary>Flags of Navigate; navOpenInNewWindow asks for a new window, navNoHistory keeps the history as it is.</summary>
-    public enum BrowserNavConstants
-    {
-        navOpenInNewWindow = 1,
-        navNoHistory = 2,
     }
 
     public delegate void DWebBrowserEvents2_BeforeNavigate2EventHandler(object pDisp, ref object URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers, ref bool Cancel);
