@@ -23,14 +23,13 @@ namespace mshtml
         void NavigateNewWindow(HTMLWindow2Class opener, string url, byte[] postData, string headers);
     }
 
-    public sealed class HTMLDocumentClass : DomNode, HTMLDocument, IHTMLDocument4, IHTMLDocument6, IDocumentSelector, IPersistFile
+    public sealed class HTMLDocumentClass : DomNode, HTMLDocument, IHTMLDocument6, IDocumentSelector, IPersistFile
     {
         private readonly Dictionary<HtmlNode, DomNode> wrappers = new Dictionary<HtmlNode, DomNode>();
         private List<DomElement> allElements;
         private string title0;
 
         internal readonly HTMLWindow2Class Window;
-        internal DomElement ActiveElement;
 
         static HTMLDocumentClass()
         {
@@ -171,8 +170,6 @@ namespace mshtml
 
         public IHTMLElement body => (IHTMLElement)Wrap(Root.Node.ChildNodes.FirstOrDefault(n => n.Name == "body" || n.Name == "frameset"));
 
-        public IHTMLElement activeElement => ActiveElement ?? body;
-
         public IHTMLElementCollection scripts => getElementsByTagName("script");
 
         public string title
@@ -184,8 +181,6 @@ namespace mshtml
         public string readyState => "complete";
 
         public IHTMLWindow2 parentWindow => Window;
-
-        public IHTMLLocation location => new HTMLLocationClass(this);
 
         public string url { get; set; }
 
@@ -203,9 +198,6 @@ namespace mshtml
 
         public IHTMLElementCollection getElementsByTagName(string v) =>
             new HTMLElementCollectionClass(v == "*" ? All : All.Where(e => e.tagName.Equals(v, StringComparison.OrdinalIgnoreCase)));
-
-        // IHTMLDocument4
-        public IHTMLEventObj CreateEventObject(ref object pvarEventObject) => new HTMLEventObjClass();
 
         // IHTMLDocument6: the standards mode of the newest browser; the page's own markup is not emulated.
         public object documentMode => 11;
@@ -291,19 +283,6 @@ namespace mshtml
 
         /// <summary>No one can answer here: the answer is the default the page offers.</summary>
         public object prompt(string message = "", object defstr = null) => defstr ?? string.Empty;
-    }
-
-    internal sealed class HTMLLocationClass : IHTMLLocation
-    {
-        private readonly HTMLDocumentClass doc;
-
-        internal HTMLLocationClass(HTMLDocumentClass doc) => this.doc = doc;
-
-        public string pathname
-        {
-            get => Uri.TryCreate(doc.url, UriKind.Absolute, out var u) ? u.AbsolutePath : string.Empty;
-            set => doc.Window.Navigate(doc.Resolve(value), null, null, null);
-        }
     }
 
     /// <summary>The CSS selectors querySelector takes here: tag, #id, .class and [attr] / [attr=value], joined by spaces or &gt;.</summary>

@@ -32,12 +32,6 @@ namespace mshtml
 
         public virtual string nodeName => Node.NodeType == HtmlNodeType.Element ? Node.Name.ToUpperInvariant() : Node.Name;
 
-        public virtual object nodeValue
-        {
-            get => null;
-            set { }
-        }
-
         public IHTMLDOMNode parentNode => Node.ParentNode == null ? null : Doc.Wrap(Node.ParentNode);
 
         public bool hasChildNodes() => Node.ChildNodes.Any(IsDomNode);
@@ -110,12 +104,6 @@ namespace mshtml
         {
             get => WebUtility.HtmlDecode(((HtmlTextNode)Node).Text);
             set { ((HtmlTextNode)Node).Text = WebUtility.HtmlEncode(value ?? string.Empty); Doc.Changed(); }
-        }
-
-        public override object nodeValue
-        {
-            get => data;
-            set => data = Convert.ToString(value, CultureInfo.InvariantCulture);
         }
     }
 
@@ -258,11 +246,7 @@ namespace mshtml
 
         public IHTMLRect getBoundingClientRect() => new HTMLRectClass();
 
-        public void focus()
-        {
-            Doc.ActiveElement = this;
-            Doc.Fire(this, "onfocus", false);
-        }
+        public void focus() => Doc.Fire(this, "onfocus", false);
 
         public int clientHeight => 0;
 
@@ -297,14 +281,12 @@ namespace mshtml
 
         public IHTMLElementCollection getElementsByTagName(string v) => new HTMLElementCollectionClass(Descendants(v));
 
-        public void doScroll(object component) { }
-
         // IHTMLElement3
         void IHTMLElement3._VtblGap1_11() { }
         void IHTMLElement3._VtblGap2_2() { }
         void IHTMLElement3._VtblGap3_9() { }
 
-        public void setActive() => Doc.ActiveElement = this;
+        public void setActive() { }
 
         public bool isContentEditable
         {
@@ -496,8 +478,6 @@ namespace mshtml
                 SetAttr("checked", "checked");
             }
         }
-
-        public void select() { }
 
         internal override void DefaultAction()
         {

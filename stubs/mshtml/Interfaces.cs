@@ -5,11 +5,6 @@ using System.Collections;
 
 namespace mshtml
 {
-    public partial interface IHTMLElement2
-    {
-        void doScroll(object component);
-    }
-
     public partial interface IHTMLImgElement
     {
         int width { get; set; }
@@ -20,8 +15,6 @@ namespace mshtml
     public partial interface IHTMLInputElement
     {
         string value { get; set; }
-
-        void select();
     }
 
     public partial interface IHTMLStyle
@@ -79,8 +72,6 @@ namespace mshtml
 
         IHTMLElement body { get; }
 
-        IHTMLElement activeElement { get; }
-
         IHTMLElementCollection scripts { get; }
 
         string title { get; set; }
@@ -88,8 +79,6 @@ namespace mshtml
         string readyState { get; }
 
         IHTMLWindow2 parentWindow { get; }
-
-        IHTMLLocation location { get; }
 
         string url { get; set; }
 
@@ -107,11 +96,6 @@ namespace mshtml
         IHTMLElement documentElement { get; }
 
         IHTMLElementCollection getElementsByTagName(string v);
-    }
-
-    public interface IHTMLDocument4
-    {
-        IHTMLEventObj CreateEventObject(ref object pvarEventObject);
     }
 
     public interface IHTMLDocument6
@@ -143,8 +127,6 @@ namespace mshtml
         object attributes { get; }
 
         string nodeName { get; }
-
-        object nodeValue { get; set; }
 
         IHTMLDOMNode firstChild { get; }
 
@@ -186,11 +168,6 @@ namespace mshtml
         string scroll { get; set; }
     }
 
-    public interface IHTMLLocation
-    {
-        string pathname { get; set; }
-    }
-
     /// <summary>The external object of a modal HTML dialog window.</summary>
     public interface IHTMLDialog
     {
@@ -215,13 +192,9 @@ namespace mshtml
     {
     }
 
-    public interface DispHTMLOptionElement
+    /// <summary>The option's coclass interface, the element type a select element enumerates.</summary>
+    public interface HTMLOptionElement
     {
         string text { get; set; }
-    }
-
-    /// <summary>The option's coclass interface, the element type a select element enumerates.</summary>
-    public interface HTMLOptionElement : DispHTMLOptionElement
-    {
     }
 }

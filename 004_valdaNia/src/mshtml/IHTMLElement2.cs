@@ -6,7 +6,7 @@ namespace mshtml
 
     [ComImport]
     [Guid("3050F434-98B5-11CF-BB82-00AA00BDCE0B")]
-    public partial interface IHTMLElement2
+    public interface IHTMLElement2
     {
         /// <summary>
         /// Each _VtblGap method reserves vtable slots; the number after the underscore is how many
