@@ -103,7 +103,7 @@ namespace mshtml
         public string data
         {
             get => WebUtility.HtmlDecode(((HtmlTextNode)Node).Text);
-            set { ((HtmlTextNode)Node).Text = WebUtility.HtmlEncode(value ?? string.Empty); Doc.Changed(); }
+            set => ((HtmlTextNode)Node).Text = WebUtility.HtmlEncode(value ?? string.Empty);
         }
     }
 
@@ -123,16 +123,11 @@ namespace mshtml
         internal void SetAttr(string name, string value)
         {
             Node.SetAttributeValue(name.ToLowerInvariant(), WebUtility.HtmlEncode(value ?? string.Empty));
-            Doc.Changed();
         }
 
         internal bool HasAttr(string name) => Node.Attributes[name.ToLowerInvariant()] != null;
 
-        internal void RemoveAttr(string name)
-        {
-            Node.Attributes.Remove(name.ToLowerInvariant());
-            Doc.Changed();
-        }
+        internal void RemoveAttr(string name) => Node.Attributes.Remove(name.ToLowerInvariant());
 
         internal IEnumerable<DomElement> Ancestors() => Node.Ancestors().Where(n => n.NodeType == HtmlNodeType.Element).Select(n => (DomElement)Doc.Wrap(n));
 
