@@ -288,6 +288,7 @@ namespace SHDocVw
             }
 
             var request = (HttpWebRequest)WebRequest.Create(uri);
+            request.Proxy = null;
             foreach (var line in (entry.Headers ?? string.Empty).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
             {
                 var colon = line.IndexOf(':');

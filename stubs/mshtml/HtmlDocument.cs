@@ -200,7 +200,7 @@ namespace mshtml
             new HTMLElementCollectionClass(v == "*" ? All : All.Where(e => e.tagName.Equals(v, StringComparison.OrdinalIgnoreCase)));
 
         // IHTMLDocument6: the standards mode of the newest browser; the page's own markup is not emulated.
-        public object documentMode => 11;
+        public object documentMode => 11f;
 
         // IDocumentSelector
         public IHTMLElement querySelector(string v) => Selector.Match(All, v).FirstOrDefault();
