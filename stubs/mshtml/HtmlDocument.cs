@@ -23,7 +23,7 @@ namespace mshtml
         void NavigateNewWindow(HTMLWindow2Class opener, string url, byte[] postData, string headers);
     }
 
-    public sealed class HTMLDocumentClass : DomNode, HTMLDocument, IHTMLDocument6, IDocumentSelector, IPersistFile
+    internal sealed class HTMLDocumentClass : DomNode, HTMLDocument, IHTMLDocument6, IDocumentSelector, IPersistFile
     {
         private readonly Dictionary<HtmlNode, DomNode> wrappers = new Dictionary<HtmlNode, DomNode>();
         private List<DomElement> allElements;
@@ -219,7 +219,7 @@ namespace mshtml
         void IPersistFile.GetCurFile(out string ppszFileName) => ppszFileName = url;
     }
 
-    public sealed class HTMLWindow2Class : IHTMLWindow2
+    internal sealed class HTMLWindow2Class : IHTMLWindow2
     {
         internal readonly INavigationHost Host;
         internal readonly HTMLWindow2Class Parent;

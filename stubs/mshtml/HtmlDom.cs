@@ -14,7 +14,7 @@ using HtmlAgilityPack;
 namespace mshtml
 {
     /// <summary>A node of the stand-in DOM (element, text node or the document itself).</summary>
-    public abstract class DomNode : IHTMLDOMNode
+    internal abstract class DomNode : IHTMLDOMNode
     {
         internal readonly HtmlNode Node;
         internal readonly HTMLDocumentClass Doc;
@@ -108,7 +108,7 @@ namespace mshtml
     }
 
     /// <summary>An element of the stand-in DOM; the element kinds below add their own interfaces.</summary>
-    public class DomElement : DomNode, IHTMLElement, IHTMLElement2, IHTMLElement3, IHTMLElement4
+    internal class DomElement : DomNode, IHTMLElement, IHTMLElement2, IHTMLElement3, IHTMLElement4
     {
         private static readonly HashSet<string> Blocks = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
@@ -731,8 +731,8 @@ namespace mshtml
         public IHTMLElementCollection cells => new HTMLElementCollectionClass(Node.ChildNodes.Where(n => n.Name == "td" || n.Name == "th").Select(n => (DomElement)Doc.Wrap(n)));
     }
 
-    /// <summary>A table cell (td or th); the code walks a row's cells as this class.</summary>
-    public class HTMLTableCellClass : DomElement
+    /// <summary>A table cell (td or th).</summary>
+    internal sealed class HTMLTableCellClass : DomElement
     {
         internal HTMLTableCellClass(HTMLDocumentClass doc, HtmlNode node) : base(doc, node) { }
     }
