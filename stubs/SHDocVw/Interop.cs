@@ -33,6 +33,14 @@ namespace SHDocVw
         READYSTATE_COMPLETE = 4,
     }
 
+    /// <summary>The commands whose state CommandStateChange reports.</summary>
+    public enum CommandStateChangeConstants
+    {
+        CSC_UPDATECOMMANDS = -1,
+        CSC_NAVIGATEFORWARD = 1,
+        CSC_NAVIGATEBACK = 2,
+    }
+
     public delegate void DWebBrowserEvents2_BeforeNavigate2EventHandler(object pDisp, ref object URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers, ref bool Cancel);
 
     public delegate void DWebBrowserEvents2_NavigateComplete2EventHandler(object pDisp, ref object URL);
@@ -50,4 +58,8 @@ namespace SHDocVw
     public delegate void DWebBrowserEvents2_WindowStateChangedEventHandler(uint dwWindowStateFlags, uint dwValidFlagsMask);
 
     public delegate void DWebBrowserEvents2_OnQuitEventHandler();
+
+    public delegate void DWebBrowserEvents2_StatusTextChangeEventHandler(string Text);
+
+    public delegate void DWebBrowserEvents2_CommandStateChangeEventHandler(int Command, bool Enable);
 }

@@ -27,6 +27,7 @@ namespace SHDocVw
         private readonly List<Entry> history = new List<Entry>();
         private readonly Dictionary<string, object> properties = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         private int current = -1;
+        private string statusText = string.Empty;
 
         public WebBrowserClass()
         {
@@ -46,6 +47,11 @@ namespace SHDocVw
         public event DWebBrowserEvents2_DownloadBeginEventHandler DownloadBegin;
 
         public event DWebBrowserEvents2_DownloadCompleteEventHandler DownloadComplete;
+
+        public event DWebBrowserEvents2_StatusTextChangeEventHandler StatusTextChange;
+
+        /// <summary>Raised after each page of the window: whether the history allows going back and forward.</summary>
+        public event DWebBrowserEvents2_CommandStateChangeEventHandler CommandStateChange;
 
         /// <summary>Never raised: this browser has no window whose state could change.</summary>
         public event DWebBrowserEvents2_WindowStateChangedEventHandler WindowStateChanged;
@@ -79,7 +85,15 @@ namespace SHDocVw
 
         public bool Resizable { get; set; }
 
-        public string StatusText { get; set; }
+        public string StatusText
+        {
+            get => statusText;
+            set
+            {
+                statusText = value;
+                StatusTextChange?.Invoke(value);
+            }
+        }
 
         public void Navigate(string URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers)
         {
@@ -192,6 +206,8 @@ namespace SHDocVw
                     current = history.Count - 1;
                 }
                 ReadyState = tagREADYSTATE.READYSTATE_INTERACTIVE;
+                CommandStateChange?.Invoke((int)CommandStateChangeConstants.CSC_NAVIGATEBACK, current > 0);
+                CommandStateChange?.Invoke((int)CommandStateChangeConstants.CSC_NAVIGATEFORWARD, current < history.Count - 1);
                 RaiseNavigateComplete2(this, finalUrl);
                 LoadFrames(window, 1);
             }
