@@ -93,7 +93,7 @@ namespace valdaNiaEditor.Highlighting
             return Color.FromArgb(alpha, red, green, blue);
         }
 
-        private string FromColor(Color argbColor)
+        internal string FromColor(Color argbColor)
         {
             // Produces text like "255, 0, 128, 64", which ToColor reads back.
             return argbColor.A.ToString() + ", " + argbColor.R.ToString() + ", " + argbColor.G.ToString() + ", " + argbColor.B.ToString();
