@@ -8,6 +8,9 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ICSharpCode.TextEditor;
+using ICSharpCode.TextEditor.Document;
+using valdaNiaEditor.Playlist;
+using System.Drawing;
 
 namespace valdaNiaEditor
 {
@@ -20,31 +23,29 @@ namespace valdaNiaEditor
     {
             if (ActiveEditor == null || ActiveEditor.ActiveTextAreaControl == null) return;
 
-            var menuClicked = sender as ToolStripMenuItem;
-            string type = menuClicked.Tag as string;
+            string type = GetTag(sender) as string;
+            // Java exists only as a WebDriver export; C# is a WebDriver export from its own item.
+            bool webDriver = type == "java" || sender == miExportWDCs;
 
-            // Tag holds "js", "vbs" or "cs". The result goes into a new unnamed tab titled Export.
-            string exportText = CodeExporter.Export(ActiveEditor.ActiveTextAreaControl, type);
+            // Tag holds "js", "vbs", "cs" or "java". The result goes into a new unnamed tab titled Export.
+            string exportText = webDriver
+                ? CodeExporter.ExportToWD(ActiveEditor.ActiveTextAreaControl, type)
+                : CodeExporter.ExportToSI(ActiveEditor.ActiveTextAreaControl, type);
 
       // The new format will be created in a new file
-            ActiveEditor = AddNewTextEditor("Export", false);
-            string syntax = string.Empty;
+            string title = "Export" + (_tabFileCodeProperties.Count + 1);
+            ActiveEditor = AddNewTextEditor(title, false);
             switch (type.ToLowerInvariant())
             {
-                case "js":
-                    syntax = "JavaScript";
-                    break;
                 case "vbs":
-                    syntax = "VBNET";
                     // VBScript output is saved in the system ANSI code page.
                     ActiveEditor.Encoding = Encoding.Default;
                     break;
-                case "cs":
-                    syntax = "C#";
-                    break;
             }
 
-            ActiveEditor.SetHighlighting(syntax);
+            ActiveEditor.Tag = title;
+            _tabFileCodeProperties[title] = new ExportFileCodeProperties(type, _editorTheme);
+            SetHighlightingStrategy(ActiveEditor, type);
             ActiveEditor.Text = exportText;
             UpdateSettings();
         }
@@ -334,5 +335,182 @@ namespace valdaNiaEditor
     }
 
     #endregion
+
+        #region Start, settings, status bar and tabs
+
+        /// <summary>Export tabs without a file: their code language and theme, keyed by tab title.</summary>
+        private readonly Dictionary<string, ExportFileCodeProperties> _tabFileCodeProperties = new Dictionary<string, ExportFileCodeProperties>();
+
+        /// <summary>
+        /// Loads the stored settings into the editor properties every tab shares, sets up the
+        /// recent-files list and the file types, and checks the theme files.
+        /// </summary>
+        private void CustomInitializeComponent()
+        {
+            var settings = Properties.Settings.Default;
+            _editorSettings = new DefaultTextEditorProperties
+            {
+                Font = settings.Font,
+                TabIndent = settings.TabWidth,
+                ShowSpaces = settings.ShowSpaces,
+                ShowTabs = settings.ShowSpaces,
+                ShowLineNumbers = settings.LineNumbers,
+                ShowEOLMarker = settings.ShowNewLine,
+                BracketMatchingStyle = settings.HighlightMatchingBrackets ? BracketMatchingStyle.After : BracketMatchingStyle.Before,
+                LineViewerStyle = settings.HighlightCurrentRow ? LineViewerStyle.FullRow : LineViewerStyle.None,
+                ShowVerticalRuler = settings.ShowVerticalRuler
+            };
+            _editorTheme = settings.EditorTheme;
+            _mruStripMenu = new MruStripMenu(miRecentFileList, OnMruFile, RegistryTasks.EditorKey + "\\MRU", 10);
+            FileTypes.Instance.CreateFileTypesDictionary();
+            CheckHighlightingFilesExist();
+            FormClosed += (sender, e) => SaveSettings();
+        }
+
+        private void EditorForm_Load(object sender, EventArgs e)
+        {
+            var settings = Properties.Settings.Default;
+            Rectangle bounds = settings.EditorFormBounds;
+            if (bounds.Width > 0 && bounds.Height > 0 && Screen.AllScreens.Any(s => s.WorkingArea.IntersectsWith(bounds)))
+                Bounds = bounds;
+            if (settings.EditorFormState != FormWindowState.Minimized)
+                WindowState = settings.EditorFormState;
+            _formBoundsLoaded = true;
+            UpdateSettings();
+            UpdateEnabledButtons();
+            ShowStatusBarFileType();
+            ShowFileLines();
+        }
+
+        private void SaveSettings()
+        {
+            var settings = Properties.Settings.Default;
+            if (_formBoundsLoaded)
+            {
+                settings.EditorFormState = WindowState;
+                settings.EditorFormBounds = WindowState == FormWindowState.Normal ? Bounds : RestoreBounds;
+            }
+            settings.Font = _editorSettings.Font;
+            settings.TabWidth = _editorSettings.TabIndent;
+            settings.ShowSpaces = _editorSettings.ShowSpaces;
+            settings.LineNumbers = _editorSettings.ShowLineNumbers;
+            settings.ShowNewLine = _editorSettings.ShowEOLMarker;
+            settings.HighlightMatchingBrackets = _editorSettings.BracketMatchingStyle == BracketMatchingStyle.After;
+            settings.HighlightCurrentRow = _editorSettings.LineViewerStyle == LineViewerStyle.FullRow;
+            settings.ShowVerticalRuler = _editorSettings.ShowVerticalRuler;
+            settings.EditorTheme = _editorTheme;
+            settings.Save();
+        }
+
+        /// <summary>The Tag of a menu item or of a sidebar button.</summary>
+        private static object GetTag(object sender)
+        {
+            return (sender as ToolStripItem)?.Tag ?? (sender as Control)?.Tag;
+        }
+
+        /// <summary>Cuts a title to maxLength characters, ending it with "..." when it was longer.</summary>
+        private static string ShortenString(string text, int maxLength)
+        {
+            if (string.IsNullOrEmpty(text) || text.Length <= maxLength)
+                return text;
+            return text.Substring(0, maxLength - 3) + "...";
+        }
+
+        private void UpdateEnabledButtons()
+        {
+            bool haveEditor = ActiveEditor != null;
+            foreach (ToolStripItem item in new ToolStripItem[] { miFileSave, miFileSaveAs, miFileClose, miExport, miEdit, miInsert, miPlay })
+                item.Enabled = haveEditor;
+            foreach (Control button in new Control[] { sidebarBtnSave, sidebarBtnPlay, sidebarBtnJava, sidebarBtnVbs, sidebarBtnCs, sidebarBtnJs })
+                button.Enabled = haveEditor;
+            btnClose.Visible = haveEditor;
+        }
+
+        private void ShowStatusBarFileType()
+        {
+            if (ActiveEditor == null)
+                return;
+            string ext = ActiveEditor.FileName != null
+                ? Path.GetExtension(ActiveEditor.FileName)
+                : ActiveEditor.Document.HighlightingStrategy.Extensions.FirstOrDefault();
+            string fileType = FileTypes.GetFileTypeDescription(ext ?? string.Empty);
+            statusStripLabelFileType.Text = "   " + (fileType.Length > 0 ? fileType : "Normal Text File") + "   ";
+        }
+
+        private void ShowFileLines()
+        {
+            if (ActiveEditor == null)
+                return;
+            statusStripLabelFileLines.Text = string.Format("   length: {0}   lines: {1}   ", ActiveEditor.Document.TextLength, ActiveEditor.Document.TotalNumberOfLines);
+        }
+
+        private void Caret_PositionChanged(object sender, EventArgs e)
+        {
+            if (ActiveEditor == null)
+                return;
+            var caret = ActiveEditor.ActiveTextAreaControl.Caret;
+            statusStripLabelLnCol.Text = string.Format("   Ln: {0}   Col: {1}   ", caret.Line + 1, caret.Column + 1);
+            ShowFileLines();
+        }
+
+        private void Caret_CaretModeChanged(object sender, EventArgs e)
+        {
+            if (ActiveEditor == null)
+                return;
+            statusStripLabelOvrIns.Text = ActiveEditor.ActiveTextAreaControl.Caret.CaretMode == CaretMode.InsertMode ? "   INS   " : "   OVR   ";
+        }
+
+        private void SelectionManager_SelectionChanged(object sender, EventArgs e)
+        {
+            if (ActiveEditor == null)
+                return;
+            var selection = ActiveEditor.ActiveTextAreaControl.SelectionManager;
+            statusStripLabelSel.Text = string.Format("   Sel: {0}   ", selection.HasSomethingSelected ? selection.SelectedText.Length : 0);
+        }
+
+        /// <summary>Makes each tab wide enough for its title and the close glyph drawn at its right.</summary>
+        private void ResizeTabs()
+        {
+            fileTabs.Padding = new Point(XOffset / 2 + _padding, _padding);
+            fileTabs.Invalidate();
+        }
+
+        private Rectangle CloseGlyphRect(int index)
+        {
+            Rectangle tab = fileTabs.GetTabRect(index);
+            return new Rectangle(tab.Right - XOffset, tab.Top, XOffset, tab.Height);
+        }
+
+        private void FileTabs_DrawItem(object sender, DrawItemEventArgs e)
+        {
+            TabPage page = fileTabs.TabPages[e.Index];
+            Rectangle tab = fileTabs.GetTabRect(e.Index);
+            bool selected = e.Index == fileTabs.SelectedIndex;
+            using (var back = new SolidBrush(selected ? SystemColors.Window : SystemColors.Control))
+                e.Graphics.FillRectangle(back, tab);
+            TextRenderer.DrawText(e.Graphics, page.Text, fileTabs.Font, new Rectangle(tab.X + _padding, tab.Y, tab.Width - XOffset - _padding, tab.Height),
+                SystemColors.ControlText, TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.NoPrefix);
+            TextRenderer.DrawText(e.Graphics, _close, fileTabs.Font, CloseGlyphRect(e.Index), Color.Gray, TextFormatFlags.VerticalCenter | TextFormatFlags.HorizontalCenter);
+        }
+
+        private void FileTabs_MouseDown(object sender, MouseEventArgs e)
+        {
+            for (int i = 0; i < fileTabs.TabCount; i++)
+            {
+                if (CloseGlyphRect(i).Contains(e.Location) && e.Button == MouseButtons.Left)
+                {
+                    fileTabs.SelectedIndex = i;
+                    CloseActiveEditor(sender, e);
+                    return;
+                }
+            }
+        }
+
+        private void MiPlaylist_Click(object sender, EventArgs e)
+        {
+            MacrosPlaylistGenerator.Show(this);
+        }
+
+        #endregion
     }
 }

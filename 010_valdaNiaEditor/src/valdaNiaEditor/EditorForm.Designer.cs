@@ -135,6 +135,35 @@ namespace valdaNiaEditor
             this.fontDialog = new FontDialog();
             this.btnClose = new Button();
             this.toolTip = new ToolTip(this.components);
+            //
+            // Export submenus, recent files, <SP>, playlist and themes menu items
+            //
+            this.miExportSI = NewMenuItem("miExportSI", "Scripting Interface", null, null, this.miExportVbs, this.miExportCs, this.miExportJs);
+            this.miExportWDJava = NewMenuItem("miExportWDJava", "Java", "java", this.ConvertToString);
+            this.miExportWDCs = NewMenuItem("miExportWDCs", "C#", "cs", this.ConvertToString);
+            this.miExportWD = NewMenuItem("miExportWD", "WebDriver", null, null, this.miExportWDJava, this.miExportWDCs);
+            this.miExport.Text = "Export to New Tab";
+            this.miEditExportSI = NewMenuItem("miEditExportSI", "Scripting Interface", null, null, this.miEditVbs, this.miEditCs, this.miEditJs);
+            this.miEditJava = NewMenuItem("miEditJava", "Java Code", "java", this.ExportWDToClipboard);
+            this.miEditWDCs = NewMenuItem("miEditWDCs", "C# Code", "cs", this.ExportWDToClipboard);
+            this.miEditExportWD = NewMenuItem("miEditExportWD", "WebDriver", null, null, this.miEditJava, this.miEditWDCs);
+            this.ctxJava = NewMenuItem("ctxJava", "WebDriver Java", "java", this.ConvertToString);
+            this.miRecentFileList = NewMenuItem("miRecentFileList", "Recent Files", null, null);
+            this.miInsertSpace = NewMenuItem("miInsertSpace", "Space <SP>", null, this.MiInsertSpace_Click);
+            this.miPlaylist = NewMenuItem("miPlaylist", "Build Playlist...", null, this.MiPlaylist_Click);
+            this.miOptionsDefault = NewMenuItem("miOptionsDefault", "Default", "default", this.ChangeThemes);
+            this.miOptionsDark = NewMenuItem("miOptionsDark", "Dark", "dark", this.ChangeThemes);
+            this.miOptionsCustom = NewMenuItem("miOptionsCustom", "Custom", "custom", this.ChangeThemes);
+            this.valdaNiaFilesiimToolStripMenuItem = NewMenuItem("valdaNiaFilesiimToolStripMenuItem", "valdaNia files (*.iim)...", null, this.CustomizeThemesMacros);
+            this.miOptionsVbsFiles = NewMenuItem("miOptionsVbsFiles", "VBScript files", "vbs", this.CustomizeThemes);
+            this.miOptionsJavaScriptFiles = NewMenuItem("miOptionsJavaScriptFiles", "JavaScript files", "js", this.CustomizeThemes);
+            this.miOptionsCsharpFiles = NewMenuItem("miOptionsCsharpFiles", "C# files", "cs", this.CustomizeThemes);
+            this.miOptionsJavaFiles = NewMenuItem("miOptionsJavaFiles", "Java files", "java", this.CustomizeThemes);
+            this.miOptionsXmlFiles = NewMenuItem("miOptionsXmlFiles", "XML files", "xml", this.CustomizeThemes);
+            this.customizeForToolStripMenuItem = NewMenuItem("customizeForToolStripMenuItem", "Customize for", null, null, this.valdaNiaFilesiimToolStripMenuItem,
+                this.miOptionsVbsFiles, this.miOptionsJavaScriptFiles, this.miOptionsCsharpFiles, this.miOptionsJavaFiles, this.miOptionsXmlFiles);
+            this.miOptionsThemes = NewMenuItem("miOptionsThemes", "Themes", null, null, this.miOptionsDefault, this.miOptionsDark, this.miOptionsCustom,
+                new ToolStripSeparator(), this.customizeForToolStripMenuItem);
             this.mainMenu.SuspendLayout();
             this.ctxFileTabs.SuspendLayout();
             this.SuspendLayout();
@@ -164,6 +193,7 @@ namespace valdaNiaEditor
                 this.miFileClose,
                 this.toolStripSeparator13,
                 this.miExport,
+                this.miRecentFileList,
                 this.toolStripSeparator1,
                 this.miFileExit});
             this.miFile.Name = "miFile";
@@ -218,9 +248,8 @@ namespace valdaNiaEditor
             // miExport
             //
             this.miExport.DropDownItems.AddRange(new ToolStripItem[] {
-                this.miExportVbs,
-                this.miExportCs,
-                this.miExportJs});
+                this.miExportSI,
+                this.miExportWD});
             this.miExport.Name = "miExport";
             this.miExport.Size = new Size(186, 22);
             this.miExport.Text = "Code Generator";
@@ -329,9 +358,8 @@ namespace valdaNiaEditor
             // miEditExport
             //
             this.miEditExport.DropDownItems.AddRange(new ToolStripItem[] {
-                this.miEditVbs,
-                this.miEditCs,
-                this.miEditJs});
+                this.miEditExportSI,
+                this.miEditExportWD});
             this.miEditExport.Name = "miEditExport";
             this.miEditExport.Size = new Size(259, 22);
             this.miEditExport.Text = "Copy to Clipboard";
@@ -344,7 +372,7 @@ namespace valdaNiaEditor
             this.miEditVbs.Size = new Size(226, 22);
             this.miEditVbs.Tag = "vbs";
             this.miEditVbs.Text = "VBScript Code";
-            this.miEditVbs.Click += new EventHandler(this.ConvertToClipboard);
+            this.miEditVbs.Click += new EventHandler(this.ExportSIToClipboard);
             //
             // miEditCs
             //
@@ -353,7 +381,7 @@ namespace valdaNiaEditor
             this.miEditCs.Size = new Size(226, 22);
             this.miEditCs.Tag = "cs";
             this.miEditCs.Text = "C# Code";
-            this.miEditCs.Click += new EventHandler(this.ConvertToClipboard);
+            this.miEditCs.Click += new EventHandler(this.ExportSIToClipboard);
             //
             // miEditJs
             //
@@ -362,7 +390,7 @@ namespace valdaNiaEditor
             this.miEditJs.Size = new Size(226, 22);
             this.miEditJs.Tag = "js";
             this.miEditJs.Text = "Javascript Code";
-            this.miEditJs.Click += new EventHandler(this.ConvertToClipboard);
+            this.miEditJs.Click += new EventHandler(this.ExportSIToClipboard);
             //
             // toolStripSeparator2
             //
@@ -464,7 +492,8 @@ namespace valdaNiaEditor
             this.miInsert.DropDownItems.AddRange(new ToolStripItem[] {
                 this.miInsertVariables,
                 this.miInsertCommands,
-                this.miInsertPassword});
+                this.miInsertPassword,
+                this.miInsertSpace});
             this.miInsert.Name = "miInsert";
             this.miInsert.Size = new Size(48, 20);
             this.miInsert.Text = "&Insert";
@@ -709,7 +738,8 @@ namespace valdaNiaEditor
                 this.miOptionsTabSize,
                 this.miOptionsFont,
                 this.toolStripSeparator12,
-                this.miOptionsEncoding});
+                this.miOptionsEncoding,
+                this.miOptionsThemes});
             this.miOptions.Name = "miOptions";
             this.miOptions.Size = new Size(61, 20);
             this.miOptions.Text = "&Options";
@@ -825,6 +855,7 @@ namespace valdaNiaEditor
                 this.miPlayFromHere,
                 this.toolStripSeparator7,
                 this.miPlayAppend,
+                this.miPlaylist,
                 this.miPlayIn});
             this.miPlay.Name = "miPlay";
             this.miPlay.Size = new Size(41, 20);
@@ -974,6 +1005,10 @@ namespace valdaNiaEditor
             this.fileTabs.TabIndex = 3;
             this.fileTabs.TabStop = false;
             this.fileTabs.SelectedIndexChanged += new EventHandler(this.FileTabs_SelectedIndexChanged);
+            this.fileTabs.DrawMode = TabDrawMode.OwnerDrawFixed;
+            this.fileTabs.Padding = new Point(_padding * 3, _padding);
+            this.fileTabs.DrawItem += new DrawItemEventHandler(this.FileTabs_DrawItem);
+            this.fileTabs.MouseDown += new MouseEventHandler(this.FileTabs_MouseDown);
             //
             // ctxFileTabs
             //
@@ -1070,7 +1105,8 @@ namespace valdaNiaEditor
             this.ctxExport.DropDownItems.AddRange(new ToolStripItem[] {
                 this.ctxVbs,
                 this.ctxCs,
-                this.ctxJs});
+                this.ctxJs,
+                this.ctxJava});
             this.ctxExport.Name = "ctxExport";
             this.ctxExport.Size = new Size(211, 22);
             this.ctxExport.Text = "Code Generator";
@@ -1114,7 +1150,7 @@ namespace valdaNiaEditor
             //
             this.btnClose.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             this.btnClose.AutoSize = true;
-            this.btnClose.Location = new Point(753, 1);
+            this.btnClose.Location = new Point(700, 0);
             this.btnClose.Name = "btnClose";
             this.btnClose.Size = new Size(28, 25);
             this.btnClose.TabIndex = 4;
@@ -1126,15 +1162,73 @@ namespace valdaNiaEditor
             //
             this.toolTip.IsBalloon = true;
             //
+            // statusStrip
+            //
+            this.statusStripLabelFileType = NewStatusLabel("statusStripLabelFileType");
+            this.statusStripLabelFileLines = NewStatusLabel("statusStripLabelFileLines");
+            this.statusStripLabelEncoding = NewStatusLabel("statusStripLabelEncoding");
+            this.statusStripLabelEncoding.MouseDown += new MouseEventHandler(this.SwitchStatusBarEncoding_MouseDown);
+            this.statusStripLabelEmpty = NewStatusLabel("statusStripLabelEmpty");
+            this.statusStripLabelEmpty.Spring = true;
+            this.statusStripLabelLnCol = NewStatusLabel("statusStripLabelLnCol");
+            this.statusStripLabelSel = NewStatusLabel("statusStripLabelSel");
+            this.statusStripLabelOvrIns = NewStatusLabel("statusStripLabelOvrIns");
+            this.statusStripLabelInfo = NewStatusLabel("statusStripLabelInfo");
+            this.statusStripLabelInfo.Image = Properties.Resources.info_l_circle_24_0_219ca5_none;
+            this.statusStrip = new StatusStrip();
+            this.statusStrip.Name = "statusStrip";
+            this.statusStrip.Dock = DockStyle.Fill;
+            this.statusStrip.SizingGrip = false;
+            this.statusStrip.Items.AddRange(new ToolStripItem[] {
+                this.statusStripLabelFileType, this.statusStripLabelFileLines, this.statusStripLabelEncoding, this.statusStripLabelEmpty,
+                this.statusStripLabelLnCol, this.statusStripLabelSel, this.statusStripLabelOvrIns, this.statusStripLabelInfo});
+            this.tableLayoutStatusBar = new TableLayoutPanel { Name = "tableLayoutStatusBar", Dock = DockStyle.Fill, ColumnCount = 1, RowCount = 1, Margin = new Padding(0) };
+            this.tableLayoutStatusBar.Controls.Add(this.statusStrip, 0, 0);
+            //
+            // sidebar
+            //
+            this.sidebarBtnNew = NewSidebarButton("sidebarBtnNew", Properties.Resources.file_o_28_4_ecf0f1, "New file", null, this.MiFileNew_Click);
+            this.sidebarBtnOpen = NewSidebarButton("sidebarBtnOpen", Properties.Resources.folder_open_o_28_4_ecf0f1, "Open file", null, this.MiFileOpen_Click);
+            this.sidebarBtnSave = NewSidebarButton("sidebarBtnSave", Properties.Resources.save_28_4_ecf0f1, "Save file", null, this.MiFileSave_Click);
+            this.sidebarBtnPlay = NewSidebarButton("sidebarBtnPlay", Properties.Resources.play_28_4_ecf0f1, "Play macro", "macro", this.MiPlay_Click);
+            this.sidebarBtnJava = NewSidebarButton("sidebarBtnJava", Properties.Resources.file_code_o_28_4_ecf0f1, "Export to WebDriver Java", "java", this.ConvertToString);
+            this.sidebarBtnVbs = NewSidebarButton("sidebarBtnVbs", Properties.Resources.file_code_o_28_4_ecf0f1, "Export to VBScript", "vbs", this.ConvertToString);
+            this.sidebarBtnCs = NewSidebarButton("sidebarBtnCs", Properties.Resources.file_code_o_28_4_ecf0f1, "Export to C#", "cs", this.ConvertToString);
+            this.sidebarBtnJs = NewSidebarButton("sidebarBtnJs", Properties.Resources.file_code_o_28_4_ecf0f1, "Export to JavaScript", "js", this.ConvertToString);
+            this.sidebarBtnPlaylist = NewSidebarButton("sidebarBtnPlaylist", Properties.Resources.list_28_4_ecf0f1, "Build playlist", null, this.MiPlaylist_Click);
+            this.tableLayoutPanel2Left = new TableLayoutPanel { Name = "tableLayoutPanel2Left", Dock = DockStyle.Fill, ColumnCount = 1, Margin = new Padding(0),
+                                                               BackColor = Color.FromArgb(65, 64, 66) };
+            this.tableLayoutPanel2Left.Controls.AddRange(new Control[] { this.sidebarBtnNew, this.sidebarBtnOpen, this.sidebarBtnSave, this.sidebarBtnPlay,
+                this.sidebarBtnJava, this.sidebarBtnVbs, this.sidebarBtnCs, this.sidebarBtnJs, this.sidebarBtnPlaylist });
+            //
+            // panel1, tableLayoutPanel1Right, tableLayoutPanel3Top, toolStripContainer
+            //
+            this.panel1 = new Panel { Name = "panel1", Dock = DockStyle.Fill, Margin = new Padding(0) };
+            this.panel1.Controls.Add(this.btnClose);
+            this.panel1.Controls.Add(this.fileTabs);
+            this.btnClose.Visible = false;
+            this.tableLayoutPanel1Right = new TableLayoutPanel { Name = "tableLayoutPanel1Right", Dock = DockStyle.Fill, ColumnCount = 1, RowCount = 2, Margin = new Padding(0) };
+            this.tableLayoutPanel1Right.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
+            this.tableLayoutPanel1Right.RowStyles.Add(new RowStyle(SizeType.Absolute, 26F));
+            this.tableLayoutPanel1Right.Controls.Add(this.panel1, 0, 0);
+            this.tableLayoutPanel1Right.Controls.Add(this.tableLayoutStatusBar, 0, 1);
+            this.tableLayoutPanel3Top = new TableLayoutPanel { Name = "tableLayoutPanel3Top", Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 1, Margin = new Padding(0) };
+            this.tableLayoutPanel3Top.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 44F));
+            this.tableLayoutPanel3Top.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            this.tableLayoutPanel3Top.Controls.Add(this.tableLayoutPanel2Left, 0, 0);
+            this.tableLayoutPanel3Top.Controls.Add(this.tableLayoutPanel1Right, 1, 0);
+            this.toolStripContainer = new ToolStripContainer { Name = "toolStripContainer", Dock = DockStyle.Fill };
+            this.toolStripContainer.ContentPanel.Controls.Add(this.tableLayoutPanel3Top);
+            this.toolStripContainer.TopToolStripPanel.Controls.Add(this.mainMenu);
+            this.mainMenu.Dock = DockStyle.Top;
+            //
             // TextEditorForm
             //
             this.AllowDrop = true;
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.ClientSize = new Size(784, 562);
-            this.Controls.Add(this.btnClose);
-            this.Controls.Add(this.fileTabs);
-            this.Controls.Add(this.mainMenu);
+            this.Controls.Add(this.toolStripContainer);
             this.MainMenuStrip = this.mainMenu;
             this.MinimumSize = new Size(400, 300);
             this.Name = "EditorForm";
@@ -1143,11 +1237,35 @@ namespace valdaNiaEditor
             this.FormClosing += new FormClosingEventHandler(this.EditorForm_FormClosing);
             this.DragDrop += new DragEventHandler(this.EditorForm_DragDrop);
             this.DragEnter += new DragEventHandler(this.EditorForm_DragEnter);
+            this.Load += new EventHandler(this.EditorForm_Load);
             this.mainMenu.ResumeLayout(false);
             this.mainMenu.PerformLayout();
             this.ctxFileTabs.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();
+        }
+
+        private static ToolStripMenuItem NewMenuItem(string name, string text, string tag, EventHandler click, params ToolStripItem[] items)
+        {
+            var item = new ToolStripMenuItem(text) { Name = name, Tag = tag };
+            item.DropDownItems.AddRange(items);
+            if (click != null)
+                item.Click += click;
+            return item;
+        }
+
+        private static ToolStripStatusLabel NewStatusLabel(string name)
+        {
+            return new ToolStripStatusLabel { Name = name, BorderSides = ToolStripStatusLabelBorderSides.Right };
+        }
+
+        private Button NewSidebarButton(string name, Image image, string toolTipText, string tag, EventHandler click)
+        {
+            var button = new Button { Name = name, Image = image, Tag = tag, Size = new Size(36, 36), FlatStyle = FlatStyle.Flat, Margin = new Padding(4, 4, 4, 0) };
+            button.FlatAppearance.BorderSize = 0;
+            this.toolTip.SetToolTip(button, toolTipText);
+            button.Click += click;
+            return button;
         }
     }
 }
