@@ -222,6 +222,11 @@ namespace valdaNiaEditor
                 // Ok, change the styling menu items to be checked
                 // or unchecked depends on whether we're in this editor or not
                 UpdateSettings();
+                SetWindowTitle();
+                ShowStatusBarFileType();
+                ShowFileLines();
+                Caret_PositionChanged(sender, e);
+                SelectionManager_SelectionChanged(sender, e);
             }
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.Text.RegularExpressions;
-using System.Threading;
 using System.Windows.Forms;
 
 namespace valdaNiaEditor
@@ -15,41 +14,43 @@ namespace valdaNiaEditor
     internal static class Program
     {
         private static readonly string InstanceName = CommonConstants.ProductName + "-" + Environment.UserName;
-        private static readonly Uri PipeAddress = new Uri("net.pipe://localhost/" + InstanceName);
+        // Local TCP rather than a named pipe, because Mono's WCF has no working named-pipe transport.
+        private static readonly Uri PassAddress = new Uri("net.tcp://localhost:48731/" + InstanceName);
 
         private static EditorForm _form;
 
         [STAThread]
         private static void Main(string[] args)
         {
-            bool firstInstance;
-            using (var mutex = new Mutex(true, InstanceName, out firstInstance))
+            // A running editor takes the arguments and this start ends; when none answers, this
+            // one becomes the running editor.
+            try
             {
-                if (!firstInstance)
-                {
-                    var factory = new ChannelFactory<IArgumentPass>(new NetNamedPipeBinding(), new EndpointAddress(PipeAddress));
-                    factory.CreateChannel().ArgumentPass(args);
-                    factory.Close();
-                    return;
-                }
+                var factory = new ChannelFactory<IArgumentPass>(new NetTcpBinding(), new EndpointAddress(PassAddress));
+                factory.CreateChannel().ArgumentPass(args);
+                factory.Close();
+                return;
+            }
+            catch (Exception)
+            {
+            }
 
-                Application.EnableVisualStyles();
-                Application.SetCompatibleTextRenderingDefault(false);
-                var arguments = new Arguments(args);
-                _form = new EditorForm(arguments.Files, arguments.Datasource, arguments.Line);
-                _form.CallingBrowser = arguments.CallingBrowser;
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            var arguments = new Arguments(args);
+            _form = new EditorForm(arguments.Files, arguments.Datasource, arguments.Line);
+            _form.CallingBrowser = arguments.CallingBrowser;
 
-                var host = new ServiceHost(typeof(ArgumentPassService));
-                host.AddServiceEndpoint(typeof(IArgumentPass), new NetNamedPipeBinding(), PipeAddress);
-                host.Open();
-                try
-                {
-                    Application.Run(_form);
-                }
-                finally
-                {
-                    host.Abort();
-                }
+            var host = new ServiceHost(typeof(ArgumentPassService));
+            host.AddServiceEndpoint(typeof(IArgumentPass), new NetTcpBinding(), PassAddress);
+            host.Open();
+            try
+            {
+                Application.Run(_form);
+            }
+            finally
+            {
+                host.Abort();
             }
         }
 
