@@ -314,6 +314,11 @@ namespace ICSharpCode.TextEditor
             return true;
         }
 
+        protected override bool IsInputChar(char charCode)
+        {
+            return true;
+        }
+
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             base.OnKeyPress(e);
