@@ -142,7 +142,6 @@ namespace valdaNiaEditor
             this.miExportWDJava = NewMenuItem("miExportWDJava", "Java", "java", this.ConvertToString);
             this.miExportWDCs = NewMenuItem("miExportWDCs", "C#", "cs", this.ConvertToString);
             this.miExportWD = NewMenuItem("miExportWD", "WebDriver", null, null, this.miExportWDJava, this.miExportWDCs);
-            this.miExport.Text = "Export to New Tab";
             this.miEditExportSI = NewMenuItem("miEditExportSI", "Scripting Interface", null, null, this.miEditVbs, this.miEditCs, this.miEditJs);
             this.miEditJava = NewMenuItem("miEditJava", "Java Code", "java", this.ExportWDToClipboard);
             this.miEditWDCs = NewMenuItem("miEditWDCs", "C# Code", "cs", this.ExportWDToClipboard);
@@ -795,7 +794,7 @@ namespace valdaNiaEditor
             //
             this.miOptionsShowVerticalRuler.Name = "miOptionsShowVerticalRuler";
             this.miOptionsShowVerticalRuler.Size = new Size(331, 22);
-            this.miOptionsShowVerticalRuler.Text = "Allow cursor past end-of-line";
+            this.miOptionsShowVerticalRuler.Text = "Show vertical ruler";
             this.miOptionsShowVerticalRuler.Click += new EventHandler(this.MiOptionsShowVerticalRuler_Click);
             //
             // toolStripSeparator4
