@@ -48,6 +48,8 @@ namespace valdaNiaEditor
             SetHighlightingStrategy(ActiveEditor, type);
             ActiveEditor.Text = exportText;
             UpdateSettings();
+            ShowStatusBarFileType();
+            ShowFileLines();
         }
 
         private static bool NavigateToUrl(string url)
