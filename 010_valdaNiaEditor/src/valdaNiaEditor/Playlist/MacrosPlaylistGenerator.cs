@@ -760,7 +760,7 @@ namespace valdaNiaEditor.Playlist
             // openFileDialog1
             // 
             this.openFileDialog1.FileName = "*.iim";
-            this.openFileDialog1.Filter = "valdaNia Files (*.iim)| ";
+            this.openFileDialog1.Filter = "valdaNia Files (*.iim)|*.iim";
             this.openFileDialog1.ShowHelp = true;
             // 
             // textBox3Header1
@@ -781,7 +781,7 @@ namespace valdaNiaEditor.Playlist
             // saveFileDialog1
             // 
             this.saveFileDialog1.FileName = "*.json";
-            this.saveFileDialog1.Filter = "JSON Files (*.json)| ";
+            this.saveFileDialog1.Filter = "JSON Files (*.json)|*.json";
             this.saveFileDialog1.ShowHelp = true;
             // 
             // MacrosPlaylistGenerator
