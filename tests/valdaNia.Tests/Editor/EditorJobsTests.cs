@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using ICSharpCode.TextEditor;
+using ICSharpCode.TextEditor.Document;
+using valdaNiaEditor;
+using valdaNiaEditor.Highlighting;
+using valdaNiaEditor.Playlist;
+using Xunit;
+
+namespace valdaNia.Tests.Editor
+{
+    /// <summary>The macro editor's jobs, run through its own classes (the WinForms ones need an X display).</summary>
+    public class EditorJobsTests
+    {
+        private const string Macro = "VERSION BUILD=1000\nURL GOTO=http://localhost/page.html\nTAG POS=1 TYPE=INPUT:TEXT ATTR=NAME:q CONTENT=hello\n";
+
+        private static TextEditorControl EditorWith(string text)
+        {
+            var editor = new TextEditorControl();
+            editor.Document.TextContent = text;
+            return editor;
+        }
+
+        [Fact]
+        public void PasswordToolRoundTripsWithAesAndWithTheRijndael256Fallback()
+        {
+            string aes = Encryptor.Encrypt("secret", "master");
+            string rijndael = Encryptor.Encrypt("secret", "master", useAes: false);
+
+            Assert.True(Encryptor.IsEncrypted(aes));
+            Assert.NotEqual(aes, rijndael);
+            Assert.Equal("secret", Encryptor.Decrypt(aes, "master"));
+            Assert.Equal("secret", Encryptor.Decrypt(rijndael, "master"));
+            Assert.ThrowsAny<System.Exception>(() => Encryptor.Decrypt(aes, "wrong"));
+        }
+
+        [Fact]
+        public void ScriptingInterfaceExportWrapsEachMacroLine()
+        {
+            string cs = CodeExporter.ExportToSI(EditorWith(Macro).ActiveTextAreaControl, "cs");
+
+            Assert.Contains("macro.AppendLine(@\"URL GOTO=http://localhost/page.html\");", cs);
+            Assert.Contains("iimPlayCode", cs);
+        }
+
+        [Fact]
+        public void WebDriverJavaExportTranslatesTheMacro()
+        {
+            var editor = EditorWith(Macro);
+            string java = CodeExporter.ExportToWD(editor.ActiveTextAreaControl, "java");
+
+            Assert.Contains("public class FromvaldaNia", java);
+            Assert.Contains("driver.get(\"http://localhost/page.html\");", java);
+            Assert.Contains(SeleniumTranslator.Translate(editor.ActiveTextAreaControl).Trim(), java);
+        }
+
+        [Fact]
+        public void PlaylistIsWrittenAsIndentedJson()
+        {
+            var items = new List<PlaylistItem> { new PlaylistItem { macro = "a.iim", loop = 2 }, new PlaylistItem { macro = "b.iim", loop = 1 } };
+
+            string json = JSONFormatter.JSONOutputFormatter(new JSONPlaylistSerializer().SavePlaylist(items));
+
+            string[] lines = json.Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.None);
+            Assert.Equal("[", lines[0]);
+            Assert.Contains("        \"macro\": \"a.iim\",", lines);
+            Assert.Contains("        \"loop\": 2", lines);
+            Assert.Equal("]", lines.Last());
+        }
+
+        [Fact]
+        public void MacroLineIsColouredByItsParts()
+        {
+            var document = new DefaultDocument { TextContent = "URL GOTO=\"http://x\" ' no\n' comment" };
+            document.HighlightingStrategy = new valdaNiaHighlightingStrategy();
+
+            var words = document.GetLineSegment(0).Words;
+            Assert.Equal(Color.FromArgb(0, 153, 204).ToArgb(), words.First(w => w.Word == "URL").Color.ToArgb());
+            Assert.Equal(Color.OrangeRed, words.First(w => w.Word == "\"http://x\"").Color);
+            Assert.Contains(TextWord.Space, words);
+            Assert.Equal(Color.Green, document.GetLineSegment(1).Words.Single().Color);
+        }
+
+        [Fact]
+        public void StartArgumentsNameMacroDatasourceHostAndLine()
+        {
+            var arguments = new Program.Arguments(new[] { "/p", "/tmp/a.iim", "/f", "/tmp/ds", "/s", "IePlugin", "/n12", "/tmp/b.iim" });
+
+            Assert.Equal(new[] { "/tmp/a.iim", "/tmp/b.iim" }, arguments.Files);
+            Assert.Equal("/tmp/ds", arguments.Datasource);
+            Assert.Equal(12, arguments.Line);
+            Assert.Equal(BrowserType.IePlugin, arguments.CallingBrowser);
+        }
+    }
+}
