@@ -84,6 +84,27 @@ namespace valdaNia.Tests.Editor
         }
 
         [Fact]
+        public void EditorOpensAMacroAtTheGivenLineAndMarksItsTabWhenEdited()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "valdaNiaEditorTest");
+            Directory.CreateDirectory(dir);
+            string macro = Path.Combine(dir, "start.iim");
+            File.WriteAllText(macro, Macro);
+
+            using (var form = new EditorForm(new[] { macro }, dir, 2))
+            {
+                var editor = form.ActiveEditor;
+                Assert.Equal(macro, editor.FileName);
+                Assert.Equal("start.iim", editor.Parent.Text);
+                Assert.Equal(1, editor.ActiveTextAreaControl.SelectionManager.SelectionCollection[0].StartPosition.Line);
+                Assert.Equal("valdaNia", editor.Document.HighlightingStrategy.Name);
+
+                editor.Document.Insert(0, "' note\n");
+                Assert.Equal("start.iim*", editor.Parent.Text);
+            }
+        }
+
+        [Fact]
         public void StartArgumentsNameMacroDatasourceHostAndLine()
         {
             var arguments = new Program.Arguments(new[] { "/p", "/tmp/a.iim", "/f", "/tmp/ds", "/s", "IePlugin", "/n12", "/tmp/b.iim" });
