@@ -107,7 +107,7 @@ namespace valdaNia.Tests.Editor
         [Fact]
         public void StartArgumentsNameMacroDatasourceHostAndLine()
         {
-            var arguments = new Program.Arguments(new[] { "/p", "/tmp/a.iim", "/f", "/tmp/ds", "/s", "IePlugin", "/n12", "/tmp/b.iim" });
+            var arguments = new valdaNiaEditor.Program.Arguments(new[] { "/p", "/tmp/a.iim", "/f", "/tmp/ds", "/s", "IePlugin", "/n12", "/tmp/b.iim" });
 
             Assert.Equal(new[] { "/tmp/a.iim", "/tmp/b.iim" }, arguments.Files);
             Assert.Equal("/tmp/ds", arguments.Datasource);
