@@ -26,6 +26,10 @@ namespace valdaNia.Core.Entities
         /// </summary>
         private valdaNia.Core.Entities.ImageMatchData[] _data;
 
+        public ImageMatchResult()
+        {
+        }
+
         /// <summary>
         /// All four values are stored unchecked, so data may be null or empty, for instance when
         /// the search failed or was aborted.

@@ -1,4 +1,5 @@
 using System;
+using valdaNia.Core.Entities.Enums;
 using valdaNia.Core.Logic.MacroCommands;
 
 namespace valdaNia.Core.Exceptions
@@ -15,6 +16,40 @@ namespace valdaNia.Core.Exceptions
         /// </summary>
         public bool ReplayEnabled { get; private set; }
         
+        /// <summary>
+        /// With no code given, the error code defaults to -1000 and there is no inner exception.
+        /// </summary>
+        public MacroPlaybackException(Command cmd, string message) : this(cmd, message, -1000, null)
+        {
+        }
+
+        public MacroPlaybackException(Command cmd, string message, MacroErrorCodes errorCode)
+            : this(cmd, message, (int)errorCode)
+        {
+        }
+
+        public MacroPlaybackException(Command cmd, string message, MacroErrorCodes errorCode, bool replayEnabled)
+            : this(cmd, message, (int)errorCode, replayEnabled)
+        {
+        }
+
+        public MacroPlaybackException(Command cmd, string message, int errorCode) : this(cmd, message, errorCode, null)
+        {
+        }
+
+        /// <summary>
+        /// Replay stays enabled unless a constructor taking replayEnabled is used.
+        /// </summary>
+        public MacroPlaybackException(Command cmd, string message, int errorCode, Exception innerException)
+            : this(cmd, message, errorCode, innerException, true)
+        {
+        }
+
+        public MacroPlaybackException(Command cmd, string message, int errorCode, bool replayEnabled)
+            : this(cmd, message, errorCode, null, replayEnabled)
+        {
+        }
+
         public MacroPlaybackException(
              Command cmd, string message
             ,int errorCode

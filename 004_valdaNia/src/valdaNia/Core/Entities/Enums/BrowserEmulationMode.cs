@@ -8,6 +8,11 @@ namespace valdaNia.Core.Entities.Enums
     /// </summary>
     public enum BrowserEmulationMode
     {
+        /// <summary>
+        /// What the embedded browser uses when no emulation value is stored: the IE7 mode.
+        /// </summary>
+        [Description("IE7")]
+        Default = 7000,
         [Description("IE7")]
         IE7 = 7000,
         [Description("IE8")]

@@ -10,6 +10,7 @@ namespace valdaNia.Core.Entities.Enums
     {
         [Description("NO")]
         No,                                 // =0
+        NONE = No,
         [Description("STOREDKEY")]
         Storedkey,                          // =1
         [Description("TMPKEY")]

@@ -18,7 +18,8 @@ namespace valdaNia.Core.Entities.Enums
             MouseMove,
             KeyDown,
             KeyUp,
-            KeyPress
+            KeyPress,
+            MouseOut
         }
 
         /// <summary>

@@ -6,10 +6,12 @@ namespace valdaNia.Core.Entities.Enums
     public enum HostAppType
     {
         NotInitialized = 0,
+        Unknown = NotInitialized,
         valdaNiaBrowser = 1,
         IEPluginOld = 2,
         IEPluginNew = 3,
         valdaNiaSidebar = 4,
-        valdaNiaComponent = 5
+        valdaNiaComponent = 5,
+        FirefoxPluginOld = 6
     }
 }

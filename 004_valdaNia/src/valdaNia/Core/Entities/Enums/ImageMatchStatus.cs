@@ -13,6 +13,7 @@ namespace valdaNia.Core.Entities.Enums
         RegionMoreImage = 5,
         RegionLessQuery = 6,
         RegionNotRectangle = 7,
-        NotEnoughMemory = 8
+        NotEnoughMemory = 8,
+        RegionOutside = 9
     }
 }

@@ -3,11 +3,10 @@ using Microsoft.VisualBasic.FileIO;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
-using valdaNia.Engine.Entities.Enums;
-using valdaNia.Engine.Helpers;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Entities
+namespace valdaNia.Core.Entities
 {
     /// <summary>
     /// Represent a node of macros tree.

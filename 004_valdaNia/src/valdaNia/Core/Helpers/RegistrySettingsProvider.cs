@@ -3,7 +3,7 @@ using System.Collections.Specialized;
 using System.Configuration;
 using Microsoft.Win32;
 
-namespace valdaNia.Engine.Helpers
+namespace valdaNia.Core.Helpers
 {
     /// <summary>
     /// Stores user-scoped settings as values under one key in HKEY_CURRENT_USER; application-scoped

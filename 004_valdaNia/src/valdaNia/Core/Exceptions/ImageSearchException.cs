@@ -1,6 +1,6 @@
 using System;
 
-namespace valdaNia.Engine.Exceptions
+namespace valdaNia.Core.Exceptions
 {
     /// <summary>
     /// Raised when an image search itself fails, as distinct from finding no match.

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using valdaNia.Engine.Entities.Enums;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Engine.Helpers;
-using valdaNia.Engine.Logic.MacroCommands;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
+using valdaNia.Core.Logic.MacroCommands;
 
-namespace valdaNia.Engine.Entities
+namespace valdaNia.Core.Entities
 {
     /// <summary>
     /// Represents valdaNia macro source code in memory.
@@ -49,6 +48,17 @@ namespace valdaNia.Engine.Entities
             NodeType = MacroNodeType.Macro;
             Commands = new List<Command>();
         }
+
+        /// <summary>
+        /// True when the macro was loaded from an encrypted file that asks for its text to stay
+        /// hidden; the player then keeps the command text out of its messages.
+        /// </summary>
+        public bool HideEncrypted { get; set; }
+
+        /// <summary>
+        /// True when the performance log is written for this macro (SET !PERFLOG_FILE).
+        /// </summary>
+        public bool Profiling { get; set; }
 
         /// <summary>
         /// Gets the list of macro commands.

@@ -1,6 +1,6 @@
 using System;
 
-namespace valdaNia.Engine.Exceptions
+namespace valdaNia.Core.Exceptions
 {
     /// <summary>
     /// Raised for version mismatches; it carries only a message.

@@ -1,6 +1,6 @@
 using System;
 
-namespace valdaNia.Engine.Exceptions
+namespace valdaNia.Core.Exceptions
 {
     /// <summary>
     /// Raised when a macro file is missing or holds no commands.

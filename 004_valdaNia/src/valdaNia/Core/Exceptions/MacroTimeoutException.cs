@@ -1,8 +1,8 @@
 using System;
-using valdaNia.Engine.Entities.Enums;
-using valdaNia.Engine.Logic.MacroCommands;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Logic.MacroCommands;
 
-namespace valdaNia.Engine.Exceptions
+namespace valdaNia.Core.Exceptions
 {
     /// <summary>
     /// Timeouts keep the same command, code and replay data, so handlers for MacroPlaybackException

@@ -1,8 +1,8 @@
 using System;
-using valdaNia.Engine.Entities.Enums;
-using valdaNia.Engine.Logic.MacroCommands;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Logic.MacroCommands;
 
-namespace valdaNia.Engine.Exceptions
+namespace valdaNia.Core.Exceptions
 {
     /// <summary>
     /// A playback error tied to a command; the two-argument form sets the CommandNotSupported code.
