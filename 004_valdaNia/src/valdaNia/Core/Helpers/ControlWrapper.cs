@@ -15,6 +15,21 @@ namespace valdaNia.Core.Helpers
     /// </summary>
     public class ControlWrapper : WindowWrapper
     {
+        public ControlWrapper(IntPtr handle) : base(handle)
+        {
+        }
+
+        /// <summary>
+        /// The control with the given id in the dialog parent.
+        /// </summary>
+        public ControlWrapper(IntPtr parent, int controlId) : base(User32Dll.GetDlgItem(parent, controlId))
+        {
+        }
+
+        public ControlWrapper(WindowWrapper parent, int controlId) : this(parent.Handle, controlId)
+        {
+        }
+
         private static class Messages
         {
             public const uint WM_COMMAND = 0x0111;

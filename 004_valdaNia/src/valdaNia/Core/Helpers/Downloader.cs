@@ -1,7 +1,6 @@
 using valdaNia.Core.ComInterop;
 using valdaNia.Core.ComInterop.Enums;
 using valdaNia.Core.ComInterop.Interfaces;
-using valdaNia.Core.Configuration;
 using valdaNia.Core.Helpers;
 using valdaNia.Core.Logic;
 using valdaNia.Core.WinApi.Declarations;

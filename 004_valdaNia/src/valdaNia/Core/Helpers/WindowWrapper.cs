@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using valdaNia.Core.ComInterop;
 using valdaNia.Core.Entities;
 using valdaNia.Core.WinApi.Declarations;
-using valdaNia.Core.WinApi.Constants;
+using valdaNia.Core.WinAPI.Constants;
 using valdaNia.Core.WinAPI.Structs;
 using System.Threading;
 
@@ -31,6 +31,10 @@ namespace valdaNia.Core.Helpers
 
         private const int WA_ACTIVE = 1;
         private const int KEY_EXTENDED = 0x100;
+
+        public WindowWrapper(IntPtr handle) : base(handle)
+        {
+        }
 
         public IntPtr Parent
         {

@@ -1,0 +1,60 @@
+using System;
+
+namespace valdaNia.Core.ComInterop.Enums
+{
+    /// <summary>
+    /// Bind flags a bind status callback returns from GetBindInfo (URL moniker).
+    /// </summary>
+    [Flags]
+    public enum BINDF : uint
+    {
+        BINDF_ASYNCHRONOUS = 0x00000001,
+        BINDF_ASYNCSTORAGE = 0x00000002,
+        BINDF_NOPROGRESSIVERENDERING = 0x00000004,
+        BINDF_OFFLINEOPERATION = 0x00000008,
+        BINDF_GETNEWESTVERSION = 0x00000010,
+        BINDF_NOWRITECACHE = 0x00000020,
+        BINDF_NEEDFILE = 0x00000040,
+        BINDF_PULLDATA = 0x00000080,
+        BINDF_IGNORESECURITYPROBLEM = 0x00000100,
+        BINDF_RESYNCHRONIZE = 0x00000200,
+        BINDF_HYPERLINK = 0x00000400,
+        BINDF_NO_UI = 0x00000800,
+        BINDF_SILENTOPERATION = 0x00001000,
+        BINDF_PRAGMA_NO_CACHE = 0x00002000
+    }
+
+    /// <summary>
+    /// Which part of the data OnDataAvailable reports.
+    /// </summary>
+    [Flags]
+    public enum BSCF : uint
+    {
+        BSCF_FIRSTDATANOTIFICATION = 0x01,
+        BSCF_INTERMEDIATEDATANOTIFICATION = 0x02,
+        BSCF_LASTDATANOTIFICATION = 0x04,
+        BSCF_DATAFULLYAVAILABLE = 0x08,
+        BSCF_AVAILABLEDATASIZEUNKNOWN = 0x10
+    }
+
+    /// <summary>
+    /// The progress codes OnProgress receives.
+    /// </summary>
+    public enum BindStatus : uint
+    {
+        BINDSTATUS_FINDINGRESOURCE = 1,
+        BINDSTATUS_CONNECTING,
+        BINDSTATUS_REDIRECTING,
+        BINDSTATUS_BEGINDOWNLOADDATA,
+        BINDSTATUS_DOWNLOADINGDATA,
+        BINDSTATUS_ENDDOWNLOADDATA,
+        BINDSTATUS_BEGINDOWNLOADCOMPONENTS,
+        BINDSTATUS_INSTALLINGCOMPONENTS,
+        BINDSTATUS_ENDDOWNLOADCOMPONENTS,
+        BINDSTATUS_USINGCACHEDCOPY,
+        BINDSTATUS_SENDINGREQUEST,
+        BINDSTATUS_CLASSIDAVAILABLE,
+        BINDSTATUS_MIMETYPEAVAILABLE,
+        BINDSTATUS_CACHEFILENAMEAVAILABLE
+    }
+}
