@@ -1,6 +1,6 @@
 using System;
 
-namespace valdaNia.DialogManager.Exceptions
+namespace valdaNia.Core.DialogManager.Exceptions
 {
     /// <summary>
     /// Thrown when dialog handling is aborted; because it derives from DialogManagerException, a

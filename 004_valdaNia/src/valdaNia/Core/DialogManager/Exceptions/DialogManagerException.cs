@@ -73,5 +73,13 @@ namespace valdaNia.Core.DialogManager.Exceptions
 			get { return _errorCode; }
 			set { _errorCode = value; }
 		}
+
+		private static class Messages
+		{
+			/// <summary>
+			/// The inner exception's message, then the message of this exception.
+			/// </summary>
+			public const string InternalDialogUnexpectedError = "{0}. {1}";
+		}
 	}
 }

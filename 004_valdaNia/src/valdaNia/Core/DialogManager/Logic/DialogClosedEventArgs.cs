@@ -1,6 +1,6 @@
-using valdaNia.DialogManager.Entities.Enums;
+using valdaNia.Core.DialogManager.Entities.Enums;
 
-namespace valdaNia.DialogManager.Logic
+namespace valdaNia.Core.DialogManager.Logic
 {
     /// <summary>
     /// Carries the same data as the show event: dialog type, sub-type and parameters.

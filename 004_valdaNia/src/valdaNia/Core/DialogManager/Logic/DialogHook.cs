@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Threading;
-using valdaNia.DialogManager.Entities.Enums;
-using valdaNia.Utils.ComInterop.Interfaces.Internal;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.DialogManager.Entities.Enums;
+using valdaNia.Core.DialogManager.IEObserver;
+using valdaNia.Core.ComInterop.Interfaces.Internal;
+using valdaNia.Core.Helpers;
+using valdaNia.Core.Logic;
 
-namespace valdaNia.DialogManager.Logic
+namespace valdaNia.Core.DialogManager.Logic
 {
 	/// <summary>
 	/// Provides thread safe dialog boxes hook control
@@ -105,7 +107,7 @@ namespace valdaNia.DialogManager.Logic
 				_isRecording = value;
 				// Recording forces handled dialogs to center-screen placement; turning recording
 				// off resets placement to default, discarding any placement set elsewhere.
-				DialogSettings.HookDialogPlacement = _isRecording ? HookDialogPlacement.CenterScreen : HookDialogPlacement.Default;
+				DialogSettings.HookDialogPlacement = _isRecording ? HookDialogPlacement.CenterScreen : HookDialogPlacement.Hidden;
 			}
 		}
 
@@ -222,13 +224,93 @@ namespace valdaNia.DialogManager.Logic
 		}
 
 		/// <summary>
+		/// The macro manager that owns this hook; handlers reach the player through it
+		/// </summary>
+		[ComVisible(false)]
+		public MacroManager MacroManager { get; private set; }
+
+		/// <summary>
+		/// True if the hook is removed again when playback ends (ResetSynchronizingHwnd)
+		/// </summary>
+		[ComVisible(false)]
+		public bool ShouldUninstallHook { get; set; }
+
+		/// <summary>
+		/// Watchers poll for the browser's own dialogs that the native hook does not report. They
+		/// exist from IE9 on, and are null before.
+		/// </summary>
+		[ComVisible(false)]
+		public IESaveDialogWatcher SaveDialogWatcher { get; private set; }
+
+		[ComVisible(false)]
+		public IE9DownloadWatcher IE9DownloadWatcher { get; private set; }
+
+		[ComVisible(false)]
+		public IEUploadDialogWatcher IEUploadDialogWatcher { get; private set; }
+
+		[ComVisible(false)]
+		public IECredentialXamlDialogWatcher IECredentialXamlDialogWatcher { get; private set; }
+
+		[ComVisible(false)]
+		public IEPrintDialogWatcher IEPrintDialogWatcher { get; private set; }
+
+		[ComVisible(false)]
+		public IESavePrintOutputDialogWatcher IESavePrintOutputDialogWatcher { get; private set; }
+
+		/// <summary>
 		/// Initializes a new instance of the DialogHook class
 		/// </summary>
-		/// <param name="invokeHelper">InvokeHelper instance</param>
-		public DialogHook(InvokeHelper invokeHelper)
+		/// <param name="macroManager">The owning macro manager</param>
+		public DialogHook(MacroManager macroManager)
 		{
-			InvokeHelper = invokeHelper;
+			MacroManager = macroManager;
+			InvokeHelper = macroManager.InvokeHelper;
 			DialogSettings = new DialogSettings();
+
+			if (IEUtils.IEVersionMajor >= 9)
+			{
+				SaveDialogWatcher = new IESaveDialogWatcher(macroManager);
+				IE9DownloadWatcher = new IE9DownloadWatcher(macroManager);
+				IEUploadDialogWatcher = new IEUploadDialogWatcher(macroManager);
+				IECredentialXamlDialogWatcher = new IECredentialXamlDialogWatcher(macroManager);
+				IEPrintDialogWatcher = new IEPrintDialogWatcher(macroManager);
+				IESavePrintOutputDialogWatcher = new IESavePrintOutputDialogWatcher(macroManager);
+
+				// A dialog found by a watcher goes the way of one reported by the native hook.
+				SaveDialogWatcher.DialogShown += OnWatcherDialogShown;
+				IEUploadDialogWatcher.DialogShown += OnWatcherDialogShown;
+				IECredentialXamlDialogWatcher.DialogShown += OnWatcherDialogShown;
+				IEPrintDialogWatcher.DialogShown += OnWatcherDialogShown;
+				IESavePrintOutputDialogWatcher.DialogShown += OnWatcherDialogShown;
+				IE9DownloadWatcher.BeforeDownloadDialog += OnWatcherDialogShown;
+				// The notification bar is handled through the window that holds it.
+				IE9DownloadWatcher.DownloadStarted += (sender, e) =>
+					InvokeHandleExceptions(() => HandleDialog(new WindowWrapper(e.DialogHwnd).Parent));
+			}
+		}
+
+		private void OnWatcherDialogShown(object sender, BaseIEDialogWatcher.DialogShownEventArgs e)
+		{
+			InvokeHandleExceptions(() => HandleDialog(e.DialogHwnd));
+		}
+
+		/// <summary>
+		/// Playback installs the hook with the window that synchronizes the handlers
+		/// </summary>
+		public void SetSynchronizingHwnd(IntPtr hWnd)
+		{
+			Install(hWnd);
+		}
+
+		/// <summary>
+		/// Playback has ended: the hook is removed when ShouldUninstallHook is set
+		/// </summary>
+		public void ResetSynchronizingHwnd()
+		{
+			if (ShouldUninstallHook)
+			{
+				Uninstall();
+			}
 		}
 
 		/// <summary>
@@ -349,17 +431,39 @@ namespace valdaNia.DialogManager.Logic
 		/// <summary>
 		/// Fires when dialog window is shown
 		/// </summary>
+		/// <param name="dialogHandler">The handler created for the dialog</param>
 		/// <param name="dialogType">Dialog type</param>
 		/// <param name="dialogSubType">Dialog subtype</param>
-		/// <param name="dialogParams">Dialog params</param>
-		internal void RaiseDialogShow( DialogType dialogType,int dialogSubType,ref object dialogParams)
+		/// <param name="dialogParams">Dialog params; a subscriber may replace them</param>
+		internal void RaiseDialogShow(BaseDialogHandler dialogHandler, DialogType dialogType, int dialogSubType, ref object dialogParams)
 		{
 			// Raised on the dialog handler thread, not the UI thread; subscribers must marshal as
 			// needed.
 			if (DialogShow!=null)
 			{
-				DialogShow(this,new DialogShowEventArgs(dialogType,dialogSubType,dialogParams));
+				var args = new DialogShowEventArgs(this, dialogHandler, dialogType, dialogSubType, dialogParams);
+				DialogShow(this, args);
+				dialogParams = args.Parameters;
 			}
+		}
+
+		/// <summary>
+		/// Called by each handler once it knows its dialog: hands the settings to the DialogShow
+		/// subscribers and takes back the ones to use
+		/// </summary>
+		internal void SetDefaultDialogParams(BaseDialogHandler dialogHandler, DialogType dialogType, int dialogSubType, ref object dialogParams)
+		{
+			RaiseDialogShow(dialogHandler, dialogType, dialogSubType, ref dialogParams);
+		}
+
+		internal void On_DialogHandlerCreated(BaseDialogHandler dialogHandler, DialogType dialogType, int dialogSubType, ref object dialogParams)
+		{
+			RaiseDialogShow(dialogHandler, dialogType, dialogSubType, ref dialogParams);
+		}
+
+		internal void sc(BaseDialogHandler dialogHandler, DialogType dialogType, int dialogSubType, ref object dialogParams)
+		{
+			RaiseDialogShow(dialogHandler, dialogType, dialogSubType, ref dialogParams);
 		}
 
 		/// <summary>
@@ -384,9 +488,13 @@ namespace valdaNia.DialogManager.Logic
 		{
 			if (HandleMacroExceptions!= null)
 			{
-				// The subscriber decides whether and where the action runs; this class never calls
-				// the action itself.
+				// The subscriber decides whether and where the action runs.
 				HandleMacroExceptions(this, new HandleMacroExceptionEventArgs(action));
+			}
+			else
+			{
+				// Without a subscriber the owning player runs the action and reports its errors.
+				MacroManager.Player.HandleMacroExceptions(action, false, true);
 			}
 		}
 	}

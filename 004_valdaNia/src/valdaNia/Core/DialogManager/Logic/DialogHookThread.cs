@@ -1,11 +1,12 @@
 using System;
 using System.Threading;
 using System.Windows.Forms;
-using valdaNia.DialogManager.Entities.Enums;
-using valdaNia.DialogManager.Exceptions;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.DialogManager.Entities.Enums;
+using valdaNia.Core.DialogManager.Exceptions;
+using valdaNia.Core.Helpers;
+using Constants = valdaNia.Core.DialogManager.Logic.BaseDialogHandler.Constants;
 
-namespace valdaNia.DialogManager.Logic
+namespace valdaNia.Core.DialogManager.Logic
 {
 	/// <summary>
 	/// Enables to create new dialog window handling thread
@@ -141,6 +142,13 @@ namespace valdaNia.DialogManager.Logic
 				case "Internet Explorer_TridentDlgFrame":
 					dialogHandler = dialogHook.DialogTridentDlgFrame(dialogWindow);
 					break; 
+				case Constants.CredentialDialogXamlClass:
+					dialogHandler = dialogHook.DialogCredentialXaml(dialogWindow);
+					break;
+				default:
+					// The window that holds the download notification bar
+					dialogHandler = dialogHook.DialogNotificationBar(dialogWindow);
+					break;
 			}
 			if (dialogHandler == null)
 			{
@@ -191,6 +199,10 @@ namespace valdaNia.DialogManager.Logic
 			{
 				handler = new ErrorDialogHandler(dialogWindow, DialogHook);
 			}
+			else if (ProgressDialogHandler.IsThisDialogType(dialogWindow))
+			{
+				handler = new ProgressDialogHandler(dialogWindow, DialogHook);
+			}
 			else if (Environment.OSVersion.Version.Major >= 6)
 			{
 				const string progressOperationWindowTitle = @"#32770";
@@ -218,6 +230,36 @@ namespace valdaNia.DialogManager.Logic
 					// handled.
 					dialogWindow.PlaceOutside();
 				}
+				handler.Execute();
+			}
+			return handler;
+		}
+
+		private BaseDialogHandler DialogCredentialXaml(WindowWrapper dialogWindow)
+		{
+			BaseDialogHandler handler = null;
+			// The certificate prompt is the credential prompt with a view-certificate link.
+			if (CertificateXamlDialogHandler.IsThisDialogType(dialogWindow))
+			{
+				handler = new CertificateXamlDialogHandler(dialogWindow, DialogHook);
+			}
+			else if (LoginXamlDialogHandler.IsThisDialogType(dialogWindow))
+			{
+				handler = new LoginXamlDialogHandler(dialogWindow, DialogHook);
+			}
+			if (handler != null)
+			{
+				handler.Execute();
+			}
+			return handler;
+		}
+
+		private BaseDialogHandler DialogNotificationBar(WindowWrapper dialogWindow)
+		{
+			BaseDialogHandler handler = null;
+			if (DialogHook.IE9DownloadWatcher != null && DownloadDialogHandler.IsThisDialogType(dialogWindow))
+			{
+				handler = new DownloadDialogHandler(dialogWindow, DialogHook);
 				handler.Execute();
 			}
 			return handler;

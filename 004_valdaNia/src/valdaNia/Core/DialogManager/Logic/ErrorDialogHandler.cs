@@ -1,4 +1,4 @@
-namespace valdaNia.DialogManager.Logic
+namespace valdaNia.Core.DialogManager.Logic
 {
     using System;
     using System.Collections.Generic;
@@ -9,10 +9,10 @@ namespace valdaNia.DialogManager.Logic
     using Entities.Enums;
     using Helpers;
     using Exceptions;
-    using Utils.ComInterop;
-    using Utils.Helpers;
-    using Utils.WinApi;
-    using Utils.WinApi.Declarations;
+    using valdaNia.Core.ComInterop;
+    using valdaNia.Core.Helpers;
+    using valdaNia.Core.WinApi;
+    using valdaNia.Core.WinApi.Declarations;
     using mshtml;
 
     /// <summary>
@@ -126,7 +126,7 @@ namespace valdaNia.DialogManager.Logic
             // from what comes back, not from the settings.
             object param = dialogHook.DialogSettings.ErrorDialogParams;
             // Reading DialogSubType here sets the cached sub type before any handler is notified.
-            DialogHook.RaiseDialogHandled( DialogType, (int) DialogSubType, ref param );
+            DialogHook.SetDefaultDialogParams( this, DialogType, (int) DialogSubType, ref param );
             InitParams( param as ErrorDialogParams );
         }
         #endregion
@@ -190,7 +190,7 @@ namespace valdaNia.DialogManager.Logic
         {
             dialogSubType = ErrorDialogType.Win32Style;
 
-            var ieVersion = IEWindowHelper.GetIEVersion();
+            var ieVersion = IEUtils.GetIEVersion();
 
             // Only the first character of the version string is compared, so "8" and "9" take the
             // newer control set, but "10" or "11" start with '1' and fall back to the older one.
@@ -474,7 +474,7 @@ namespace valdaNia.DialogManager.Logic
                     return null;
             }
 
-            return IEWindowHelper.IEDOMFromhWnd( IEServerHwnd );
+            return IEUtils.IEDOMFromhWnd( IEServerHwnd );
         }
         #endregion
     }

@@ -1,4 +1,4 @@
-namespace valdaNia.DialogManager.Logic
+namespace valdaNia.Core.DialogManager.Logic
 {
     using System;
 

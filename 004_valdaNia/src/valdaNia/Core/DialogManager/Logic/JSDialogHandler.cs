@@ -1,4 +1,4 @@
-namespace valdaNia.DialogManager.Logic
+namespace valdaNia.Core.DialogManager.Logic
 {
     using System.Globalization;
     using System.IO;
@@ -6,8 +6,8 @@ namespace valdaNia.DialogManager.Logic
     using Entities.DialogParams;
     using Entities.Enums;
     using Helpers;
-    using Utils.Helpers;
-    using Utils.WinApi.Declarations;
+    using valdaNia.Core.Helpers;
+    using valdaNia.Core.WinApi.Declarations;
     using System;
     using System.Text;
 
@@ -31,8 +31,8 @@ namespace valdaNia.DialogManager.Logic
 
         #region Fields
         /// <summary>
-        /// These are never assigned in this class, so they stay at their default value of 0 unless
-        /// something else sets them.
+        /// Ids of the buttons clicked for a positive and for a negative answer; set by the
+        /// constructor from the dialog's subtype.
         /// </summary>
         private int defaultDialogResultButtonPosition;
         private int nondefaultDialogResultButtonPosition;
@@ -155,7 +155,7 @@ namespace valdaNia.DialogManager.Logic
             {
                 if ( string.IsNullOrEmpty( alertDialogTitle ) )
                 {
-                    var version = IEWindowHelper.GetIEVersion();
+                    var version = IEUtils.GetIEVersion();
                     if ( !string.IsNullOrEmpty( version ) )
                     {
                         // This uses the same first-character test as the error handler, so "10"
@@ -184,7 +184,7 @@ namespace valdaNia.DialogManager.Logic
             {
                 if (string.IsNullOrEmpty(webBrowserDialogTitle))
                 {
-                    var version = IEWindowHelper.GetIEVersion();
+                    var version = IEUtils.GetIEVersion();
                     if (!string.IsNullOrEmpty(version))
                     {
                         if (version[0] >= '8')
@@ -202,6 +202,45 @@ namespace valdaNia.DialogManager.Logic
         #endregion
 
         #region Initialization
+        /// <summary>
+        /// Initializes a new instance of the <see cref="JSDialogHandler"/> class. During playback
+        /// the n-th script dialog takes the answer stored for POS=n; a dialog with no stored
+        /// answer gets settings whose playback is off.
+        /// </summary>
+        /// <param name="window">A wrapper, containing the script dialog</param>
+        /// <param name="dialogHook">A Native WindowHook, containing the <paramref name="window"/></param>
+        public JSDialogHandler( WindowWrapper window, DialogHook dialogHook )
+            : base( window, dialogHook )
+        {
+            DialogType = Entities.Enums.DialogType.JavaScript;
+            JSDialogParams param = null;
+            if ( !dialogHook.IsRecording )
+            {
+                InvokeCounter++;
+                param = GetJSDialogParams( InvokeCounter );
+            }
+            object currentParams = param ?? new JSDialogParams();
+            DialogHook.SetDefaultDialogParams( this, DialogType, (int) DialogSubType, ref currentParams );
+            InitParams( currentParams as JSDialogParams );
+
+            switch ( DialogSubType )
+            {
+                case JSDialogType.BrowserConfirm:
+                    defaultDialogResultButtonPosition = Yes;
+                    nondefaultDialogResultButtonPosition = No;
+                    break;
+                case JSDialogType.Alert:
+                    // An alert has its one button, whatever the answer.
+                    defaultDialogResultButtonPosition = window.TestDlgItems( new[] { Ok } ) ? Ok : Cancel;
+                    nondefaultDialogResultButtonPosition = defaultDialogResultButtonPosition;
+                    break;
+                default:
+                    defaultDialogResultButtonPosition = Ok;
+                    nondefaultDialogResultButtonPosition = Cancel;
+                    break;
+            }
+        }
+
         /// <summary>
         /// Initializes the JS Dialog Handler parameters
         /// </summary>

@@ -4,14 +4,14 @@ using System.ComponentModel;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using valdaNia.DialogManager.Entities.DialogParams;
-using valdaNia.DialogManager.Entities.Enums;
-using valdaNia.DialogManager.Exceptions;
-using valdaNia.DialogManager.Resources;
-using valdaNia.DialogManager.WinUI;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.DialogManager.Entities.DialogParams;
+using valdaNia.Core.DialogManager.Entities.Enums;
+using valdaNia.Core.DialogManager.Exceptions;
+using valdaNia.Core.DialogManager.Resources;
+using valdaNia.Core.DialogManager.WinUI;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.DialogManager.Logic
+namespace valdaNia.Core.DialogManager.Logic
 {
 	/// <summary>
 	/// Save dialog hanlder.
@@ -50,7 +50,7 @@ namespace valdaNia.DialogManager.Logic
 			}
 			// Settings stored per type and sub-type may replace the defaults picked above; the
 			// cast leaves DialogParams null if the returned object is not SaveDialogParams.
-			DialogHook.GetDialogParams(DialogType, (int)DialogSubType, ref currentParams);
+			DialogHook.SetDefaultDialogParams(this, DialogType, (int)DialogSubType, ref currentParams);
 			DialogParams = currentParams as SaveDialogParams;
 		}
 		#endregion

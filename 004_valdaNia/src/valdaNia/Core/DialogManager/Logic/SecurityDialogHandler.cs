@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
-using valdaNia.DialogManager.Entities.DialogParams;
-using valdaNia.DialogManager.Entities.Enums;
-using valdaNia.DialogManager.Exceptions;
-using valdaNia.DialogManager.Resources;
-using valdaNia.DialogManager.WinUI;
-using valdaNia.Utils.ComInterop;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.DialogManager.Entities.DialogParams;
+using valdaNia.Core.DialogManager.Entities.Enums;
+using valdaNia.Core.DialogManager.Exceptions;
+using valdaNia.Core.DialogManager.Resources;
+using valdaNia.Core.DialogManager.WinUI;
+using valdaNia.Core.ComInterop;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.DialogManager.Logic
+namespace valdaNia.Core.DialogManager.Logic
 {
 	/// <summary>
 	/// Security dialog hanlder
@@ -25,6 +25,51 @@ namespace valdaNia.DialogManager.Logic
 		// for certificate dialog NO result is not clickable, and id (and YES result id) is different.
 		private int dlgResultYesId;
 		private int dlgResultNoId;
+
+		#endregion
+
+		#region Ctor
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SecurityDialogHandler"/> class.
+		/// </summary>
+		/// <param name="window">Dialog window</param>
+		/// <param name="dialogHook">Dialog hook</param>
+		public SecurityDialogHandler(WindowWrapper window, DialogHook dialogHook)
+			: base(window, dialogHook)
+		{
+			// The client certificate list is a certificate dialog; the insecure connection warning
+			// has settings of its own; the other warnings share the security settings.
+			object currentParams;
+			switch (DialogSubType)
+			{
+				case SecurityDialogType.SelectCertificate:
+					DialogType = DialogType.Certificate;
+					currentParams = dialogHook.DialogSettings.CertificateDialogParams;
+					break;
+				case SecurityDialogType.InsecureConnection:
+					DialogType = DialogType.Security;
+					currentParams = dialogHook.DialogSettings.InsecureConnectionParams;
+					break;
+				default:
+					DialogType = DialogType.Security;
+					currentParams = dialogHook.DialogSettings.SecurityDialogParams;
+					break;
+			}
+			DialogHook.SetDefaultDialogParams(this, DialogType, (int)DialogSubType, ref currentParams);
+			DialogParams = currentParams as SecurityDialogParams;
+
+			// Dialogs with Yes/No buttons (6, 7) answer through those; the others through OK/Cancel.
+			bool yesNo = window.TestDlgItems(new[] { 6, 7 });
+			dlgResultYesId = yesNo ? 6 : 1;
+			dlgResultNoId = yesNo ? 7 : 2;
+			if (DialogParams != null && DialogParams.InvertButtons)
+			{
+				int id = dlgResultYesId;
+				dlgResultYesId = dlgResultNoId;
+				dlgResultNoId = id;
+			}
+		}
 
 		#endregion
 
@@ -193,7 +238,7 @@ namespace valdaNia.DialogManager.Logic
  							};
 			if (window.TestDlgItems(ctrlIdArray))
 			{
-				dialogSubType = SecurityDialogType.ClientCertificate;
+				dialogSubType = SecurityDialogType.SelectCertificate;
 				return true;
 			}
 

@@ -2,11 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using valdaNia.DialogManager.Entities.Enums;
+using valdaNia.Core.DialogManager.Entities.Enums;
 
-namespace valdaNia.DialogManager.WinUI
+namespace valdaNia.Core.DialogManager.WinUI
 {
-    public partial class JSDialogForm : HookDialogForm
+    public partial class JSDialogForm : BaseDialogForm
     {
         private IContainer components = null;
         private Label messageLabel;

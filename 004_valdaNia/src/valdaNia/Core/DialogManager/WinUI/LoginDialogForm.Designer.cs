@@ -3,9 +3,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace valdaNia.DialogManager.WinUI
+namespace valdaNia.Core.DialogManager.WinUI
 {
-    public partial class LoginDialogForm : HookDialogForm
+    public partial class LoginDialogForm : BaseDialogForm
     {
         private IContainer components = null;
         private Label userLabel;

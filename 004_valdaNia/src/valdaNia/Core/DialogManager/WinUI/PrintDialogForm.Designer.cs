@@ -4,9 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace valdaNia.DialogManager.WinUI
+namespace valdaNia.Core.DialogManager.WinUI
 {
-    public partial class PrintDialogForm : HookDialogForm
+    public partial class PrintDialogForm : BaseDialogForm
     {
         private int _printerIndex = -1;        
         private IContainer components = null;

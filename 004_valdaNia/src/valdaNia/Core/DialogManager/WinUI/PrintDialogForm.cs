@@ -1,9 +1,9 @@
 using System.Windows.Forms;
-using valdaNia.DialogManager.Logic;
+using valdaNia.Core.DialogManager.Logic;
 
-namespace valdaNia.DialogManager.WinUI
+namespace valdaNia.Core.DialogManager.WinUI
 {
-    public partial class PrintDialogForm : HookDialogForm
+    public partial class PrintDialogForm : BaseDialogForm
     {
     }
 }

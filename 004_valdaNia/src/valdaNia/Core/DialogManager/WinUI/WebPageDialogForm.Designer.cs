@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace valdaNia.DialogManager.WinUI
+namespace valdaNia.Core.DialogManager.WinUI
 {
-    public partial class WebPageDialogForm : HookDialogForm
+    public partial class WebPageDialogForm : BaseDialogForm
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="WebPageDialogForm"/> class.
@@ -140,7 +140,7 @@ namespace valdaNia.DialogManager.WinUI
                     };
             FormClosing += (s, e) =>
                            DialogHandler.DialogParams.KeySequence =
-                               Utils.Helpers.StringUtils.ReplaceReservedCharacters(txtWinHTTPWebPageDialogBody.Text.Trim(), false);
+                               valdaNia.Core.Helpers.StringUtils.ReplaceReservedCharacters(txtWinHTTPWebPageDialogBody.Text.Trim(), false);
             ResumeLayout(false);
             PerformLayout();
         }
@@ -169,7 +169,7 @@ namespace valdaNia.DialogManager.WinUI
         private void btnPlay_Click(object sender, EventArgs e)
         {
             // Execute key sequence
-            DialogHandler.PlayKeySequence(Utils.Helpers.StringUtils.ReplaceReservedCharacters(txtWinHTTPWebPageDialogBody.Text.Trim(), false));
+            DialogHandler.PlayKeySequence(valdaNia.Core.Helpers.StringUtils.ReplaceReservedCharacters(txtWinHTTPWebPageDialogBody.Text.Trim(), false));
         }
 
         /// <summary>

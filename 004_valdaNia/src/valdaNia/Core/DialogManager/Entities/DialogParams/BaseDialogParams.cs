@@ -1,6 +1,6 @@
 using System;
 
-namespace valdaNia.DialogManager.Entities.DialogParams
+namespace valdaNia.Core.DialogManager.Entities.DialogParams
 {
     /// <summary>
     /// Base for every dialog's settings; Serializable, so subclasses must keep their fields
@@ -29,6 +29,15 @@ namespace valdaNia.DialogManager.Entities.DialogParams
         }
 
         public bool ShowHookDialog
+        {
+            get { return this.showHookDialog; }
+            set { this.showHookDialog = value; }
+        }
+
+        /// <summary>
+        /// The name valdaNia.Core's handlers use for ShowHookDialog; both read one field.
+        /// </summary>
+        public bool EnableOurHookDialog
         {
             get { return this.showHookDialog; }
             set { this.showHookDialog = value; }

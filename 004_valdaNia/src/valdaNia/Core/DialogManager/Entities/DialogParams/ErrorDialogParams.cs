@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace valdaNia.DialogManager.Entities.DialogParams
+namespace valdaNia.Core.DialogManager.Entities.DialogParams
 {
     /// <summary>
     /// Continue is a public field, not a property, unlike the other settings in these classes.

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace valdaNia.DialogManager.Entities.DialogParams
+namespace valdaNia.Core.DialogManager.Entities.DialogParams
 {
     /// <summary>
     /// Settings for a script alert, confirm or prompt dialog; EditText and MessageText stay null

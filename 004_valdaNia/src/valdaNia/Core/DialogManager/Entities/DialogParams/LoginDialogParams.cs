@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace valdaNia.DialogManager.Entities.DialogParams
+namespace valdaNia.Core.DialogManager.Entities.DialogParams
 {
     /// <summary>
     /// Credentials for a login dialog; UserName and Password are stored as plain strings and are

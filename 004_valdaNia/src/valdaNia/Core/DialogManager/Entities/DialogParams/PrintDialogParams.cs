@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace valdaNia.DialogManager.Entities.DialogParams
+namespace valdaNia.Core.DialogManager.Entities.DialogParams
 {
     [Serializable]
     public class PrintDialogParams : BaseDialogParams

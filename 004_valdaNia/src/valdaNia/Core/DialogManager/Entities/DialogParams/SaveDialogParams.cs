@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
-using valdaNia.DialogManager.Entities.Enums;
+using valdaNia.Core.DialogManager.Entities.Enums;
 
-namespace valdaNia.DialogManager.Entities.DialogParams
+namespace valdaNia.Core.DialogManager.Entities.DialogParams
 {
     /// <summary>
     /// Settings for a save-as dialog; also used as the child of DownloadDialogParams.
@@ -43,6 +43,12 @@ namespace valdaNia.DialogManager.Entities.DialogParams
             get { return this.dialogResult; }
             set { this.dialogResult = value; }
         }
+
+        /// <summary>
+        /// Copied from the NoMru setting by MacroManager: the dialog's most-recently-used list is
+        /// not to be kept.
+        /// </summary>
+        public bool NoMru { get; set; }
 
         public SaveDialogParams()
         {

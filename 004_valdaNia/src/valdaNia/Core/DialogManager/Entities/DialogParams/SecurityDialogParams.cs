@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace valdaNia.DialogManager.Entities.DialogParams
+namespace valdaNia.Core.DialogManager.Entities.DialogParams
 {
     [Serializable]
     public class SecurityDialogParams : BaseDialogParams
@@ -22,6 +22,24 @@ namespace valdaNia.DialogManager.Entities.DialogParams
             get { return this.dialogResult; }
             set { this.dialogResult = value; }
         }
+
+        /// <summary>
+        /// Certificate picked by its position in the XAML certificate prompt; -1 picks by
+        /// CertificateThumbprint instead.
+        /// </summary>
+        public int CertificateIndex { get; set; } = -1;
+
+        public string CertificateThumbprint { get; set; }
+
+        /// <summary>
+        /// CONTINUE= of the ON* security commands: false aborts the macro once the dialog closes.
+        /// </summary>
+        public bool Continue { get; set; } = true;
+
+        /// <summary>
+        /// The dialog's positive and negative buttons are clicked the other way round.
+        /// </summary>
+        public bool InvertButtons { get; set; }
 
         public SecurityDialogParams()
         {

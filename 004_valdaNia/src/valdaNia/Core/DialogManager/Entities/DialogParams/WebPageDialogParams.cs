@@ -1,6 +1,6 @@
 using System;
 
-namespace valdaNia.DialogManager.Entities.DialogParams
+namespace valdaNia.Core.DialogManager.Entities.DialogParams
 {
     [Serializable]
     public class WebPageDialogParams : BaseDialogParams
