@@ -22,6 +22,18 @@ namespace valdaNia.Core.DialogManager.Helpers
 		private const string IEResourceFile = "<ie9-11-resource-file>";
 		private const string PrintResourceFile = "<print-resource-file>";
 
+		/// <summary>
+		/// Window class of the download manager's message box
+		/// </summary>
+		public const string MessageBoxClass = Constants.NormalDialogClass;
+
+		/// <summary>
+		/// Window class of the download notification bar
+		/// </summary>
+		public const string NotificationBarClass = Constants.NotificationBarClass;
+
+		public const string NotificationBarNotFound = "The window has no download notification bar";
+
 		private static string _alertDialogTitle;
 		private static string _webBrowserDialogTitle;
 		private static string _webPageDialogSubtitle;

@@ -12,6 +12,10 @@ namespace valdaNia.Core.DialogManager.IEObserver
 	/// </summary>
 	public class IE9DownloadWatcher : BaseIEDialogWatcher
 	{
+		public IE9DownloadWatcher(MacroManager macroManager) : base(macroManager)
+		{
+		}
+
 		
 		private IntPtr _downloadDetectedHandler;
 		private IntPtr _beforeDownloadHandler;

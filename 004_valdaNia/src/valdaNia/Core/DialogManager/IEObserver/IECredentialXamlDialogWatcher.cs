@@ -1,4 +1,5 @@
 using System;
+using valdaNia.Core.Logic;
 using valdaNia.Core.WinApi.Declarations;
 
 namespace valdaNia.Core.DialogManager.IEObserver
@@ -9,6 +10,15 @@ namespace valdaNia.Core.DialogManager.IEObserver
     /// </summary>
     public class IECredentialXamlDialogWatcher : BaseIEDialogWatcher
     {
+        public IECredentialXamlDialogWatcher(MacroManager macroManager) : base(macroManager)
+        {
+        }
+
+        /// <summary>
+        /// Ticks of 100 ms before polling stops: the page timeout, as for the other watchers.
+        /// </summary>
+        protected int DetectionLimit => GetInternalTimout();
+
         protected override void HandleTick()
         {
             // The timer is switched off once the limit is reached, but this last tick still

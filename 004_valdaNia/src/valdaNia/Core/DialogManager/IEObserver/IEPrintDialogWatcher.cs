@@ -5,6 +5,10 @@ namespace valdaNia.Core.DialogManager.IEObserver
 {
     public class IEPrintDialogWatcher : BaseIEDialogWatcher
     {
+        public IEPrintDialogWatcher(MacroManager macroManager) : base(macroManager)
+        {
+        }
+
         /// <summary>
         /// The print dialog is matched by its localized caption.
         /// </summary>

@@ -5,6 +5,10 @@ namespace valdaNia.Core.DialogManager.IEObserver
 {
     public class IESaveDialogWatcher : BaseIEDialogWatcher
     {
+        public IESaveDialogWatcher(MacroManager macroManager) : base(macroManager)
+        {
+        }
+
         /// <summary>
         /// The save-webpage dialog is matched by its localized caption.
         /// </summary>

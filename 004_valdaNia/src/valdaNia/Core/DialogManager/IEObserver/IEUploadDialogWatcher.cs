@@ -5,6 +5,10 @@ namespace valdaNia.Core.DialogManager.IEObserver
 {
     public class IEUploadDialogWatcher : BaseIEDialogWatcher
     {
+        public IEUploadDialogWatcher(MacroManager macroManager) : base(macroManager)
+        {
+        }
+
         /// <summary>
         /// The file-upload dialog is matched by its localized caption.
         /// </summary>

@@ -29,6 +29,13 @@ namespace valdaNia.Core.DialogManager.IEObserver
                                                                                                   ref AccessibleObject));
         }
 
+        /// <summary>
+        /// The notification bar of the browser window hwnd.
+        /// </summary>
+        public NotificationBarWrapper(IntPtr hwnd) : this(new WindowWrapper(hwnd))
+        {
+        }
+
         public IntPtr DownloadManagerHwnd
         {
             get
