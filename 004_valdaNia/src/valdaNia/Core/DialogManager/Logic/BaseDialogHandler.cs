@@ -165,9 +165,9 @@ namespace valdaNia.Core.DialogManager.Logic
 
 		protected virtual void HandleRecording()
 		{
-            // The helper window is skipped when placement is Never or this dialog opts out. The
+            // The helper window is skipped when placement is Hidden or this dialog opts out. The
             // recorded data is applied either way.
-            if (DialogHook.DialogSettings.HookDialogPlacement != HookDialogPlacement.Never && DialogParams.EnableOurHookDialog)
+            if (DialogHook.DialogSettings.HookDialogPlacement != HookDialogPlacement.Hidden && DialogParams.EnableOurHookDialog)
                 HandleRecordingHook();
 
 			ApplyRecordedData();

@@ -8,6 +8,10 @@ namespace valdaNia.Core.DialogManager.Logic
 
     public class CredentialsXamlDialogHandler : BaseDialogHandler
     {
+        public CredentialsXamlDialogHandler(WindowWrapper window, DialogHook dialogHook) : base(window, dialogHook)
+        {
+        }
+
         public override Type HookDialogClass => typeof(SecurityDialogForm);
 
         protected override void ApplyRecordedData()
