@@ -11,7 +11,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         protected override Regex Regex
         {
-            get { return new Regex("BACK", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant); }
+            get { return new Regex("CLEAR", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant); }
         }
 
         protected override void DoPlay()

@@ -25,6 +25,10 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         protected abstract void DoPlay();
 
+        protected Command()
+        {
+        }
+
         protected Command(string arguments)
         {
             Parse(arguments);
@@ -52,7 +56,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             // match attempt.
             if (_cachedGroupCollection == null && !string.IsNullOrEmpty(GetArguments()))
             {
-                var match = Regex.Match(GetArguments());
+                var match = RegexMatch;
                 if (match.Success)
                     _cachedGroupCollection = match.Groups;
                 else
@@ -65,6 +69,46 @@ namespace valdaNia.Core.Logic.MacroCommands
         {
             _cachedGroupCollection = groups;
         }
+
+        /// <summary>
+        /// The parsed argument groups, under the names the commands use for them.
+        /// </summary>
+        protected GroupCollection Parameters => GetGroups();
+
+        protected GroupCollection Matches => GetGroups();
+
+        protected GroupCollection GetParameters() => GetGroups();
+
+        protected GroupCollection GetMatches() => GetGroups();
+
+        internal GroupCollection avo() => GetGroups();
+
+        /// <summary>
+        /// The subclass Regex matched against the arguments, or, as most patterns begin with the
+        /// command's keyword, against the whole line.
+        /// </summary>
+        protected Match RegexMatch
+        {
+            get
+            {
+                var arguments = GetArguments() ?? string.Empty;
+                var match = Regex.Match(arguments);
+                return match.Success ? match : Regex.Match(arguments.Length == 0 ? Name : Name + " " + arguments);
+            }
+        }
+
+        protected Match Match => RegexMatch;
+
+        /// <summary>
+        /// Replaces the command text (as built by the recorder) and drops the parsed groups.
+        /// </summary>
+        protected void SetCommandText(string text)
+        {
+            Parse(text);
+            SetGroups(null);
+        }
+
+        internal void avn(string text) => SetCommandText(text);
 
         protected virtual Regex Regex
         {
@@ -317,7 +361,10 @@ namespace valdaNia.Core.Logic.MacroCommands
                     throw new MacroLoadException(string.Format(Properties.Resources.CommandInvalidLineNoNum, commandName));
             }
 
-            return (Command)Activator.CreateInstance(commandType, commandParams);
+            // Commands are built with their parameterless constructor, as the command table does.
+            var command = (Command)Activator.CreateInstance(commandType);
+            command.Parse(commandParams);
+            return command;
         }
 
         private static void PrintException(Exception exception)

@@ -4,6 +4,15 @@ namespace valdaNia.Core.Logic.MacroCommands
 {
     public partial class CommentCommand : Command
     {
+        public CommentCommand()
+        {
+        }
+
+        public CommentCommand(string comment)
+            : base(comment)
+        {
+        }
+
         public override string Name { get { return "#"; } }
 
         /// <summary>

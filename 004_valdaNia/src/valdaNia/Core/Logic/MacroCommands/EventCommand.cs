@@ -20,6 +20,10 @@ namespace valdaNia.Core.Logic.MacroCommands
     {
         private static Regex regex;
 
+        public EventCommand()
+        {
+        }
+
         /// <summary>
         /// Builds the macro line that the recorder produces; POINT is written only when the point
         /// is not 0,0.

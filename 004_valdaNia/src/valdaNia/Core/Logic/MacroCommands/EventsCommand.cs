@@ -29,7 +29,7 @@ namespace valdaNia.Core.Logic.MacroCommands
         public EventsCommand(string type, string selector, string chars, IHTMLElement element)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("EVENT TYPE={0}", type.ToUpperInvariant());
+            sb.AppendFormat("EVENTS TYPE={0}", type.ToUpperInvariant());
             if (!string.IsNullOrEmpty(selector))
             {
                 sb.AppendFormat(" SELECTOR=\"{0}\"", selector);
@@ -42,7 +42,7 @@ namespace valdaNia.Core.Logic.MacroCommands
         public EventsCommand(string type, string selector, List<Point> points, EventModifierKeys modifiers, IHTMLElement element)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("EVENT TYPE={0}", type.ToUpperInvariant());
+            sb.AppendFormat("EVENTS TYPE={0}", type.ToUpperInvariant());
             if (!string.IsNullOrEmpty(selector))
             {
                 sb.AppendFormat(" SELECTOR=\"{0}\"", selector);
@@ -75,7 +75,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         public override string Name
         {
-            get { return "EVENT"; }
+            get { return "EVENTS"; }
         }
 
         protected override Regex Regex
