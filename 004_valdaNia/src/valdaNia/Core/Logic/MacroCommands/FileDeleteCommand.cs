@@ -1,11 +1,11 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
-using valdaNia.Engine.Entities.Enums;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Deletes a file, with relative paths resolved against the downloads folder.

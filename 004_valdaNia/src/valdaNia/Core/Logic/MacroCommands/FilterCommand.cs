@@ -1,12 +1,11 @@
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using valdaNia.Engine.Entities;
-using valdaNia.Engine.Entities.Enums;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Engine.Helpers;
-using valdaNia.Engine.Properties;
+using valdaNia.Core.Entities;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Switches image loading on or off in the built-in browser.

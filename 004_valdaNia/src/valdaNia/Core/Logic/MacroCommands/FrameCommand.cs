@@ -1,12 +1,10 @@
 using System;
 using System.Text.RegularExpressions;
 
-using valdaNia.Engine.Entities.Scripting;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Engine.IO;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Sets the player's current frame, by number when F= is given and otherwise by name; with

@@ -1,9 +1,8 @@
 using System.Text.RegularExpressions;
 
-using valdaNia.Engine.Entities.Scripting;
-using valdaNia.Engine.Exceptions;
+using valdaNia.Core.Exceptions;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Runs an image search without saving the complete page, then clicks the element at the found

@@ -5,13 +5,13 @@ using System.Drawing;
 using System.IO;
 using System.Text.RegularExpressions;
 
-using valdaNia.Engine.Entities;
-using valdaNia.Engine.Entities.Enums;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Engine.Helpers;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.Entities;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Finds an image inside a page screenshot and stores its position in the player's ImagePos;

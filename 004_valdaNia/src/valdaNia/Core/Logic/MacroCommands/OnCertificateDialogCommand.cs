@@ -1,13 +1,12 @@
 using System;
 using System.Text.RegularExpressions;
 
-using valdaNia.DialogManager.Helpers;
-using valdaNia.Engine.Entities.Scripting;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Engine.Helpers;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.DialogManager.Helpers;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Presets the client certificate dialog answer: which certificate to pick and which button to

@@ -1,9 +1,9 @@
 using System;
 using System.Text.RegularExpressions;
-using valdaNia.DialogManager.Helpers;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.DialogManager.Helpers;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
 	/// <summary>
 	/// Presets how script alerts are answered, one entry per POS, so that consecutive ONDIALOG
