@@ -33,7 +33,7 @@ namespace valdaNia.Core.Logic
                         case HostAppType.IEPluginOld:
                         case HostAppType.IEPluginNew:
                         case HostAppType.valdaNiaSidebar:
-                            browserType = (IEUtils.IEVersionMajor == 6) ? BrowserType.IE6OrLater : BrowserType.IE7OrLater;
+                            browserType = (IEUtils.IEVersionMajor == 6) ? BrowserType.IE6 : BrowserType.IE7OrAbove;
                             break;
                         case HostAppType.valdaNiaComponent:
                         case HostAppType.valdaNiaBrowser:

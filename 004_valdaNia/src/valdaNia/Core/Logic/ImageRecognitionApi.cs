@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
-using valdaNia.Engine.Entities.Enums;
+using valdaNia.Core.Entities.Enums;
 
-namespace valdaNia.Engine.Logic {
+namespace valdaNia.Core.Logic {
 	public class ImageRecognitionApi {
 		/// <summary>
 		/// Declares iimir.dll entry points; ImageRecognitionWrapper calls iimIRm.dll instead.

@@ -16,6 +16,11 @@ namespace valdaNia.Core.Logic.MacroCommands
         public override string Name { get { return Constants.CommandName; } }
 
         /// <summary>
+        /// SET's pattern with the ADD keyword: group 2 is the variable, group 3 the value.
+        /// </summary>
+        private static readonly string _argumentRegexInUpper = @"^\s*(" + Constants.CommandName + @")\s+(!?\w+)\s+(.+?)\s*$";
+
+        /// <summary>
         /// The argument pattern is matched case-insensitively and culture-invariantly, so "add" and
         /// "ADD" parse the same.
         /// </summary>

@@ -11,6 +11,15 @@ namespace valdaNia.Core.Logic.MacroCommands
 {
     public class DSCommand : Command
     {
+        public DSCommand()
+        {
+        }
+
+        public DSCommand(string arguments)
+            : base(arguments)
+        {
+        }
+
         private static Regex regex;
 
         public override string Name

@@ -41,7 +41,7 @@ namespace valdaNia.Core.Logic.MacroCommands
         #region public members
         public override string Name { get { return Constants.CommandName; } }
 
-        protected override Regex Regex { get { return new Regex(@"^TYPE=(.*)\s+STATUS=(.*)$", RegexOptions.IgnoreCase | RegexOptions.Compiled); } }
+        protected override Regex Regex { get { return new Regex(RegexConstants.FilterCommand, RegexOptions.IgnoreCase | RegexOptions.Compiled); } }
 
         public string Type
         {
@@ -50,7 +50,7 @@ namespace valdaNia.Core.Logic.MacroCommands
                 // The value is expanded once. An empty result is not cached, so it is re-read on
                 // the next access.
                 if (string.IsNullOrEmpty(type))
-                    type = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters["TYPE"].Value);
+                    type = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters["type"].Value);
                 return type;
             }
         }
@@ -59,7 +59,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             get
             {
                 if (string.IsNullOrEmpty(status))
-                    status = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters["STATUS"].Value);
+                    status = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters["status"].Value);
                 return status;
             }
         }
@@ -72,7 +72,7 @@ namespace valdaNia.Core.Logic.MacroCommands
         protected override void DoPlay()
         {
             // Only the built-in browser supports this command.
-            if (MacroManager.Instance.WebBrowserType != Entities.Enums.WebBrowserType.BuiltIn)
+            if (DirectScreenApi.BrowserType != BrowserType.BuiltIn)
                 throw new CommandNotSupportedException(this, Constants.MsgFilterNotSupportedInIE);
             MacroPlayer player = MacroManager.Instance.Player;
             // Type and status are compared without regard to case.

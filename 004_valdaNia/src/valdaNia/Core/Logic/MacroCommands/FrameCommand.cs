@@ -42,7 +42,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             {
                 // F= accepts a literal number or a !VARn reference; NAME= stops at the first run
                 // of spaces.
-                return new Regex(@"(FRAME)(\x20+F=(!VAR[0-9]+|[0-9]+))?(\x20+NAME=(((?!\x20+)[^{DELIMITER}])+))?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+                return new Regex(RegexConstants.FrameCommand, RegexOptions.Compiled | RegexOptions.IgnoreCase);
             }
         }
 
@@ -114,7 +114,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             }
             else if (FrameName != null)
             {
-                MacroManager.Instance.Player.FrameName = FrameName;
+                MacroManager.Instance.Player.FrameNameRegex = new Wildcard(FrameName);
             }
         }
 

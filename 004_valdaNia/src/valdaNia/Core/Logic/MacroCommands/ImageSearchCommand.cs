@@ -239,12 +239,12 @@ namespace valdaNia.Core.Logic.MacroCommands
             ImageMatchData localMatchData = new ImageMatchData();
             // Fuzzy matching is turned on for confidence at or below 90. The callback assigns the
             // locals, so this code relies on it having run before Execute returns.
-            ImageSearch.Execute(confidence <= 90, screenshotFilename, imageFilename, confidence, -1, subRegion,
-                new ImageSearch.OnSearchComplete((ImageMatchResult result, ImageMatchData[] matchDataArray) =>
+            Opencv.Execute(screenshotFilename, imageFilename, confidence, subRegion, ImageSearchAlgorithm.B,
+                new Opencv.OnSearchComplete((ImageMatchResult result) =>
                 {
                     localResult = result;
-                    if (matchDataArray != null)
-                        localMatchData = matchDataArray[pos - 1];
+                    if (result.Data != null)
+                        localMatchData = result.Data[pos - 1];
                 }));
 
             // If the callback never ran, localResult is null and this line throws.
@@ -278,7 +278,7 @@ namespace valdaNia.Core.Logic.MacroCommands
         protected override void DoPlay()
         {
             // Only the built-in browser saves the complete page for the screenshot.
-            var saveCompletePage = (MacroManager.Instance.WebBrowserType == WebBrowserType.BuiltIn);
+            var saveCompletePage = (DirectScreenApi.BrowserType == BrowserType.BuiltIn);
             DoPlay(saveCompletePage);
         }
 
@@ -342,7 +342,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 
                     workerThread.RunWorkerAsync(this);
                     // Waits up to 10000 ms, and at most this long, for the worker to finish.
-                    WebBrowserWaitHelper.WaitUntil(() => !workerThread.IsBusy, Constants.ImageCheckTimeout, true);
+                    MacroManager.Instance.WaitHelper.WaitUntil(() => !workerThread.IsBusy, Constants.ImageCheckTimeout, true);
 
                     // CancelAsync only raises a flag that DoWork never reads; the native search
                     // keeps running.

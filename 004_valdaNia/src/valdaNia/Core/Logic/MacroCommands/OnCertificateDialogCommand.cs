@@ -92,7 +92,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 
                     // An empty value falls back to the recorder's default insertable string.
                     if (button.Length == 0)
-                        button = RecordingEngine.Entities.Scripting.DummyCommand.ParameterModifiers.InsertableStringDefaultValue;
+                        button = valdaNia.Core.Constants.MsgOkButton;
                 }
                 return button;
             }

@@ -592,6 +592,24 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         private Downloader _downloader;
 
+        /// <summary>
+        /// ONDOWNLOAD CANCEL=YES|NO on its own: the downloads still running are told to stop (YES)
+        /// or to go on (NO), and a download dialog that is still to come is answered with Cancel.
+        /// </summary>
+        private void AbortDownload(bool cancel)
+        {
+            var downloadManager = MacroManager.Instance.DownloadManager;
+            if (downloadManager != null)
+            {
+                foreach (var downloader in downloadManager.Downloaders.Where(d => !d.IsFree && !d.IsComplete))
+                    downloader.ShouldCancel = cancel;
+            }
+
+            var downloadDialogParams = MacroManager.Instance.DialogHook.DialogSettings.DownloadDialogParams;
+            downloadDialogParams.EnablePlayback = cancel;
+            downloadDialogParams.DialogResult = DialogResult.Cancel;
+        }
+
         private DateTime _downloadStarted;
 
         private DateTime _downloadFinished;

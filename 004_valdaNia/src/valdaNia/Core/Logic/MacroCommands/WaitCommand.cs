@@ -5,6 +5,13 @@ using valdaNia.Core.Helpers;
 
 namespace valdaNia.Core.Logic.MacroCommands {
       public class WaitCommand : Command {
+            public WaitCommand() {
+            }
+
+            public WaitCommand(string arguments)
+                : base(arguments) {
+            }
+
             /// <summary>
             /// Static, so one compiled pattern is shared by every WAIT command.
             /// </summary>
