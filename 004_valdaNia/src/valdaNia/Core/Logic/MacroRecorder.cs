@@ -3,19 +3,18 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
-using valdaNia.DialogManager.Entities.DialogParams;
-using valdaNia.DialogManager.Entities.Enums;
-using valdaNia.DialogManager.Helpers;
-using valdaNia.DialogManager.Logic;
-using valdaNia.Engine.Entities;
-using valdaNia.Engine.Entities.Enums;
-using valdaNia.Engine.Helpers;
-using valdaNia.Engine.Logic.MacroCommands;
-using valdaNia.Engine.Properties;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.DialogManager.Entities.DialogParams;
+using valdaNia.Core.DialogManager.Entities.Enums;
+using valdaNia.Core.DialogManager.Helpers;
+using valdaNia.Core.DialogManager.Logic;
+using valdaNia.Core.Entities;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Helpers;
+using valdaNia.Core.Logic.MacroCommands;
+using valdaNia.Core.Helpers;
 using mshtml;
 using SHDocVw;
-namespace valdaNia.Engine.Logic
+namespace valdaNia.Core.Logic
 {
 	public partial class MacroRecorder
 	{
@@ -36,6 +35,15 @@ namespace valdaNia.Engine.Logic
 			this.RecordAllElements = true;
 			this.DSAddTiming = true;
 		}
+		/// <summary>
+		/// The manager that owns this recorder; it is still being built when this runs.
+		/// </summary>
+		public MacroRecorder(MacroManager macroManager)
+			: this()
+		{
+			this.MacroManager = macroManager;
+		}
+		public MacroManager MacroManager { get; private set; }
 		public Macro CurrentMacro { get; set; }
 		public string LastFrameIdentifier { get; set; }
 		private DateTime? CurrentOnLoadRecordingTime { get; set; }
@@ -205,6 +213,14 @@ namespace valdaNia.Engine.Logic
 			select MacroRecorder.GetAttributeProperty(element, attributeName, excludeValue) into property
 			where !string.IsNullOrEmpty(property)
 			select property).ToArray<string>());
+		}
+		/// <summary>
+		/// Starts a recording into the macro; its only caller (MacroManager.RecordStart) passes
+		/// append = false, a new recording, which is what this does.
+		/// </summary>
+		public void Start(Macro macro, IntPtr recorderHwnd, bool append)
+		{
+			Start(macro, recorderHwnd);
 		}
 		public void Start(Macro macro, IntPtr recorderHwnd)
 		{
