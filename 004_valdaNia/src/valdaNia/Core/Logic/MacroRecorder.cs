@@ -246,7 +246,7 @@ namespace valdaNia.Core.Logic
 				if (MessageBox.Show(text, AssemblyHelper.AssemblyProduct, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.OK)
 				{
 					this.CurrentMacro.AddCommand(new TabCommand("OPEN"), true, -1);
-					MacroManager.Instance.Player.Stop();
+					MacroManager.Instance.Player.PlayStop();
 				}
 			}
 			string locationURL = MacroManager.Instance.WebBrowser.LocationURL;
@@ -338,7 +338,7 @@ namespace valdaNia.Core.Logic
 					// A frame name is used only if looking it up by name leads back to this same
 					// document; otherwise names that are duplicated or don't match fall through to
 					// the index.
-					if (frameByName != null && IEWindowHelper.GetDocument(frameByName) == document)
+					if (frameByName != null && IEUtils.GetDocument(frameByName) == document)
 					{
 						return string.Format("NAME={0}", frameName);
 					}
@@ -364,7 +364,7 @@ namespace valdaNia.Core.Logic
 			{
 				return -1;
 			}
-			TagCommand tagCommand = new TagCommand(1, referenceElement != null, type, form, attribute, string.Empty)
+			TagCommand tagCommand = new TagCommand(null, 1, referenceElement != null, type, form, attribute, string.Empty)
 			{
 				Macro = this.CurrentMacro
 			};
@@ -377,7 +377,7 @@ namespace valdaNia.Core.Logic
 				// that selects the element.
 				do
 				{
-					iHTMLElement = tagCommand.GetTargetElement(document.parentWindow, referenceElement);
+					iHTMLElement = tagCommand.LocateElement(document.parentWindow, referenceElement);
 					if (iHTMLElement == element)
 					{
 						break;
@@ -467,8 +467,8 @@ namespace valdaNia.Core.Logic
 			foreach (IHTMLFrameBase2 current in HtmlDocumentHelper.GetFrames(document, false, false, false))
 			{
 				// Waits for each frame to load so its document exists before events are attached.
-				WebBrowserWaitHelper.WaitUntilFrameLoaded(current, true);
-				this.AttachDocumentEvents(IEWindowHelper.GetDocument(current));
+				MacroManager.Instance.WaitHelper.WaitUntilFrameLoaded(current, true);
+				this.AttachDocumentEvents(IEUtils.GetDocument(current));
 			}
 		}
 		private void DetachDocumentEvents()
@@ -617,7 +617,7 @@ namespace valdaNia.Core.Logic
 					content = StringUtils.ReplaceReservedCharacters(content, false);
 				}
 			}
-			return new TagCommand(num, false, tagTypeString, form, text, content);
+			return new TagCommand(element, num, false, tagTypeString, form, text, content);
 		}
 		private void RecordLastMouseElement()
 		{

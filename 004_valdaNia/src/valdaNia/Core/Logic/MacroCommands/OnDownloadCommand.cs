@@ -21,6 +21,15 @@ namespace valdaNia.Core.Logic.MacroCommands
     /// </summary>
     public partial class OnDownloadCommand : Command
     {
+        public OnDownloadCommand()
+        {
+        }
+
+        public OnDownloadCommand(string arguments)
+            : base(arguments)
+        {
+        }
+
         /// <summary>
         /// Emmits name of current command
         /// </summary>

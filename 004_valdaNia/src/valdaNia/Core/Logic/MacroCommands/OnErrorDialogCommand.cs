@@ -8,6 +8,15 @@ namespace valdaNia.Core.Logic.MacroCommands
     /// </summary>
     public class OnErrorDialogCommand : OnScriptErrorCommand
     {
+        public OnErrorDialogCommand()
+        {
+        }
+
+        public OnErrorDialogCommand(string arguments)
+            : base(arguments)
+        {
+        }
+
         /// <summary>
         /// Emmits name of current command
         /// </summary>

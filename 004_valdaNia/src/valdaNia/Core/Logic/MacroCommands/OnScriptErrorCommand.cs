@@ -12,6 +12,15 @@ namespace valdaNia.Core.Logic.MacroCommands
 {
 	public class OnScriptErrorCommand : Command
 	{
+		public OnScriptErrorCommand()
+		{
+		}
+
+		public OnScriptErrorCommand(string arguments)
+			: base(arguments)
+		{
+		}
+
 		#region class Constants
 
 		public static class Constants

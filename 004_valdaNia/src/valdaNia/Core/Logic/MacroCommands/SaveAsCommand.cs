@@ -22,6 +22,15 @@ namespace valdaNia.Core.Logic.MacroCommands
     /// </summary>
     public class SaveAsCommand : Command
     {
+        public SaveAsCommand()
+        {
+        }
+
+        public SaveAsCommand(string arguments)
+            : base(arguments)
+        {
+        }
+
         public static class Constants
         {
             public const string CommandName = "SAVEAS";

@@ -16,6 +16,15 @@ namespace valdaNia.Core.Logic.MacroCommands
     /// </summary>
     public class SetCommand : Command
     {
+        public SetCommand()
+        {
+        }
+
+        public SetCommand(string arguments)
+            : base(arguments)
+        {
+        }
+
         /// <summary>
         /// Built once and shared by every SET instance, because the pattern depends only on the
         /// command name.

@@ -7,6 +7,15 @@ namespace valdaNia.Core.Logic.MacroCommands
 {
     public class TabCommand : Command
     {
+        public TabCommand()
+        {
+        }
+
+        public TabCommand(string arguments)
+            : base(arguments)
+        {
+        }
+
         private string _type;
         private int? _number;
 

@@ -11,6 +11,15 @@ namespace valdaNia.Core.Logic.MacroCommands {
       /// it to load.
       /// </summary>
       public class UrlCommand : Command {
+          public UrlCommand()
+          {
+          }
+
+          public UrlCommand(string arguments)
+              : base(arguments)
+          {
+          }
+
             /// <summary>
             /// Longest address accepted; anything longer is rejected before navigation.
             /// </summary>

@@ -5,6 +5,15 @@ namespace valdaNia.Core.Logic.MacroCommands {
       /// Parses VERSION BUILD; playing it changes nothing.
       /// </summary>
       public class VersionCommand : Command {
+          public VersionCommand()
+          {
+          }
+
+          public VersionCommand(string arguments)
+              : base(arguments)
+          {
+          }
+
             private string _versionNumber;
 
             #region Properties
