@@ -1,11 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using valdaNia.Core.Logic.Commands;
 using Microsoft.Win32;
 using SHDocVw;
 using valdaNia.Core.Properties;
-using valdaNia.Core.Logic.Commands.AHK;
 
 namespace valdaNia.Core.Logic
 {
