@@ -1,6 +1,7 @@
 using System.Xml;
 using System.Xml.XPath;
 using mshtml;
+using valdaNia.Core.att_ups;
 
 namespace valdaNia.Core.Helpers
 {
@@ -11,20 +12,20 @@ namespace valdaNia.Core.Helpers
 		/// no namespace, so queries use unprefixed names.
 		/// </summary>
 		private NameTable m_names;
-		private ai m_cursor;
+		private HtmlNode m_cursor;
 
 		public HtmlXPathNavigator(IHTMLDocument3 document)
 		{
 			m_names = new NameTable();
 			m_names.Add(string.Empty);
-			m_cursor = new al(document);
+			m_cursor = new HtmlDocumentNode(document);
 		}
 
 		public HtmlXPathNavigator(HtmlXPathNavigator navigator)
 		{
 			// Clones share one name table, so names atomized by either compare equal.
 			m_names = navigator.m_names;
-			m_cursor = navigator.m_cursor.__n22a04e9409b3c2474d718fdb();
+			m_cursor = navigator.m_cursor.Clone();
 		}
 
 		public override XmlNameTable NameTable
@@ -44,7 +45,7 @@ namespace valdaNia.Core.Helpers
 
 		public override XPathNodeType NodeType
 		{
-			get { return (m_cursor.__n663fa6c6fd3a8c22506948cb()); }
+			get { return (m_cursor.GetNodeType()); }
 		}
 
 		public override string LocalName
@@ -63,7 +64,7 @@ namespace valdaNia.Core.Helpers
 		{
 			get
 			{
-				string name = m_cursor.__n44ee8d0c03c8aaa52fc73d23();
+				string name = m_cursor.GetName();
 				if (name == null)
 					name = string.Empty;
 				return (name.ToLowerInvariant());
@@ -99,7 +100,7 @@ namespace valdaNia.Core.Helpers
 
 		public override bool IsEmptyElement
 		{
-			get { return (m_cursor.__n03de8327944f0fb9880910ae()); }
+			get { return (m_cursor.IsEmptyElement()); }
 		}
 
 		public override bool MoveToFirstAttribute()
@@ -110,7 +111,7 @@ namespace valdaNia.Core.Helpers
 			{
 				// A move that throws ArgumentException reports false instead of failing the whole
 				// query.
-				v = Assign(m_cursor.__n0649be0f1ff782382e2cf3ec(), (k.jt(271739597)));
+				v = Assign(m_cursor.MoveToFirstAttribute(), (k.jt(271739597)));
 			}
 			catch (System.ArgumentException)
 			{
@@ -125,7 +126,7 @@ namespace valdaNia.Core.Helpers
 		{
 			try
 			{
-				return (Assign(m_cursor.__n1cfe558683e092d61662a0a5(), (k.jt(271739430))));
+				return (Assign(m_cursor.MoveToNextAttribute(), (k.jt(271739430))));
 			}
 			catch (System.ArgumentException)
 			{
@@ -150,7 +151,7 @@ namespace valdaNia.Core.Helpers
 		{
 			try
 			{
-				return (Assign(m_cursor.__n8fecb3bab75f12beb6ef90c4(), (k.jt(271739479))));
+				return (Assign(m_cursor.MoveToNext(), (k.jt(271739479))));
 			}
 			catch (System.ArgumentException)
 			{
@@ -162,7 +163,7 @@ namespace valdaNia.Core.Helpers
 		{
 			try
 			{
-				return (Assign(m_cursor.__n135ddd4e379e5b8f514979ab(), (k.jt(271739462))));
+				return (Assign(m_cursor.MoveToPrevious(), (k.jt(271739462))));
 			}
 			catch (System.ArgumentException)
 			{
@@ -174,7 +175,7 @@ namespace valdaNia.Core.Helpers
 		{
 			try
 			{
-				return (Assign(m_cursor.__n353e95ff6da47891055fd344(), (k.jt(271739837))));
+				return (Assign(m_cursor.MoveToFirstChild(), (k.jt(271739837))));
 			}
 			catch (System.ArgumentException)
 			{
@@ -186,7 +187,7 @@ namespace valdaNia.Core.Helpers
 		{
 			try
 			{
-				return (Assign(m_cursor.lp(), (k.jt(271739794))));
+				return (Assign(m_cursor.MoveToParent(), (k.jt(271739794))));
 			}
 			catch (System.ArgumentException)
 			{
@@ -202,7 +203,7 @@ namespace valdaNia.Core.Helpers
 			{
 				try
 				{
-					m_cursor = ((HtmlXPathNavigator)other).m_cursor.__n22a04e9409b3c2474d718fdb();
+					m_cursor = ((HtmlXPathNavigator)other).m_cursor.Clone();
 				}
 				catch (System.ArgumentException)
 				{
@@ -222,7 +223,7 @@ namespace valdaNia.Core.Helpers
 			try
 			{
 				return ((other is HtmlXPathNavigator) &&
-				m_cursor.__n6cf28849eaa84f7d9985f692(((HtmlXPathNavigator)other).m_cursor));
+				m_cursor.IsSamePosition(((HtmlXPathNavigator)other).m_cursor));
 			}
 			catch (System.ArgumentException)
 			{
@@ -235,14 +236,14 @@ namespace valdaNia.Core.Helpers
 			get
 			{
 				Trace((k.jt(271739783)));
-				return (m_cursor.__ncc160db765533fc56662f130());
+				return (m_cursor.GetValue());
 			}
 		}
 
 		public override void SetValue(string value)
 		{
 			Trace((k.jt(271739891)));
-			m_cursor.__neb7438ebce5ad1f19688656d(value);
+			m_cursor.SetValue(value);
 		}
 
 		public override object UnderlyingObject
@@ -250,7 +251,7 @@ namespace valdaNia.Core.Helpers
 			get
 			{
 				Trace((k.jt(271739872)));
-				return (m_cursor.__n77ef0775480e560b47261f2b());
+				return (m_cursor.GetUnderlyingObject());
 			}
 		}
 
@@ -258,7 +259,7 @@ namespace valdaNia.Core.Helpers
 		{
 		}
 
-		private bool Assign(ai cursor, string source)
+		private bool Assign(HtmlNode cursor, string source)
 		{
 			// A null cursor means the move failed. The current position is then kept, which
 			// XPathNavigator callers rely on.

@@ -56,7 +56,7 @@ namespace valdaNia.Core.att_ups
         {
             // The document element has no sibling collection. It is handed null and index 0, so it
             // cannot move sideways.
-            return new ao(this, this.GetDocument().documentElement, null, 0);
+            return new HtmlElementNode(this, this.GetDocument().documentElement, null, 0);
         }
 
         public override bool IsSamePosition(HtmlNode other)

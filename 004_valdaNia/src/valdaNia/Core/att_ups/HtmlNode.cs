@@ -46,6 +46,11 @@ namespace valdaNia.Core.att_ups
             return (string.Empty);
         }
 
+        public virtual bool IsEmptyElement()
+        {
+            return (false);
+        }
+
         public virtual bool HasAttributes()
         {
             return (false);

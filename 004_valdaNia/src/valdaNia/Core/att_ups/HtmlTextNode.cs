@@ -127,7 +127,7 @@ namespace valdaNia.Core.att_ups
         }
 
         /// <summary>
-        /// The index must already point at the new slot. An element child becomes a new ao node,
+        /// The index must already point at the new slot. An element child becomes a new HtmlElementNode,
         /// and this text node object is left unchanged.
         /// </summary>
         private HtmlNode LoadCurrentSibling()
@@ -135,7 +135,7 @@ namespace valdaNia.Core.att_ups
             object item = this.GetSiblings().item(this.GetIndex());
             if (item is IHTMLElement) {
                 IHTMLElement element = ((IHTMLElement)(item));
-                return new ao(this.GetParent(), element, this.GetSiblings(), this.GetIndex());
+                return new HtmlElementNode(this.GetParent(), element, this.GetSiblings(), this.GetIndex());
             }
             // Any child that is not an element is treated as a text node. This node is reused by
             // swapping in the new text object, and a null item ends the move.
