@@ -23,6 +23,22 @@ namespace valdaNia.Core.Entities
             Items = new List<PlaylistItem>();
         }
 
+        /// <summary>
+        /// A playlist built in memory, with no file behind it.
+        /// </summary>
+        public Playlist()
+            : this(null, null, null)
+        {
+        }
+
+        /// <summary>
+        /// The playlist kept in the JSON file at fullPath.
+        /// </summary>
+        public Playlist(string fullPath)
+            : this(null, fullPath, null)
+        {
+        }
+
         public void Load(List<(string path, string repeat)> tuples)
         {
             // A null list leaves Items empty, and any bad path or non-numeric repeat throws
@@ -88,6 +104,13 @@ namespace valdaNia.Core.Entities
             }
 
             public int Loop { get; set; } // repeat N times
+
+            /// <summary>
+            /// For the JSON serializer, which fills the properties after construction.
+            /// </summary>
+            public PlaylistItem()
+            {
+            }
 
             public PlaylistItem(string path, int repeat)
             {

@@ -6,13 +6,14 @@ namespace valdaNia.Core.Helpers
     /// Immutable snapshot of one download's state; every property is set once in the constructor
     /// and has a private setter.
     /// </summary>
-    public class DownloadEventArgs : System.EventArgs
+    public class DownloadEventArgs : DownloadProgressEventArgs
     {
         /// <summary>
         /// Note the argument order differs from property assignment order; size comes before
         /// downloaded bytes, and the two flags are independent.
         /// </summary>
         public DownloadEventArgs(System.Uri remoteUri, string targetPath, long downloadSize, long downloadedBytes, bool isCanceled, bool isTimedout, System.DateTime eventTime)
+            : base(downloadedBytes, downloadSize)
         {
             RemoteUri = remoteUri;
             TargetPath = targetPath;

@@ -1,5 +1,8 @@
 using System;
 using System.Drawing;
+using System.Linq;
+using SHDocVw;
+using valdaNia.Core.Logic;
 using System.Xml.XPath;
 using mshtml;
 using valdaNia.Core.Entities.Enums;
@@ -79,17 +82,24 @@ namespace valdaNia.Core.Helpers
 
         /// <summary>
         /// As GetCoordinatesRelativeToFrame, moved by the offsets of the frames around the element,
-        /// so the point is in the coordinates of the top page.
+        /// so the point is in the coordinates of the browser's top page.
         /// </summary>
         public static Point GetElementCoordinates(this IHTMLElement element, bool center)
         {
             var result = element.GetCoordinatesRelativeToFrame(center);
-            var window = ((IHTMLDocument2)element.document).parentWindow;
-            while (window != null && window.frameElement is IHTMLElement frame)
+            var top = (MacroManager.Instance.WebBrowser as IWebBrowser2)?.GetDocument();
+            var document = element.document as IHTMLDocument2;
+            // Each step finds the frame showing the current document and adds its position in the
+            // document around it, until the top page is reached.
+            while (top != null && document != null && !ComUtils.ReferenceEquals(document, top))
             {
+                var frame = top.GetFrames(false, false)
+                    .FirstOrDefault(f => ComUtils.ReferenceEquals(IEUtils.GetDocument(f), document)) as IHTMLElement;
+                if (frame == null)
+                    break;
                 var frameRect = ((IHTMLElement2)frame).getBoundingClientRect();
                 result.Offset(frameRect.left, frameRect.top);
-                window = ((IHTMLDocument2)frame.document).parentWindow;
+                document = frame.document as IHTMLDocument2;
             }
             return result;
         }

@@ -110,7 +110,7 @@ namespace valdaNia.Core.Helpers
         /// <param name="showProgress">Progress info</param>
         /// <param name="doEvents">Перерисовывать, чтобы избежать фриза</param>
         /// <param name="throwException">Throw exception on the macro manager thread</param>
-        public bool WaitUntil(Func<bool> waitDelegate, double timeout, bool showProgress, bool doEvents = true, bool throwException = true)
+        public bool WaitUntil(Func<bool> waitDelegate, double timeout, bool showProgress = false, bool doEvents = true, bool throwException = true)
         {
             return WaitUntilImpl(waitDelegate, timeout, showProgress, 0, timeout, doEvents, throwException);
         }

@@ -12,7 +12,7 @@ namespace valdaNia.Core.WinApi.Declarations
     public static class Shell32Dll
     {
         [DllImport("shell32.dll")]
-        public static extern int SHGetKnownFolderPath([MarshalAs(UnmanagedType.LPStruct)] Guid rfid, uint dwFlags, IntPtr hToken, out IntPtr pszPath);
+        public static extern uint SHGetKnownFolderPath([MarshalAs(UnmanagedType.LPStruct)] Guid rfid, uint dwFlags, IntPtr hToken, out IntPtr pszPath);
     }
 
     /// <summary>

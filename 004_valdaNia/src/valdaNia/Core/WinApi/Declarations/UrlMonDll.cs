@@ -10,6 +10,15 @@ namespace valdaNia.Core.WinApi.Declarations
 {
     public static class UrlMonDll
     {
+        /// <summary>
+        /// Session options of UrlMkSetSessionOption / UrlMkGetSessionOption.
+        /// </summary>
+        public enum URLMON_OPTION
+        {
+            URLMON_OPTION_USERAGENT = 0x10000001,
+            URLMON_OPTION_USERAGENT_REFRESH = 0x10000002
+        }
+
 		/// <summary>
 		/// szFileName receives the cache file path, so dwBufLength must not exceed its capacity.
 		/// Read Marshal.GetLastWin32Error right after the call.

@@ -116,3 +116,46 @@ namespace valdaNia.Core.WinApi.Declarations
         public const uint OBJID_CLIENT = 0xFFFFFFFC;
     }
 }
+
+namespace valdaNia.Core.WinApi.Declarations
+{
+    /// <summary>
+    /// Navigation errors the browser reports in NavigateError (URL moniker HRESULTs); the
+    /// Description is the text a failed page wait reports.
+    /// </summary>
+    public enum NavigateErrors : int
+    {
+        [System.ComponentModel.Description("The URL is invalid.")]
+        INET_E_INVALID_URL = unchecked((int)0x800C0002),
+        [System.ComponentModel.Description("No Internet session has been established.")]
+        INET_E_NO_SESSION = unchecked((int)0x800C0003),
+        [System.ComponentModel.Description("The attempt to connect to the server failed.")]
+        INET_E_CANNOT_CONNECT = unchecked((int)0x800C0004),
+        [System.ComponentModel.Description("The server or proxy was not found.")]
+        INET_E_RESOURCE_NOT_FOUND = unchecked((int)0x800C0005),
+        [System.ComponentModel.Description("The object was not found.")]
+        INET_E_OBJECT_NOT_FOUND = unchecked((int)0x800C0006),
+        [System.ComponentModel.Description("No data is available for the requested resource.")]
+        INET_E_DATA_NOT_AVAILABLE = unchecked((int)0x800C0007),
+        [System.ComponentModel.Description("The download has failed (the connection was interrupted).")]
+        INET_E_DOWNLOAD_FAILURE = unchecked((int)0x800C0008),
+        [System.ComponentModel.Description("Authentication is needed to access the object.")]
+        INET_E_AUTHENTICATION_REQUIRED = unchecked((int)0x800C0009),
+        [System.ComponentModel.Description("The server could not recognize the provided MIME type.")]
+        INET_E_NO_VALID_MEDIA = unchecked((int)0x800C000A),
+        [System.ComponentModel.Description("The operation was timed out.")]
+        INET_E_CONNECTION_TIMEOUT = unchecked((int)0x800C000B),
+        [System.ComponentModel.Description("The server returned an invalid request.")]
+        INET_E_INVALID_REQUEST = unchecked((int)0x800C000C),
+        [System.ComponentModel.Description("The protocol is not known and no pluggable protocols have been entered that match.")]
+        INET_E_UNKNOWN_PROTOCOL = unchecked((int)0x800C000D),
+        [System.ComponentModel.Description("A security problem occurred.")]
+        INET_E_SECURITY_PROBLEM = unchecked((int)0x800C000E),
+        [System.ComponentModel.Description("The object could not be loaded.")]
+        INET_E_CANNOT_LOAD_DATA = unchecked((int)0x800C000F),
+        [System.ComponentModel.Description("The redirect failed.")]
+        INET_E_REDIRECT_FAILED = unchecked((int)0x800C0014),
+        [System.ComponentModel.Description("The request was redirected to a directory.")]
+        INET_E_REDIRECT_TO_DIR = unchecked((int)0x800C0015)
+    }
+}
