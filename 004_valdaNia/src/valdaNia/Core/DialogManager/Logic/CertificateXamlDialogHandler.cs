@@ -3,7 +3,7 @@ namespace valdaNia.Core.DialogManager.Logic
     using Entities.DialogParams;
     using Entities.Enums;
     using Exceptions;
-    using Helpers;
+    using valdaNia.Core.Helpers;
     using System;
     using System.Collections.Generic;
     using System.Linq;

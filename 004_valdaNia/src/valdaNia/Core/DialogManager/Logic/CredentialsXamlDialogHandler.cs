@@ -3,7 +3,7 @@ namespace valdaNia.Core.DialogManager.Logic
     using System;
     using System.Windows.Automation;
     using System.Windows.Forms;
-    using Helpers;
+    using valdaNia.Core.Helpers;
     using WinUI;
 
     public class CredentialsXamlDialogHandler : BaseDialogHandler
