@@ -34,7 +34,7 @@ namespace valdaNia.Core.DialogManager.Logic
 
             //The window may be blinking which causes the process to immediately loose the handle.
             //To avoid that we will retrie the handle right away.
-            WinFormsUtils.BringToFront(_targetWindowHandle, true);
+            new WindowWrapper(_targetWindowHandle).Activate();
             // The element is read only after the window is brought forward; a handle taken from a
             // blinking window can be lost right away.
             _targetWindow = AutomationElement.FromHandle(_targetWindowHandle);
@@ -249,7 +249,7 @@ namespace valdaNia.Core.DialogManager.Logic
         protected override void HandleRecording()
         {
             Logger.WriteLog(Resources.Messages.HandlingRecording);
-            WinFormsUtils.BringToFront(_targetWindowHandle, false);
+            WinFormsUtils.BringToFrontWithoutActivating(_targetWindowHandle);
 
             base.HandleRecording();
         }
@@ -274,7 +274,7 @@ namespace valdaNia.Core.DialogManager.Logic
 
             //The window may be blinking which causes the process to immediately loose the handle.
             //To avoid that we will retrie the handle right away.
-            WinFormsUtils.BringToFront(wrapper.Handle, true);
+            new WindowWrapper(wrapper.Handle).Activate();
 
             //Set condition to find the target option
             var conditionControl = new PropertyCondition(AutomationElement.ControlTypeProperty, ControlType.Pane);

@@ -243,7 +243,7 @@ namespace valdaNia.Core.DialogManager.Logic
 		public IESaveDialogWatcher SaveDialogWatcher { get; private set; }
 
 		[ComVisible(false)]
-		public IE9DownloadWatcher IE9DownloadWatcher { get; private set; }
+		public IEObserver.IE9DownloadWatcher IE9DownloadWatcher { get; private set; }
 
 		[ComVisible(false)]
 		public IEUploadDialogWatcher IEUploadDialogWatcher { get; private set; }
@@ -270,7 +270,7 @@ namespace valdaNia.Core.DialogManager.Logic
 			if (IEUtils.IEVersionMajor >= 9)
 			{
 				SaveDialogWatcher = new IESaveDialogWatcher(macroManager);
-				IE9DownloadWatcher = new IE9DownloadWatcher(macroManager);
+				IE9DownloadWatcher = new IEObserver.IE9DownloadWatcher(macroManager);
 				IEUploadDialogWatcher = new IEUploadDialogWatcher(macroManager);
 				IECredentialXamlDialogWatcher = new IECredentialXamlDialogWatcher(macroManager);
 				IEPrintDialogWatcher = new IEPrintDialogWatcher(macroManager);
@@ -469,14 +469,15 @@ namespace valdaNia.Core.DialogManager.Logic
 		/// <summary>
 		/// Fires when dialog window is closed
 		/// </summary>
+		/// <param name="dialogHandler">The handler of the dialog</param>
 		/// <param name="dialogType">Dialog type</param>
 		/// <param name="dialogSubType">Dialog subtype</param>
 		/// <param name="dialogParams">Dialog params</param>
-		internal void RaiseDialogClosed(DialogType dialogType, int dialogSubType, object dialogParams)
+		internal void RaiseDialogClosed(BaseDialogHandler dialogHandler, DialogType dialogType, int dialogSubType, object dialogParams)
 		{
 			if (DialogClosed != null)
 			{
-				DialogClosed(this, new DialogClosedEventArgs(dialogType, dialogSubType, dialogParams));
+				DialogClosed(this, new DialogClosedEventArgs(this, dialogHandler, dialogType, dialogSubType, dialogParams));
 			}
 		}
 

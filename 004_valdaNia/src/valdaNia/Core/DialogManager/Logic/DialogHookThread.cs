@@ -163,7 +163,7 @@ namespace valdaNia.Core.DialogManager.Logic
 				Application.DoEvents();
 			} while (dialogWindow.IsWindow());
 			// Raise dialog window is closed event
-			dialogHook.DialogHook.RaiseDialogClosed(dialogHandler.DialogType, dialogHandler.DialogSubType, dialogHandler.DialogParams);
+			dialogHook.DialogHook.RaiseDialogClosed(dialogHandler, dialogHandler.DialogType, dialogHandler.DialogSubType, dialogHandler.DialogParams);
 		}
 
 		private BaseDialogHandler DialogClass32770(WindowWrapper dialogWindow)

@@ -4,6 +4,11 @@ namespace valdaNia.Core.DialogManager.Logic
 {
         public class DownloadStartedEventArgs : EventArgs
         {
+                public DownloadStartedEventArgs(IntPtr hwnd)
+                {
+                        SetNotificationBarHwnd(hwnd);
+                }
+
                 /// <summary>
                 /// Handle of the notification bar window that named the file when the event was
                 /// raised.

@@ -13,6 +13,7 @@ namespace valdaNia.Core.DialogManager.Logic
     using valdaNia.Core.Helpers;
     using valdaNia.Core.WinApi;
     using valdaNia.Core.WinApi.Declarations;
+    using valdaNia.Core.WinAPI.Constants;
     using mshtml;
 
     /// <summary>
@@ -249,13 +250,13 @@ namespace valdaNia.Core.DialogManager.Logic
         private static bool IsIEDialogType( WindowWrapper window)
         {
             // All of these styles must be set together. A partial match is rejected.
-            const Constants.WindowStyles checkStyle = Constants.WindowStyles.WS_POPUP | Constants.WindowStyles.WS_VISIBLE | Constants.WindowStyles.WS_CLIPSIBLINGS |
-                Constants.WindowStyles.WS_CLIPCHILDREN | Constants.WindowStyles.WS_DLGFRAME;
+            const WindowStyles checkStyle = WindowStyles.WS_POPUP | WindowStyles.WS_VISIBLE | WindowStyles.WS_CLIPSIBLINGS |
+                WindowStyles.WS_CLIPCHILDREN | WindowStyles.WS_DLGFRAME;
 
             var windowStyles = window.WindowStyle;
             if ( ( windowStyles & checkStyle ) == checkStyle )
             {
-                var checkStylesEx = Constants.WindowExStyles.WS_EX_DLGMODALFRAME | Constants.WindowExStyles.WS_EX_WINDOWEDGE;
+                var checkStylesEx = WindowExStyles.WS_EX_DLGMODALFRAME | WindowExStyles.WS_EX_WINDOWEDGE;
 
                 if ( ( window.WindowExStyle & checkStylesEx ) == checkStylesEx &&
                      window.WindowText.IndexOf( "Windows Security" ) <= 0 )

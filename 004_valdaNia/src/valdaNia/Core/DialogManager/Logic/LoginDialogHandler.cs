@@ -287,7 +287,7 @@ namespace valdaNia.Core.DialogManager.Logic
         {
             // Brings the window forward without activating it, so recording does not take focus
             // away from the user.
-            WinFormsUtils.BringToFront(_handle, activateWindow: false);
+            WinFormsUtils.BringToFrontWithoutActivating(_handle);
             base.HandleRecording();
         }
 
@@ -337,7 +337,7 @@ namespace valdaNia.Core.DialogManager.Logic
             // The window is activated and given 300 ms before the search, presumably so both
             // inputs are present in the automation tree. A window that lacks either input is not
             // treated as a login dialog.
-            WinFormsUtils.BringToFront(wrapper.Handle, activateWindow: true);
+            new WindowWrapper(wrapper.Handle).Activate();
 
             var loginEdit = new PropertyCondition(AutomationElement.AutomationIdProperty, "userNameInput");
             var passwordEdit = new PropertyCondition(AutomationElement.AutomationIdProperty, "passwordInput");

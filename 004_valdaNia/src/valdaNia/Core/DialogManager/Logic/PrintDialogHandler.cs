@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
 using valdaNia.Core.DialogManager.Entities;
 using valdaNia.Core.DialogManager.Entities.DialogParams;
 using valdaNia.Core.DialogManager.Entities.Enums;
@@ -51,7 +52,7 @@ namespace valdaNia.Core.DialogManager.Logic
                     index = ListView().GetSelectedListViewItem();
                     if (index < 0)
                     {
-                        Helpers.WaitHelper.RunMessageLoop(PeekMessageOption.PM_NOREMOVE);
+                        valdaNia.Core.Helpers.WaitHelper.RunMessageLoop(PeekMessageOption.PM_NOREMOVE);
                         if (!IEDialogWindow.IsWindow())
                             return -1;
                     }
@@ -74,6 +75,28 @@ namespace valdaNia.Core.DialogManager.Logic
                     wrapper.SetSelectedListViewItem(value + 1);
                 }
             }
+        }
+
+        public static bool IsThisDialogType(WindowWrapper window)
+        {
+            WindowWrapper parentWindow;
+
+            // If the parent already matches the print dialog, this window is a child of it and is
+            // not treated as the dialog itself.
+            if (window.Parent != IntPtr.Zero)
+            {
+                parentWindow = new WindowWrapper(window.Parent);
+                
+                if (parentWindow.IsWindow())
+                {
+                    if (IsThisDialogType(parentWindow))
+                    {
+                        return false;
+                    }
+                }
+            }
+
+            return window.TestDlgItems(new int[] { 1, 2, 9, 12321, 12320 });
         }
 
         protected override void ApplyRecordedData()
@@ -111,7 +134,7 @@ namespace valdaNia.Core.DialogManager.Logic
                     var wrapper = ListView();
                     if (wrapper.GetListViewItemsCount() <= 0)
                     {
-                        Helpers.WaitHelper.RunMessageLoop(PeekMessageOption.PM_NOREMOVE);
+                        valdaNia.Core.Helpers.WaitHelper.RunMessageLoop(PeekMessageOption.PM_NOREMOVE);
                         if (!IEDialogWindow.IsWindow())
                             return new string[] { };
                     }

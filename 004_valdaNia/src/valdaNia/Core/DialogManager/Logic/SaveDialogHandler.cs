@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using valdaNia.Core.DialogManager.Entities.DialogParams;
 using valdaNia.Core.DialogManager.Entities.Enums;
 using valdaNia.Core.DialogManager.Exceptions;
-using valdaNia.Core.DialogManager.Resources;
 using valdaNia.Core.DialogManager.WinUI;
 using valdaNia.Core.Helpers;
 
@@ -239,21 +238,21 @@ namespace valdaNia.Core.DialogManager.Logic
 			switch (format)
 			{
 				case SaveAsFormat.Cpl:
-					return Strings.Dlg_SaveAsFormat_Cpl;
+					return Resources.Strings.Dlg_SaveAsFormat_Cpl;
 
 				case SaveAsFormat.Mht:
-					return Strings.Dlg_SaveAsFormat_Mht;
+					return Resources.Strings.Dlg_SaveAsFormat_Mht;
 
 				case SaveAsFormat.Htm:
 				// UseDefault maps to the same type name as Htm.
 				case SaveAsFormat.UseDefault:
-					return Strings.Dlg_SaveAsFormat_Htm;
+					return Resources.Strings.Dlg_SaveAsFormat_Htm;
 
 				case SaveAsFormat.Txt:
-					return Strings.Dlg_SaveAsFormat_Txt;
+					return Resources.Strings.Dlg_SaveAsFormat_Txt;
 
 				default:
-					throw new InvalidEnumArgumentException(Strings.InvalidSaveFormat, (int)format, typeof(SaveAsFormat));
+					throw new InvalidEnumArgumentException(Resources.Strings.InvalidSaveFormat, (int)format, typeof(SaveAsFormat));
 			}
 		}
 
@@ -289,7 +288,7 @@ namespace valdaNia.Core.DialogManager.Logic
 			}
 			catch (Exception ex)
 			{
-				throw new DialogManagerException(Strings.Exception_FileTypesNotAvailable, ex);
+				throw new DialogManagerException(Resources.Strings.Exception_FileTypesNotAvailable, ex);
 			}
 		}
 		#endregion
@@ -348,7 +347,7 @@ namespace valdaNia.Core.DialogManager.Logic
 			// dialog.
 			if (string.IsNullOrEmpty(DialogParams.FileName))
 			{
-				throw new DialogManagerException(Strings.Exception_FileNameIsNull);
+				throw new DialogManagerException(Resources.Strings.Exception_FileNameIsNull);
 			}
 
 			// The extension comes from the name currently shown in the dialog, not from the
@@ -370,7 +369,7 @@ namespace valdaNia.Core.DialogManager.Logic
 				origFile = GetFileExtension(DialogParams.FileFormat);
 			}
 
-			string fullFileName = StringUtils.GetSaveAsFileName(DialogParams.Directory, DialogParams.FileName, fileNewname, origFile);
+			string fullFileName = StringUtils.GetSaveAsFileName(DialogParams.Directory, DialogParams.FileName, DialogParams.Directory, fileNewname, origFile);
 			// The combined name is written back to the params, so the stored value is the full
 			// name actually used.
 			DialogParams.FileName = fullFileName;
@@ -392,15 +391,15 @@ namespace valdaNia.Core.DialogManager.Logic
 				// empty string.
 				case SaveAsFormat.Cpl:
 				case SaveAsFormat.Htm:
-					result = Strings.Dlg_SaveAsExtension_Htm;
+					result = Resources.Strings.Dlg_SaveAsExtension_Htm;
 					break;
 
 				case SaveAsFormat.Mht:
-					result = Strings.Dlg_SaveAsExtension_Mht;
+					result = Resources.Strings.Dlg_SaveAsExtension_Mht;
 					break;
 
 				case SaveAsFormat.Txt:
-					result = Strings.Dlg_SaveAsExtension_Txt;
+					result = Resources.Strings.Dlg_SaveAsExtension_Txt;
 					break;
 			}
 

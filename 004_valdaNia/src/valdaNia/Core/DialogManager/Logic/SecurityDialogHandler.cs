@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using valdaNia.Core.DialogManager.Entities.DialogParams;
 using valdaNia.Core.DialogManager.Entities.Enums;
 using valdaNia.Core.DialogManager.Exceptions;
-using valdaNia.Core.DialogManager.Resources;
 using valdaNia.Core.DialogManager.WinUI;
 using valdaNia.Core.ComInterop;
 using valdaNia.Core.Helpers;
@@ -370,7 +369,7 @@ namespace valdaNia.Core.DialogManager.Logic
 			}
 			catch (Exception ex)
 			{
-				throw new DialogManagerException(Strings.Exception_CertificatesNotAvailable, ex);
+				throw new DialogManagerException(Resources.Strings.Exception_CertificatesNotAvailable, ex);
 			}
 		}
 		#endregion

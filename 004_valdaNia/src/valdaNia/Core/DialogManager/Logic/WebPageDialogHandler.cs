@@ -65,7 +65,7 @@ namespace valdaNia.Core.DialogManager.Logic
         /// </summary>
         public void RestoreOriginalFocus()
         {
-            WinFormsUtils.BringToFront(IEDialogWindow.Handle, true);
+            IEDialogWindow.Activate();
         }
 
         public void CloseDialogWindow()

@@ -140,7 +140,7 @@ namespace valdaNia.Core.DialogManager.WinUI
                     };
             FormClosing += (s, e) =>
                            DialogHandler.DialogParams.KeySequence =
-                               valdaNia.Core.Helpers.StringUtils.ReplaceReservedCharacters(txtWinHTTPWebPageDialogBody.Text.Trim(), false);
+                               valdaNia.Core.Helpers.StringUtils.ReplaceReservedCharacters(txtWinHTTPWebPageDialogBody.Text.Trim());
             ResumeLayout(false);
             PerformLayout();
         }
@@ -169,7 +169,7 @@ namespace valdaNia.Core.DialogManager.WinUI
         private void btnPlay_Click(object sender, EventArgs e)
         {
             // Execute key sequence
-            DialogHandler.PlayKeySequence(valdaNia.Core.Helpers.StringUtils.ReplaceReservedCharacters(txtWinHTTPWebPageDialogBody.Text.Trim(), false));
+            DialogHandler.PlayKeySequence(valdaNia.Core.Helpers.StringUtils.ReplaceReservedCharacters(txtWinHTTPWebPageDialogBody.Text.Trim()));
         }
 
         /// <summary>

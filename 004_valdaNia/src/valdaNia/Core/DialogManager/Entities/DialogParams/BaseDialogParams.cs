@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 
 namespace valdaNia.Core.DialogManager.Entities.DialogParams
 {
@@ -18,6 +19,11 @@ namespace valdaNia.Core.DialogManager.Entities.DialogParams
         }
 
         bool showHookDialog;
+
+        /// <summary>
+        /// The answer given to the dialog; each kind of settings keeps it in its own field.
+        /// </summary>
+        public virtual DialogResult DialogResult { get; set; }
 
         /// <summary>
         /// ShowHookDialog defaults to true here, so every subclass starts with it set unless

@@ -23,7 +23,7 @@ namespace valdaNia.Core.DialogManager.Entities.DialogParams
         /// Starts at DialogResult.None, the enum's zero value, until set.
         /// </summary>
         DialogResult dialogResult;
-        public DialogResult DialogResult
+        public override DialogResult DialogResult
         {
             get { return this.dialogResult; }
             set { this.dialogResult = value; }

@@ -35,7 +35,7 @@ namespace valdaNia.Core.DialogManager.Entities.DialogParams
         }
 
         DialogResult dialogResult;
-        public DialogResult DialogResult
+        public override DialogResult DialogResult
         {
             get { return this.dialogResult; }
             set { this.dialogResult = value; }
