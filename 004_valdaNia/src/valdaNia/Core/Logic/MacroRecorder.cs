@@ -86,7 +86,7 @@ namespace valdaNia.Core.Logic
 					{
 						int id = Process.GetCurrentProcess().Id;
 						// Compression is 1 only in MouseClicks mode.
-						DirectScreenApi.HKRecord_SetCompression(id, (value == DSRecordMode.MouseClicks) ? 1 : 0);
+						DirectScreenApi.HKRecord_SetCompression(MacroManager.Instance.WebBrowser, (uint)id, value == DSRecordMode.MouseClicks);
 					}
 					this.dsRecordMode = value;
 				}
@@ -100,7 +100,7 @@ namespace valdaNia.Core.Logic
 		public event HtmlElementClickedEventHandler HtmlElementClicked;
 		public static string GetTagTypeString(IHTMLElement element)
 		{
-			string type = HtmlDocumentHelper.GetAttribute(element, "type");
+			string type = HtmlElementHelper.GetAttribute(element, "type");
 			// Returns just the tag when the type is missing or repeats the tag, e.g. "INPUT:TEXT"
 			// or "A".
 			if (string.IsNullOrEmpty(type) || StringUtils.EqualsNoCase(type, element.tagName))
@@ -116,7 +116,7 @@ namespace valdaNia.Core.Logic
 			{
 				list.Add(MacroRecorder.FormatProperty("CONTENT", StringUtils.EscapeTextContent(element.innerText)));
 			}
-			IEnumerable<string> specifiedAttributes = HtmlDocumentHelper.GetSpecifiedAttributes(element);
+			IEnumerable<string> specifiedAttributes = GetSpecifiedAttributes(element);
 			foreach (string item in specifiedAttributes)
 			{
 				string text = MacroRecorder.GetAttributeProperty(element, item, null);
@@ -184,8 +184,8 @@ namespace valdaNia.Core.Logic
 		}
 		private static string FormatProperty(string name, string value)
 		{
-			value = StringUtils.TrimContentString(value);
-			value = StringUtils.ReplaceReservedCharacters(value, false);
+			value = value.Trim();
+			value = StringUtils.ReplaceReservedCharacters(value);
 			// An empty value after trimming yields an empty string rather than "NAME:", so callers
 			// drop it.
 			if (value.Length <= 0)
@@ -197,7 +197,7 @@ namespace valdaNia.Core.Logic
 		private static string GetAttributeProperty(IHTMLElement element, string attributeName, string excludeValue)
 		{
 			attributeName = attributeName.ToUpperInvariant();
-			string attribute = HtmlDocumentHelper.GetAttribute(element, attributeName);
+			string attribute = HtmlElementHelper.GetAttribute(element, attributeName);
 			if (!string.IsNullOrEmpty(excludeValue) && StringUtils.EqualsNoCase(attribute, excludeValue))
 			{
 				return string.Empty;
@@ -234,7 +234,7 @@ namespace valdaNia.Core.Logic
 			// The macro is cleared and restarted with a VERSION line, followed by TAB commands
 			// when tab 1 has focus.
 			this.CurrentMacro.Commands.Clear();
-			this.CurrentMacro.AddCommand(new VersionCommand(string.Format("build={0} recorder=EXT", VersionId.GetVersionId())), true, -1);
+			this.CurrentMacro.AddCommand(new VersionCommand(string.Format("BUILD={0}", VersionHelper.CoreVersion)), true, -1);
 			if (MacroManager.Instance.TabNumber == 1)
 			{
 				this.CurrentMacro.AddCommand(new TabCommand("OPEN"), true, -1);
@@ -259,7 +259,7 @@ namespace valdaNia.Core.Logic
 			AttachRecorder(MacroManager.Instance.WebBrowser, this.RecordClickMode, MacroManager.Instance.WebBrowserHwnd, recorderHwnd);
 			MacroManager.Instance.NewBrowserAttached += new NewBrowserAttachedEventHandler(this.OnNewBrowserAttached);
 			DialogHook dialogHook = MacroManager.Instance.DialogHook;
-			dialogHook.Install(MacroManager.Instance.InvokeHelper.HwndForMessageProcessing);
+			dialogHook.Install(MacroManager.Instance.InvokeHelper.SynchronizingControlHwnd);
 			dialogHook.DialogShow += new EventHandler<DialogShowEventArgs>(this.OnDialogShow);
 			dialogHook.DialogClosed += new EventHandler<DialogClosedEventArgs>(this.OnDialogClosed);
 		}
@@ -418,7 +418,7 @@ namespace valdaNia.Core.Logic
 				element.style.border = this.RelativeSelection ? "#E08A00 3px dashed" : "#1673B3 3px solid";
 				return;
 			}
-			element.style.border = HtmlDocumentHelper.GetAttribute(element, "RECORDER_STYLE");
+			element.style.border = HtmlElementHelper.GetAttribute(element, "RECORDER_STYLE");
 		}
 		private void AttachDocumentEvents(IHTMLDocument2 document)
 		{
@@ -577,7 +577,7 @@ namespace valdaNia.Core.Logic
 				return null;
 			}
 			string form = string.Empty;
-			IHTMLFormElement parentForm = HtmlDocumentHelper.GetParentForm(element);
+			IHTMLFormElement parentForm = HtmlElementHelper.GetParentForm(element);
 			if (parentForm != null)
 			{
 				form = MacroRecorder.FindIdentifyingProperty((IHTMLElement)parentForm, null);
@@ -601,9 +601,9 @@ namespace valdaNia.Core.Logic
 			}
 			try
 			{
-				if (StringUtils.EqualsNoCase(tagTypeString, "INPUT:PASSWORD") && MacroManager.Instance.Player.EncryptionPasswordMode != EncryptionPasswordMode.None && !string.IsNullOrEmpty(content))
+				if (StringUtils.EqualsNoCase(tagTypeString, "INPUT:PASSWORD") && MacroManager.Instance.Player.EncryptionPasswordMode != EncryptionPasswordMode.No && !string.IsNullOrEmpty(content))
 				{
-					content = Encryption.EncryptMessage(content);
+					content = Encryption.EncryptPassword(content);
 				}
 			}
 			catch (PlatformNotSupportedException ex)
@@ -614,7 +614,7 @@ namespace valdaNia.Core.Logic
 			{
 				if (replaceReserved)
 				{
-					content = StringUtils.ReplaceReservedCharacters(content, false);
+					content = StringUtils.ReplaceReservedCharacters(content);
 				}
 			}
 			return new TagCommand(element, num, false, tagTypeString, form, text, content);
@@ -625,7 +625,7 @@ namespace valdaNia.Core.Logic
 			{
 				return;
 			}
-			string attribute = HtmlDocumentHelper.GetAttribute(this.LastMouseElement, "type");
+			string attribute = HtmlElementHelper.GetAttribute(this.LastMouseElement, "type");
 			this.HandleElementChange(this.LastMouseElement, attribute);
 			this.LastMouseElement = null;
 		}
@@ -655,7 +655,7 @@ namespace valdaNia.Core.Logic
 						// INDEX is written 1-based; option index 0 becomes "INDEX:1".
 						text2 = (iHTMLOptionElement.index + 1).ToString();
 					}
-					text2 = StringUtils.ReplaceReservedCharacters(text2, text2.Contains("&"));
+					text2 = StringUtils.ReplaceReservedCharacters(text2);
 					list.Add(text + ":" + text2);
 				}
 			}
@@ -701,7 +701,7 @@ namespace valdaNia.Core.Logic
 		}
 		private void OnHtmlEvent(object sender, IHTMLEventObj2 e)
 		{
-			string attribute = HtmlDocumentHelper.GetAttribute(e.srcElement, "type");
+			string attribute = HtmlElementHelper.GetAttribute(e.srcElement, "type");
 			string a = e.type.ToLowerInvariant();
 			if (a != null)
 			{
@@ -758,7 +758,7 @@ namespace valdaNia.Core.Logic
 					"PASSWORD"
 				}))
 				{
-					this.RecordTagCommand(element, HtmlDocumentHelper.GetAttribute(element, "value"), true);
+					this.RecordTagCommand(element, HtmlElementHelper.GetAttribute(element, "value"), true);
 					return;
 				}
 				if (StringUtils.MatchesOneOf(type, new string[]
@@ -868,11 +868,11 @@ namespace valdaNia.Core.Logic
 				if (!string.IsNullOrEmpty(text6))
 				{
 					MacroPlayer player = MacroManager.Instance.Player;
-					if (player.EncryptionPasswordMode != EncryptionPasswordMode.None)
+					if (player.EncryptionPasswordMode != EncryptionPasswordMode.No)
 					{
 						try
 						{
-							text6 = Encryption.EncryptMessage(loginDialogParams.Password);
+							text6 = Encryption.EncryptPassword(loginDialogParams.Password);
 						}
 						catch (PlatformNotSupportedException ex)
 						{
@@ -963,7 +963,7 @@ namespace valdaNia.Core.Logic
 			case DialogType.WebPage:
 			{
 				WebPageDialogParams webPageDialogParams = (WebPageDialogParams)e.Parameters;
-				string text5 = string.Format("{0}", StringUtils.ReplaceReservedCharacters(webPageDialogParams.KeySequence, false));
+				string text5 = string.Format("{0}", StringUtils.ReplaceReservedCharacters(webPageDialogParams.KeySequence));
 				this.CurrentMacro.AddCommand(new OnWebPageDialogCommand(text5), num);
 				this.OnMacroUpdated();
 				break;

@@ -1,12 +1,12 @@
 using System;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using valdaNia.DialogManager.Logic;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Engine.Helpers;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.DialogManager.Logic;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
+using valdaNia.Core.Entities.Enums;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
 	/// <summary>
 	/// Presets credentials and the retry choice for login dialogs.
@@ -91,11 +91,11 @@ namespace valdaNia.Engine.Logic.MacroCommands
 					passwordValue = passwordValue.Trim();
 
 					// Decrypt password
-					if(MacroManager.Instance.Player.EncryptionPasswordMode != MacroPlayer.EncryptionPassword.None)
+					if(MacroManager.Instance.Player.EncryptionPasswordMode != EncryptionPasswordMode.No)
 					{
 						try
 						{
-							passwordValue = Encryption.DecryptMessage(passwordValue);
+							passwordValue = Encryption.DecryptPassword(passwordValue);
 						}
 							#region Exceptions
 						catch (PlatformNotSupportedException ex)

@@ -1,11 +1,11 @@
 using System;
 using System.Text.RegularExpressions;
-using valdaNia.DialogManager.Helpers;
-using valdaNia.DialogManager.Logic;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.DialogManager.Helpers;
+using valdaNia.Core.DialogManager.Logic;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
 	/// <summary>
 	/// Presets the print dialog: the printer by 1-based number and the button that closes it.

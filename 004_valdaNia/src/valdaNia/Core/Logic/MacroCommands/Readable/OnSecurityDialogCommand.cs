@@ -1,11 +1,11 @@
 using System;
 using System.Text.RegularExpressions;
-using valdaNia.DialogManager.Entities.DialogParams;
-using valdaNia.DialogManager.Helpers;
-using valdaNia.DialogManager.Logic;
-using valdaNia.Engine.Exceptions;
+using valdaNia.Core.DialogManager.Entities.DialogParams;
+using valdaNia.Core.DialogManager.Helpers;
+using valdaNia.Core.DialogManager.Logic;
+using valdaNia.Core.Exceptions;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Implements command 'ONSECURITYDIALOG'

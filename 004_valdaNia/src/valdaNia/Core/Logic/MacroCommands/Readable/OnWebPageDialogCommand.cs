@@ -1,10 +1,10 @@
 using System.IO;
 using System.Text.RegularExpressions;
-using valdaNia.DialogManager.Entities.DialogParams;
-using valdaNia.DialogManager.Logic;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.DialogManager.Entities.DialogParams;
+using valdaNia.Core.DialogManager.Logic;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Implements command 'ONWEBPAGEDIALOG'

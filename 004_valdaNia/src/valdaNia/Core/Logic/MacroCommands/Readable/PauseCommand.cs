@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Implements command 'PAUSE'

@@ -2,11 +2,11 @@ using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Engine.Helpers;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
 using SHDocVw;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Implements command 'PRINT'
@@ -44,7 +44,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
         /// </summary>
         protected override Regex Regex
         {
-            get { return new Regex("^PAUSE$", RegexOptions.IgnoreCase | RegexOptions.Compiled); }
+            get { return new Regex("^PRINT$", RegexOptions.IgnoreCase | RegexOptions.Compiled); }
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
                 object value = Missing.Value;
                 object value2 = Missing.Value;
                 MacroManager.Instance.WebBrowser.ExecWB(OLECMDID.OLECMDID_PRINT, OLECMDEXECOPT.OLECMDEXECOPT_DODEFAULT, ref value, ref value2);
-                WebBrowserWaitHelper.WaitUntil(() => dialogClosed, MacroManager.Instance.Player.TimeoutPage, false);
+                MacroManager.Instance.WaitHelper.WaitUntil(() => dialogClosed, MacroManager.Instance.Player.TimeoutPage, false);
             }
             finally
             {

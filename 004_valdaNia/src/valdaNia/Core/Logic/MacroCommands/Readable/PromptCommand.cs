@@ -1,9 +1,9 @@
 using System;
 using System.Text.RegularExpressions;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Implements command 'PROMPT'

@@ -1,9 +1,9 @@
 using System.Text.RegularExpressions;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Engine.Helpers;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Implements command 'PROXY'
@@ -111,7 +111,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
             string proxy = Proxy;
 
             // A false result is reported as playback error -2000 with no further detail.
-            bool success = ProxySettings.SetProxy(proxy, ProxyBypass);
+            bool success = ProxySettings.SetProxy(MacroManager.Instance.WebBrowser, proxy, ProxyBypass);
             if (!success)
             {
                 throw new MacroPlaybackException(this, Constants.MsgUnableToSetProxy, -2000);

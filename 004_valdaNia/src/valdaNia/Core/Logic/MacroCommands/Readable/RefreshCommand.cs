@@ -1,8 +1,8 @@
 using System.Text.RegularExpressions;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Engine.Helpers;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Implements command 'REFRESH'
@@ -40,7 +40,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
         /// </summary>
         protected override Regex Regex
         {
-            get { return new Regex("^PAUSE$", RegexOptions.IgnoreCase | RegexOptions.Compiled); }
+            get { return new Regex("^REFRESH$", RegexOptions.IgnoreCase | RegexOptions.Compiled); }
         }
 
         /// <summary>
@@ -51,9 +51,9 @@ namespace valdaNia.Engine.Logic.MacroCommands
             MacroManager.Instance.WebBrowser.Refresh();
             // Refresh returns before the reload finishes. This short wait gives the browser time
             // to report Busy, otherwise the check below could pass before the reload starts.
-            WebBrowserWaitHelper.Wait(50, true);
+            MacroManager.Instance.WaitHelper.Wait(50, true);
             // Waits until Busy clears or the page timeout expires.
-            WebBrowserWaitHelper.WaitUntil(() => !MacroManager.Instance.WebBrowser.Busy, MacroManager.Instance.Player.TimeoutPage, true);
+            MacroManager.Instance.WaitHelper.WaitUntil(() => !MacroManager.Instance.WebBrowser.Busy, MacroManager.Instance.Player.TimeoutPage, true);
         }
 
         /// <summary>
