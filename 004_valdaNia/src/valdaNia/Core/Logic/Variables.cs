@@ -437,7 +437,7 @@ namespace valdaNia.Core.Logic
                 string result = string.Empty;
                 try
                 {
-                    result = JsEvaluator.Eval(js);
+                    result = att_ups.JavaScriptEvaluator.Eval(js);
                 }
                 catch (Exception e)
                 {
