@@ -809,7 +809,7 @@ namespace valdaNia.Core.Logic
 		}
 		private void OnDialogShow(object sender, DialogShowEventArgs e)
 		{
-			if (e.DialogType == DialogType.Alert)
+			if (e.DialogType == DialogType.JavaScript)
 			{
 				this.CurrentMacro.AddCommand(new CommentCommand("Dialog shown"), -1);
 				this.OnMacroUpdated();
@@ -829,7 +829,7 @@ namespace valdaNia.Core.Logic
 			{
 				SaveDialogParams saveDialogParams = (SaveDialogParams)e.Parameters;
 				SaveDialogType dialogSubType = (SaveDialogType)e.DialogSubType;
-				if (dialogSubType == SaveDialogType.Save)
+				if (dialogSubType == SaveDialogType.SaveAs)
 				{
 					string text9 = string.Format("CONTENT={0}", SaveDialogHandler.GetFileFormatString(saveDialogParams.FileFormat));
 					if (DialogResultHelper.IsPositiveResult(saveDialogParams.DialogResult))
@@ -837,7 +837,7 @@ namespace valdaNia.Core.Logic
 						this.CurrentMacro.AddCommand(new SaveAsCommand(text9), true, -1);
 					}
 				}
-				else if (dialogSubType == SaveDialogType.Download)
+				else if (dialogSubType == SaveDialogType.SaveDownload)
 				{
 					string text8 = "CONTENT=YES";
 					if (DialogResultHelper.IsPositiveResult(saveDialogParams.DialogResult))
@@ -894,7 +894,7 @@ namespace valdaNia.Core.Logic
 				this.OnMacroUpdated();
 				break;
 			}
-			case DialogType.Alert:
+			case DialogType.JavaScript:
 			{
 				OnDialogCommand lastDialogCommand = this.CurrentMacro.FindLastCommand(typeof(OnDialogCommand)) as OnDialogCommand;
 				CommentCommand commentCommand = this.CurrentMacro.FindLastCommand(typeof(CommentCommand)) as CommentCommand;
@@ -941,7 +941,7 @@ namespace valdaNia.Core.Logic
 				}
 				break;
 			}
-			case DialogType.SecurityCert:
+			case DialogType.Security:
 			{
 				SecurityDialogParams securityDialogParams2 = (SecurityDialogParams)e.Parameters;
 				if (DialogResultHelper.IsPositiveResult(settings.SecurityDialogParams.DialogResult) != DialogResultHelper.IsPositiveResult(securityDialogParams2.DialogResult))

@@ -1,7 +1,9 @@
 using valdaNia.Core.Exceptions;
+using valdaNia.Core.Entities.Enums;
 using valdaNia.Core.Helpers;
 using valdaNia.Core.Logic;
 using valdaNia.Core.WinApi;
+using Declarations = valdaNia.Core.WinApi.Declarations;
 using SHDocVw;
 using System;
 using System.Drawing;

@@ -4,6 +4,7 @@ using valdaNia.Core.Exceptions;
 using valdaNia.Core.Helpers;
 using valdaNia.Core.Logic;
 using valdaNia.Core.WinApi;
+using Declarations = valdaNia.Core.WinApi.Declarations;
 using mshtml;
 using SHDocVw;
 using System;

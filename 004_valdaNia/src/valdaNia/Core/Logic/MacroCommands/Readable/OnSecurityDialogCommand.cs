@@ -116,11 +116,11 @@ namespace valdaNia.Core.Logic.MacroCommands
             dialogParams.DialogResult = DialogResultHelper.ToDialogResult(Button);
             if (!Continue)
             {
-                // With CONTINUE=NO, closing a dialog of type AbortMacro stops the macro by
+                // With CONTINUE=NO, closing the security dialog stops the macro by
                 // throwing from inside the hook's DialogClosed event.
                 hook.DialogClosed += (sender, args) =>
                 {
-                    if (args.DialogType == valdaNia.DialogManager.Entities.Enums.DialogType.AbortMacro)
+                    if (args.DialogType == valdaNia.Core.DialogManager.Entities.Enums.DialogType.Security)
                     {
                         throw new MacroAbortException();
                     }
