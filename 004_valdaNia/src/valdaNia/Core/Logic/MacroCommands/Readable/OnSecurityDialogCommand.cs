@@ -1,11 +1,11 @@
 using System;
 using System.Text.RegularExpressions;
-using valdaNia.DialogManager.Entities.DialogParams;
-using valdaNia.DialogManager.Helpers;
-using valdaNia.DialogManager.Logic;
-using valdaNia.Engine.Exceptions;
+using valdaNia.Core.DialogManager.Entities.DialogParams;
+using valdaNia.Core.DialogManager.Helpers;
+using valdaNia.Core.DialogManager.Logic;
+using valdaNia.Core.Exceptions;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Implements command 'ONSECURITYDIALOG'
@@ -116,11 +116,11 @@ namespace valdaNia.Engine.Logic.MacroCommands
             dialogParams.DialogResult = DialogResultHelper.ToDialogResult(Button);
             if (!Continue)
             {
-                // With CONTINUE=NO, closing a dialog of type AbortMacro stops the macro by
+                // With CONTINUE=NO, closing the security dialog stops the macro by
                 // throwing from inside the hook's DialogClosed event.
                 hook.DialogClosed += (sender, args) =>
                 {
-                    if (args.DialogType == valdaNia.DialogManager.Entities.Enums.DialogType.AbortMacro)
+                    if (args.DialogType == valdaNia.Core.DialogManager.Entities.Enums.DialogType.Security)
                     {
                         throw new MacroAbortException();
                     }
