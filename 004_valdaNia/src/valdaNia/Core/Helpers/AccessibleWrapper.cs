@@ -89,7 +89,7 @@ namespace valdaNia.Core.Helpers
         /// Walks down the tree: the indices[0]-th child, then its indices[1]-th child and so on
         /// (0-based). Null when a step does not exist.
         /// </summary>
-        public AccessibleWrapper GetChildControlByIndices(int[] indices)
+        public AccessibleWrapper GetChildControlByIndices(params int[] indices)
         {
             AccessibleWrapper current = this;
             foreach (int index in indices)

@@ -36,8 +36,8 @@ namespace valdaNia.Core.Helpers
 
 		#region Public Events
 
-		internal event DownloadCompleteEventHandler OnDownloadCompletedEvent;
-		internal event DownloadProgressEventHandler ProgressEvent;
+		public event DownloadCompleteEventHandler DownloadFinished;
+		public event DownloadCompleteEventHandler DownloadStarted;
 
 		#endregion
 
@@ -212,7 +212,7 @@ namespace valdaNia.Core.Helpers
 		{
 			StartTime = DateTime.UtcNow;
 			m_DownloadManager.ReportStart(RemoteUri, TargetPath, size);
-			DownloadProgressEventHandler progressEvent = ProgressEvent;
+			DownloadCompleteEventHandler progressEvent = DownloadStarted;
 			progressEvent?.Invoke(this, new DownloadEventArgs(RemoteUri, TargetPath, size, 0L, IsCanceled, false, StartTime));
 		}
 
@@ -260,7 +260,7 @@ namespace valdaNia.Core.Helpers
 			EndTime = DateTime.UtcNow;
 			string text = File.Exists(TargetPath) ? TargetPath : TempPath;
 			Logger.WriteLog("Bytes downloaded {0} from {1} to {2}.", DownloadedBytes.ToString(), RemoteUri, text);
-			this.OnDownloadCompletedEvent?.Invoke(this, new DownloadEventArgs(RemoteUri, text, DownloadSize, DownloadedBytes, IsCanceled, IsTimedout, EndTime));
+			this.DownloadFinished?.Invoke(this, new DownloadEventArgs(RemoteUri, text, DownloadSize, DownloadedBytes, IsCanceled, IsTimedout, EndTime));
 		}
 
 		#region IBindStatusCallback implementation

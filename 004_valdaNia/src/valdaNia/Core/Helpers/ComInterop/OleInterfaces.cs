@@ -18,6 +18,16 @@ namespace valdaNia.Core.Helpers.ComInterop
     }
 
     /// <summary>
+    /// Lets an element draw itself into a device context (element and page screenshots).
+    /// </summary>
+    [ComImport, Guid("3050F669-98B5-11CF-BB82-00AA00BDCE0B"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IHTMLElementRender
+    {
+        [PreserveSig] int DrawToDC(IntPtr hDC);
+        [PreserveSig] int SetDocumentPrinter([MarshalAs(UnmanagedType.BStr)] string bstrPrinterName, IntPtr hDC);
+    }
+
+    /// <summary>
     /// The OLE client site a container hands to an embedded object (OleClientSiteHandler is the
     /// browser control's site, answering its ambient-property queries).
     /// </summary>

@@ -22,6 +22,10 @@ namespace valdaNia.Core.WinApi.Declarations
     {
         [DllImport("ole32.dll")]
         public static extern int CreateBindCtx(uint reserved, out IBindCtx ppbc);
+
+        /// <summary>Draws an OLE object (the page) into a device context.</summary>
+        [DllImport("ole32.dll")]
+        public static extern int OleDraw([MarshalAs(UnmanagedType.IUnknown)] object pUnk, uint dwAspect, IntPtr hdcDraw, ref System.Drawing.Rectangle lprcBounds);
     }
 
     /// <summary>
@@ -34,6 +38,12 @@ namespace valdaNia.Core.WinApi.Declarations
 
         [DllImport("oleacc.dll")]
         public static extern int WindowFromAccessibleObject(IAccessible pacc, out IntPtr phwnd);
+
+        [DllImport("oleacc.dll")]
+        public static extern int AccessibleObjectFromWindow(IntPtr hwnd, uint dwObjectID, ref Guid riid, [MarshalAs(UnmanagedType.Interface)] ref IAccessible ppvObject);
+
+        [DllImport("oleacc.dll")]
+        public static extern int AccessibleChildren(IAccessible paccContainer, int iChildStart, int cChildren, [Out] object[] rgvarChildren, out int pcObtained);
     }
 
     /// <summary>

@@ -26,6 +26,16 @@ namespace valdaNia.Core.WinAPI.Structs
     }
 
     /// <summary>
+    /// A point in window or screen coordinates.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct POINT
+    {
+        public int x;
+        public int y;
+    }
+
+    /// <summary>
     /// A window message as the message loop functions hand it over.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]

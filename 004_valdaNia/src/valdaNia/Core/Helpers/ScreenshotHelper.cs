@@ -4,15 +4,15 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.InteropServices;
-using valdaNia.Engine.Entities.Enums;
-using valdaNia.Engine.Helpers.ComInterop;
-using valdaNia.Engine.Logic;
+using System.Windows.Forms;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Helpers.ComInterop;
+using valdaNia.Core.Logic;
 using SHDocVw;
-using valdaNia.Utils.WinApi.Declarations;
-using valdaNia.Utils.WinAPI.Constants;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.WinApi.Declarations;
+using valdaNia.Core.WinAPI.Structs;
 
-namespace valdaNia.Engine.Helpers
+namespace valdaNia.Core.Helpers
 {
     public class ScreenshotHelper
     {
@@ -23,7 +23,7 @@ namespace valdaNia.Engine.Helpers
         /// <param name="fileName">The name of the file to save image to.</param>
         /// <param name="imageFormat">Format of the screen shot image.</param>
         /// <param name="saveCompletePage">Indicates whether whole page should be captured or only currently visible area.</param>
-        public static void SaveBrowserImage(WebBrowserClass webBrowser, string fileName, PixelFormat pixelFormat, ImageFormat imageFormat, ref bool saveCompletePage)
+        public static void SaveBrowserPageImage(WebBrowserClass webBrowser, string fileName, PixelFormat pixelFormat, ImageFormat imageFormat, ref bool saveCompletePage)
         {
             var document = webBrowser.Document as mshtml.IHTMLDocument2;
             if (document == null)
@@ -74,7 +74,7 @@ namespace valdaNia.Engine.Helpers
                         // browser back.
                         User32Dll.LockWindowUpdate(MacroManager.Instance.WebBrowserHwnd);
 
-                        player.ShowBrowser(rectangle.Size);
+                        player.Resize(rectangle.Size);
 
                         //resize browser window
                         if (document.body != null)
@@ -115,8 +115,7 @@ namespace valdaNia.Engine.Helpers
                                 // Graphics.CopyFromScreen needs screen coordinates, so the
                                 // client-area corner of the IE server window is converted first.
                                 var point = new POINT {x = rectangle.Left, y = rectangle.Top};
-                                var ieServerHwnd = IEWindowHelper.GetIEServerHwnd(MacroManager.Instance.WebBrowserHwnd, 
-                                    MacroManager.Instance.WebBrowserType != WebBrowserType.BuiltIn);
+                                var ieServerHwnd = IEUtils.GetIEServerHwnd(MacroManager.Instance.WebBrowserHwnd, IsIEHost);
                                 User32Dll.ClientToScreen(ieServerHwnd, ref point);
                                 g.CopyFromScreen(point.x, point.y, 0, 0, rectangle.Size, CopyPixelOperation.SourceCopy);
                                 break;
@@ -155,7 +154,7 @@ namespace valdaNia.Engine.Helpers
 
                 if (changedBodySize)
                 {
-                    player.ShowBrowser(Size.Empty);
+                    player.Resize(Size.Empty);
                     User32Dll.LockWindowUpdate(IntPtr.Zero);
                 }
             }
@@ -198,8 +197,8 @@ namespace valdaNia.Engine.Helpers
         {
             // Only the built-in browser captures the whole page; other browser types capture the
             // visible area.
-            bool saveCompletePage = MacroManager.Instance.WebBrowserType == WebBrowserType.BuiltIn;
-            var screenshotPath = SaveBrowserImage(MacroManager.Instance.WebBrowser, ref saveCompletePage);
+            bool saveCompletePage = !IsIEHost;
+            var screenshotPath = GetScreenshotFilename(MacroManager.Instance.WebBrowser, ref saveCompletePage);
             if (!File.Exists(screenshotPath))
                 throw new FileNotFoundException("Screenshot file not found");
 
@@ -211,7 +210,7 @@ namespace valdaNia.Engine.Helpers
                 process.Start();
                 // Waits with no timeout until the editor is closed, then the temporary file is
                 // deleted even when starting or waiting fails.
-                WebBrowserWaitHelper.WaitUntil(() => process.HasExited, -1, false);
+                MacroManager.Instance.WaitHelper.WaitUntil(() => process.HasExited, -1, false);
                 process.Close();
             }
             finally 
@@ -226,12 +225,64 @@ namespace valdaNia.Engine.Helpers
         /// </summary>
         public static string GetTempBrowserScreenshot(bool saveCompletePage)
         {
-            var fullPath = SaveBrowserImage(MacroManager.Instance.WebBrowser, ref saveCompletePage);
+            var fullPath = GetScreenshotFilename(MacroManager.Instance.WebBrowser, ref saveCompletePage);
 
             if (!File.Exists(fullPath))
                 throw new FileNotFoundException("Screenshot file not found");
 
             return fullPath;
+        }
+
+        /// <summary>
+        /// True in the browser plugin hosts, where the page sits in an Internet Explorer window
+        /// rather than in the program's own browser control.
+        /// </summary>
+        private static bool IsIEHost => MacroManager.HostAppType == HostAppType.IEPluginOld || MacroManager.HostAppType == HostAppType.IEPluginNew;
+
+        /// <summary>
+        /// The whole desktop (all screens), for SET !WINX..!WINH SYSTEM.
+        /// </summary>
+        public static Rectangle GetScreenRectangle()
+        {
+            return SystemInformation.VirtualScreen;
+        }
+
+        /// <summary>
+        /// Saves the browser window as it is on the screen, frame included.
+        /// </summary>
+        public static void SaveBrowserWindowImage(string fileName, PixelFormat pixelFormat, ImageFormat imageFormat)
+        {
+            if (!User32Dll.GetWindowRect(MacroManager.Instance.WebBrowserHwnd, out RECT rect))
+                throw new InvalidOperationException();
+            var rectangle = rect.GetRectangle();
+            using (var bitmap = new Bitmap(rectangle.Width, rectangle.Height, pixelFormat))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    g.CopyFromScreen(rectangle.Location, Point.Empty, rectangle.Size, CopyPixelOperation.SourceCopy);
+                Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+                bitmap.Save(fileName, imageFormat);
+            }
+        }
+
+        /// <summary>
+        /// Saves one element of the page as a PNG image, drawn by the element itself (the TAG
+        /// command's element screenshot).
+        /// </summary>
+        public static void apz(mshtml.IHTMLElement2 element, string fileName)
+        {
+            var bounds = element.getBoundingClientRect();
+            using (var output = new Bitmap(bounds.right - bounds.left, bounds.bottom - bounds.top))
+            {
+                using (Graphics g = Graphics.FromImage(output))
+                {
+                    IntPtr hdc = g.GetHdc();
+                    var hr = (HRESULT)((IHTMLElementRender)element).DrawToDC(hdc);
+                    g.ReleaseHdc(hdc);
+                    Marshal.ThrowExceptionForHR((int)hr);
+                }
+                Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+                output.Save(fileName, ImageFormat.Png);
+            }
         }
 
         public static Rectangle GetVisbleRectangle()
@@ -240,13 +291,13 @@ namespace valdaNia.Engine.Helpers
             return res;
         }
 
-        internal static string SaveBrowserImage(WebBrowserClass webBrowser, ref bool saveCompletePage)
+        public static string GetScreenshotFilename(WebBrowserClass webBrowser, ref bool saveCompletePage)
         {
             string tempPath = GetTempFileName();
             // The 24-bit pixel format has no alpha channel, which keeps the PNG opaque.
             const int pixelFormat = (int) PixelFormat.Format24bppRgb;
             ImageFormat imageFormat = ImageFormat.Png;
-            SaveBrowserImage(webBrowser, tempPath, (PixelFormat)pixelFormat, imageFormat, ref saveCompletePage);
+            SaveBrowserPageImage(webBrowser, tempPath, (PixelFormat)pixelFormat, imageFormat, ref saveCompletePage);
             return tempPath;
         }
 
@@ -285,8 +336,7 @@ namespace valdaNia.Engine.Helpers
         private static Rectangle getVisbleRectangle(WebBrowserClass webBrowser, IntPtr hwnd)
         {
             var hwndServer = hwnd;
-            IntPtr ieServerHwnd = IEWindowHelper.GetIEServerHwnd(MacroManager.Instance.WebBrowserHwnd, 
-                MacroManager.Instance.WebBrowserType != WebBrowserType.BuiltIn);
+            IntPtr ieServerHwnd = IEUtils.GetIEServerHwnd(MacroManager.Instance.WebBrowserHwnd, IsIEHost);
             // Falls back to the given window when no IE server child window is found.
             if (ieServerHwnd != IntPtr.Zero) hwndServer = ieServerHwnd;
             var rect = new RECT();
