@@ -17,7 +17,7 @@ namespace valdaNia.Core.Helpers
 	{
 		private static Regex s_chiperTextPattern = new Regex(@"^[0-9a-zA-Z\+/=]{1,}$"); // used to validate base64 cipher text
 		private static Regex s_encPasswordRegex = new Regex(@"^(enc|vs|imx|im)\d$");
-		private static Regex s_cryptDataRegex = new Regex(@"^\d\d:.+");
+		private static Regex s_cryptDataRegex = new Regex(@"^(\d+):"); // the "{length}:" header EncryptString_* puts in front of the text
 
 		private static readonly string s_lengthHeaderTemplate = "{length}:";
 		private static readonly string s_lengthToken = "{length}";
@@ -291,7 +291,7 @@ namespace valdaNia.Core.Helpers
 			{
 				// expected length
 				int lengthExpected = int.Parse(match.Result("$1"));
-				plainText = Regex.Replace(plainText, @"(?m)^90:[0-9a-f]{32}", string.Empty);
+				plainText = s_cryptDataRegex.Replace(plainText, string.Empty, 1);
 
 				if (plainText.Length != lengthExpected)
 					bBadDecrypt = true;
@@ -341,7 +341,7 @@ namespace valdaNia.Core.Helpers
 			{
 				// expected length
 				int lengthExpected = int.Parse(match.Result("$1"));
-				plainText = Regex.Replace(plainText, @"(?m)^90:[0-9a-f]{32}", string.Empty);
+				plainText = s_cryptDataRegex.Replace(plainText, string.Empty, 1);
 
 				if (plainText.Length != lengthExpected)
 					bBadDecrypt = true;

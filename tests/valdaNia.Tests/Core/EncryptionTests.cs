@@ -1,0 +1,63 @@
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
+using Xunit;
+
+namespace valdaNia.Tests.Core
+{
+    public class EncryptionTests
+    {
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void PasswordEncryptedWithMasterDecryptsBack(bool useAes)
+        {
+            const string secret = "p@ss word with spaces";
+            string cipher = Encryption.EncryptPassword(secret, useAes, "master key");
+
+            Assert.NotEqual(secret, cipher);
+            Assert.True(Encryption.IsEncrypted(cipher));
+            Assert.Equal(secret, Encryption.DecryptPassword(cipher, "master key"));
+        }
+
+        [Fact]
+        public void PasswordWithWrongMasterIsRefused()
+        {
+            string cipher = Encryption.EncryptPassword("secret", true, "master key");
+
+            Assert.Throws<BadParameterException>(() => Encryption.DecryptPassword(cipher, "other key"));
+        }
+
+        [Fact]
+        public void EncryptedMacroFileKeepsTextAndHideFlag()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string plain = Path.Combine(dir, "a.iim");
+                string secured = Path.Combine(dir, "a.enc");
+                const string macro = "URL GOTO=http://localhost/\nTAG POS=1 TYPE=A ATTR=TXT:Next";
+                File.WriteAllText(plain, macro, new UTF8Encoding(false));
+
+                Encryption.EncryptToFile(plain, secured, true, "pw");
+
+                using (var stream = File.OpenRead(secured))
+                {
+                    Assert.Equal(macro, Encryption.DecryptFile(stream, out bool hide, "pw"));
+                    Assert.True(hide);
+                }
+                using (var stream = File.OpenRead(secured))
+                {
+                    Assert.Throws<CryptographicException>(() => Encryption.DecryptFile(stream, out bool _, "wrong"));
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}
