@@ -27,37 +27,6 @@ namespace valdaNia.Engine.Entities
         }
     }
 
-    public class ImageMatchData : IComparable<ImageMatchData>
-    {
-        public int X;
-
-        public int Y;
-
-        public int ConfidenceLevel;
-
-        public ImageMatchData(int x, int y, int confidenceLevel)
-        {
-            X = x;
-            Y = y;
-            ConfidenceLevel = confidenceLevel;
-        }
-
-        public ImageMatchData()
-        {
-            X = 0;
-            Y = 0;
-            ConfidenceLevel = 0;
-        }
-
-        public int CompareTo(ImageMatchData other)
-        {
-            // Orders matches top to bottom and then left to right, with null sorting first. For
-            // example, (5,2) comes before (1,3). The subtraction assumes coordinates far from int
-            // overflow.
-            return other == null ? 1 : Y != other.Y ? Y - other.Y : X - other.X;
-        }
-    }
-
     public class ImageMatchResult
     {
         public ImageMatchStatus Status;

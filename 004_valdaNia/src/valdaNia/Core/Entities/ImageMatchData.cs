@@ -4,7 +4,8 @@ using valdaNia.Core.Logic;
 namespace valdaNia.Core.Entities
 {
     /// <summary>
-    /// One hit of an image search: where it is and how well it matched.
+    /// One hit of an image search: where it is and how well it matched. (Moved here from 013's
+    /// Entities.cs.)
     /// </summary>
     public class ImageMatchData : IComparable<ImageMatchData>
     {

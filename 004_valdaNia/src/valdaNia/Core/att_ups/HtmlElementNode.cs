@@ -7,7 +7,7 @@ namespace valdaNia.Core.att_ups
     /// <summary>
     /// An element of the page as the XPath navigator sees it: its children are the element and
     /// text nodes below it, and it moves sideways within the sibling collection it was found in.
-    /// (The older engine's element node, joined to 004's node family.)
+    /// (Moved here from the older engine's node classes in 013's valdaNia.Engine.cs.)
     /// </summary>
     sealed class HtmlElementNode : HtmlNode
     {
