@@ -4,15 +4,14 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.InteropServices;
-using valdaNia.Engine.Entities.Enums;
-using valdaNia.Engine.Helpers.ComInterop;
-using valdaNia.Engine.Logic;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Helpers.ComInterop;
+using valdaNia.Core.Logic;
 using SHDocVw;
-using valdaNia.Utils.WinApi.Declarations;
-using valdaNia.Utils.WinAPI.Constants;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.WinApi.Declarations;
+using valdaNia.Core.WinAPI.Structs;
 
-namespace valdaNia.Engine.Helpers
+namespace valdaNia.Core.Helpers
 {
     public class ScreenshotHelper
     {
@@ -23,7 +22,7 @@ namespace valdaNia.Engine.Helpers
         /// <param name="fileName">The name of the file to save image to.</param>
         /// <param name="imageFormat">Format of the screen shot image.</param>
         /// <param name="saveCompletePage">Indicates whether whole page should be captured or only currently visible area.</param>
-        public static void SaveBrowserImage(WebBrowserClass webBrowser, string fileName, PixelFormat pixelFormat, ImageFormat imageFormat, ref bool saveCompletePage)
+        public static void SaveBrowserPageImage(WebBrowserClass webBrowser, string fileName, PixelFormat pixelFormat, ImageFormat imageFormat, ref bool saveCompletePage)
         {
             var document = webBrowser.Document as mshtml.IHTMLDocument2;
             if (document == null)
@@ -74,7 +73,7 @@ namespace valdaNia.Engine.Helpers
                         // browser back.
                         User32Dll.LockWindowUpdate(MacroManager.Instance.WebBrowserHwnd);
 
-                        player.ShowBrowser(rectangle.Size);
+                        player.RaiseBrowserControlResize(rectangle.Size);
 
                         //resize browser window
                         if (document.body != null)
@@ -86,11 +85,11 @@ namespace valdaNia.Engine.Helpers
 
                     // After resizing, the visible client area is the page size, so it is measured
                     // again instead of using the document size.
-                    rectangle = GetVisbleRectangle();
+                    rectangle = GetScreenRectangle();
                 }
                 else
                 {
-                    rectangle = GetVisbleRectangle();
+                    rectangle = GetScreenRectangle();
                     Logger.WriteDebug(@"Saving browser image; Saving visible area; To: ""{0}""; Original size: {1}x{2}; Proper size: {3}x{4};", webBrowser.Width, webBrowser.Height, rectangle.Width, rectangle.Height);
                 }
 
@@ -115,8 +114,8 @@ namespace valdaNia.Engine.Helpers
                                 // Graphics.CopyFromScreen needs screen coordinates, so the
                                 // client-area corner of the IE server window is converted first.
                                 var point = new POINT {x = rectangle.Left, y = rectangle.Top};
-                                var ieServerHwnd = IEWindowHelper.GetIEServerHwnd(MacroManager.Instance.WebBrowserHwnd, 
-                                    MacroManager.Instance.WebBrowserType != WebBrowserType.BuiltIn);
+                                var ieServerHwnd = IEUtils.GetIEServerHwnd(MacroManager.Instance.WebBrowserHwnd, 
+                                    DirectScreenApi.BrowserType != BrowserType.BuiltIn);
                                 User32Dll.ClientToScreen(ieServerHwnd, ref point);
                                 g.CopyFromScreen(point.x, point.y, 0, 0, rectangle.Size, CopyPixelOperation.SourceCopy);
                                 break;
@@ -155,20 +154,20 @@ namespace valdaNia.Engine.Helpers
 
                 if (changedBodySize)
                 {
-                    player.ShowBrowser(Size.Empty);
+                    player.RaiseBrowserControlResize(Size.Empty);
                     User32Dll.LockWindowUpdate(IntPtr.Zero);
                 }
             }
         }
 
-        public static void SaveImage(mshtml.IHTMLImgElement image, string fileName)
+        public static void apz(mshtml.IHTMLElement2 image, string fileName)
         {
             var hr = HRESULT.S_FALSE;
-            // Uses the element's layout width and height, so a hidden or zero-size image leads to
-            // an invalid Bitmap size and an exception.
-            int width = image.width;
+            // Uses the element's layout width and height, so a hidden or zero-size element leads
+            // to an invalid Bitmap size and an exception.
+            int width = image.clientWidth;
             
-            using (var output = new Bitmap(width, image.height))
+            using (var output = new Bitmap(width, image.clientHeight))
             {
                 using (Graphics g = Graphics.FromImage(output))
                 {
@@ -192,14 +191,30 @@ namespace valdaNia.Engine.Helpers
         }
 
         /// <summary>
+        /// Saves what the screen shows of the browser window (frame included).
+        /// </summary>
+        public static void SaveBrowserWindowImage(string fileName, PixelFormat pixelFormat, ImageFormat imageFormat)
+        {
+            Rectangle window = WinFormsUtils.GetWindowRect(MacroManager.Instance.WebBrowserHwnd);
+            using (var bitmap = new Bitmap(window.Width, window.Height, pixelFormat))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    g.CopyFromScreen(window.Left, window.Top, 0, 0, window.Size, CopyPixelOperation.SourceCopy);
+
+                Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+                bitmap.Save(fileName, imageFormat);
+            }
+        }
+
+        /// <summary>
         /// Takes a screenshot of the current browser document and opens it in an image editor.
         /// </summary>
         public static void OpenScreenshotInEditor()
         {
             // Only the built-in browser captures the whole page; other browser types capture the
             // visible area.
-            bool saveCompletePage = MacroManager.Instance.WebBrowserType == WebBrowserType.BuiltIn;
-            var screenshotPath = SaveBrowserImage(MacroManager.Instance.WebBrowser, ref saveCompletePage);
+            bool saveCompletePage = DirectScreenApi.BrowserType == BrowserType.BuiltIn;
+            var screenshotPath = GetScreenshotFilename(MacroManager.Instance.WebBrowser, ref saveCompletePage);
             if (!File.Exists(screenshotPath))
                 throw new FileNotFoundException("Screenshot file not found");
 
@@ -211,7 +226,7 @@ namespace valdaNia.Engine.Helpers
                 process.Start();
                 // Waits with no timeout until the editor is closed, then the temporary file is
                 // deleted even when starting or waiting fails.
-                WebBrowserWaitHelper.WaitUntil(() => process.HasExited, -1, false);
+                MacroManager.Instance.WaitHelper.WaitUntil(() => process.HasExited, -1, false);
                 process.Close();
             }
             finally 
@@ -226,7 +241,7 @@ namespace valdaNia.Engine.Helpers
         /// </summary>
         public static string GetTempBrowserScreenshot(bool saveCompletePage)
         {
-            var fullPath = SaveBrowserImage(MacroManager.Instance.WebBrowser, ref saveCompletePage);
+            var fullPath = GetScreenshotFilename(MacroManager.Instance.WebBrowser, ref saveCompletePage);
 
             if (!File.Exists(fullPath))
                 throw new FileNotFoundException("Screenshot file not found");
@@ -234,19 +249,19 @@ namespace valdaNia.Engine.Helpers
             return fullPath;
         }
 
-        public static Rectangle GetVisbleRectangle()
+        public static Rectangle GetScreenRectangle()
         {
             var res = getVisbleRectangle(MacroManager.Instance.WebBrowser, MacroManager.Instance.WebBrowserHwnd);
             return res;
         }
 
-        internal static string SaveBrowserImage(WebBrowserClass webBrowser, ref bool saveCompletePage)
+        public static string GetScreenshotFilename(WebBrowserClass webBrowser, ref bool saveCompletePage)
         {
             string tempPath = GetTempFileName();
             // The 24-bit pixel format has no alpha channel, which keeps the PNG opaque.
             const int pixelFormat = (int) PixelFormat.Format24bppRgb;
             ImageFormat imageFormat = ImageFormat.Png;
-            SaveBrowserImage(webBrowser, tempPath, (PixelFormat)pixelFormat, imageFormat, ref saveCompletePage);
+            SaveBrowserPageImage(webBrowser, tempPath, (PixelFormat)pixelFormat, imageFormat, ref saveCompletePage);
             return tempPath;
         }
 
@@ -285,8 +300,8 @@ namespace valdaNia.Engine.Helpers
         private static Rectangle getVisbleRectangle(WebBrowserClass webBrowser, IntPtr hwnd)
         {
             var hwndServer = hwnd;
-            IntPtr ieServerHwnd = IEWindowHelper.GetIEServerHwnd(MacroManager.Instance.WebBrowserHwnd, 
-                MacroManager.Instance.WebBrowserType != WebBrowserType.BuiltIn);
+            IntPtr ieServerHwnd = IEUtils.GetIEServerHwnd(MacroManager.Instance.WebBrowserHwnd, 
+                DirectScreenApi.BrowserType != BrowserType.BuiltIn);
             // Falls back to the given window when no IE server child window is found.
             if (ieServerHwnd != IntPtr.Zero) hwndServer = ieServerHwnd;
             var rect = new RECT();
