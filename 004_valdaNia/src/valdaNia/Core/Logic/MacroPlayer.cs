@@ -864,7 +864,6 @@ namespace valdaNia.Core.Logic
         public MacroPlayer(MacroManager macroManager)
         {
             this.MacroManager = macroManager;
-            macroManager.NewBrowserAttached += MacroManager_NewBrowserAttached;
             this.SetCsvDataProvider(new CsvDataProvider());
             this.Variables = new Variables();
             this.SetExtractedValues(new List<string>());
