@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 using valdaNia.Core.Entities.Enums;
 using valdaNia.Core.Helpers.ComInterop;
 using valdaNia.Core.Logic;
@@ -73,7 +74,7 @@ namespace valdaNia.Core.Helpers
                         // browser back.
                         User32Dll.LockWindowUpdate(MacroManager.Instance.WebBrowserHwnd);
 
-                        player.RaiseBrowserControlResize(rectangle.Size);
+                        player.Resize(rectangle.Size);
 
                         //resize browser window
                         if (document.body != null)
@@ -85,11 +86,11 @@ namespace valdaNia.Core.Helpers
 
                     // After resizing, the visible client area is the page size, so it is measured
                     // again instead of using the document size.
-                    rectangle = GetScreenRectangle();
+                    rectangle = GetVisbleRectangle();
                 }
                 else
                 {
-                    rectangle = GetScreenRectangle();
+                    rectangle = GetVisbleRectangle();
                     Logger.WriteDebug(@"Saving browser image; Saving visible area; To: ""{0}""; Original size: {1}x{2}; Proper size: {3}x{4};", webBrowser.Width, webBrowser.Height, rectangle.Width, rectangle.Height);
                 }
 
@@ -114,8 +115,7 @@ namespace valdaNia.Core.Helpers
                                 // Graphics.CopyFromScreen needs screen coordinates, so the
                                 // client-area corner of the IE server window is converted first.
                                 var point = new POINT {x = rectangle.Left, y = rectangle.Top};
-                                var ieServerHwnd = IEUtils.GetIEServerHwnd(MacroManager.Instance.WebBrowserHwnd, 
-                                    DirectScreenApi.BrowserType != BrowserType.BuiltIn);
+                                var ieServerHwnd = IEUtils.GetIEServerHwnd(MacroManager.Instance.WebBrowserHwnd, IsIEHost);
                                 User32Dll.ClientToScreen(ieServerHwnd, ref point);
                                 g.CopyFromScreen(point.x, point.y, 0, 0, rectangle.Size, CopyPixelOperation.SourceCopy);
                                 break;
@@ -154,20 +154,20 @@ namespace valdaNia.Core.Helpers
 
                 if (changedBodySize)
                 {
-                    player.RaiseBrowserControlResize(Size.Empty);
+                    player.Resize(Size.Empty);
                     User32Dll.LockWindowUpdate(IntPtr.Zero);
                 }
             }
         }
 
-        public static void apz(mshtml.IHTMLElement2 image, string fileName)
+        public static void SaveImage(mshtml.IHTMLImgElement image, string fileName)
         {
             var hr = HRESULT.S_FALSE;
-            // Uses the element's layout width and height, so a hidden or zero-size element leads
-            // to an invalid Bitmap size and an exception.
-            int width = image.clientWidth;
+            // Uses the element's layout width and height, so a hidden or zero-size image leads to
+            // an invalid Bitmap size and an exception.
+            int width = image.width;
             
-            using (var output = new Bitmap(width, image.clientHeight))
+            using (var output = new Bitmap(width, image.height))
             {
                 using (Graphics g = Graphics.FromImage(output))
                 {
@@ -191,29 +191,13 @@ namespace valdaNia.Core.Helpers
         }
 
         /// <summary>
-        /// Saves what the screen shows of the browser window (frame included).
-        /// </summary>
-        public static void SaveBrowserWindowImage(string fileName, PixelFormat pixelFormat, ImageFormat imageFormat)
-        {
-            Rectangle window = WinFormsUtils.GetWindowRect(MacroManager.Instance.WebBrowserHwnd);
-            using (var bitmap = new Bitmap(window.Width, window.Height, pixelFormat))
-            {
-                using (Graphics g = Graphics.FromImage(bitmap))
-                    g.CopyFromScreen(window.Left, window.Top, 0, 0, window.Size, CopyPixelOperation.SourceCopy);
-
-                Directory.CreateDirectory(Path.GetDirectoryName(fileName));
-                bitmap.Save(fileName, imageFormat);
-            }
-        }
-
-        /// <summary>
         /// Takes a screenshot of the current browser document and opens it in an image editor.
         /// </summary>
         public static void OpenScreenshotInEditor()
         {
             // Only the built-in browser captures the whole page; other browser types capture the
             // visible area.
-            bool saveCompletePage = DirectScreenApi.BrowserType == BrowserType.BuiltIn;
+            bool saveCompletePage = !IsIEHost;
             var screenshotPath = GetScreenshotFilename(MacroManager.Instance.WebBrowser, ref saveCompletePage);
             if (!File.Exists(screenshotPath))
                 throw new FileNotFoundException("Screenshot file not found");
@@ -249,7 +233,59 @@ namespace valdaNia.Core.Helpers
             return fullPath;
         }
 
+        /// <summary>
+        /// True in the browser plugin hosts, where the page sits in an Internet Explorer window
+        /// rather than in the program's own browser control.
+        /// </summary>
+        private static bool IsIEHost => MacroManager.HostAppType == HostAppType.IEPluginOld || MacroManager.HostAppType == HostAppType.IEPluginNew;
+
+        /// <summary>
+        /// The whole desktop (all screens), for SET !WINX..!WINH SYSTEM.
+        /// </summary>
         public static Rectangle GetScreenRectangle()
+        {
+            return SystemInformation.VirtualScreen;
+        }
+
+        /// <summary>
+        /// Saves the browser window as it is on the screen, frame included.
+        /// </summary>
+        public static void SaveBrowserWindowImage(string fileName, PixelFormat pixelFormat, ImageFormat imageFormat)
+        {
+            if (!User32Dll.GetWindowRect(MacroManager.Instance.WebBrowserHwnd, out RECT rect))
+                throw new InvalidOperationException();
+            var rectangle = rect.GetRectangle();
+            using (var bitmap = new Bitmap(rectangle.Width, rectangle.Height, pixelFormat))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    g.CopyFromScreen(rectangle.Location, Point.Empty, rectangle.Size, CopyPixelOperation.SourceCopy);
+                Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+                bitmap.Save(fileName, imageFormat);
+            }
+        }
+
+        /// <summary>
+        /// Saves one element of the page as a PNG image, drawn by the element itself (the TAG
+        /// command's element screenshot).
+        /// </summary>
+        public static void apz(mshtml.IHTMLElement2 element, string fileName)
+        {
+            var bounds = element.getBoundingClientRect();
+            using (var output = new Bitmap(bounds.right - bounds.left, bounds.bottom - bounds.top))
+            {
+                using (Graphics g = Graphics.FromImage(output))
+                {
+                    IntPtr hdc = g.GetHdc();
+                    var hr = (HRESULT)((IHTMLElementRender)element).DrawToDC(hdc);
+                    g.ReleaseHdc(hdc);
+                    Marshal.ThrowExceptionForHR((int)hr);
+                }
+                Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+                output.Save(fileName, ImageFormat.Png);
+            }
+        }
+
+        public static Rectangle GetVisbleRectangle()
         {
             var res = getVisbleRectangle(MacroManager.Instance.WebBrowser, MacroManager.Instance.WebBrowserHwnd);
             return res;
@@ -300,8 +336,7 @@ namespace valdaNia.Core.Helpers
         private static Rectangle getVisbleRectangle(WebBrowserClass webBrowser, IntPtr hwnd)
         {
             var hwndServer = hwnd;
-            IntPtr ieServerHwnd = IEUtils.GetIEServerHwnd(MacroManager.Instance.WebBrowserHwnd, 
-                DirectScreenApi.BrowserType != BrowserType.BuiltIn);
+            IntPtr ieServerHwnd = IEUtils.GetIEServerHwnd(MacroManager.Instance.WebBrowserHwnd, IsIEHost);
             // Falls back to the given window when no IE server child window is found.
             if (ieServerHwnd != IntPtr.Zero) hwndServer = ieServerHwnd;
             var rect = new RECT();
