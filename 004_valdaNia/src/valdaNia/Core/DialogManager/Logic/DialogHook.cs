@@ -267,7 +267,7 @@ namespace valdaNia.Core.DialogManager.Logic
 			InvokeHelper = macroManager.InvokeHelper;
 			DialogSettings = new DialogSettings();
 
-			if (IEUtils.IEVersionMajor >= 9)
+			if (IsIE9OrLater())
 			{
 				SaveDialogWatcher = new IESaveDialogWatcher(macroManager);
 				IE9DownloadWatcher = new IEObserver.IE9DownloadWatcher(macroManager);
@@ -286,6 +286,22 @@ namespace valdaNia.Core.DialogManager.Logic
 				// The notification bar is handled through the window that holds it.
 				IE9DownloadWatcher.DownloadStarted += (sender, e) =>
 					InvokeHandleExceptions(() => HandleDialog(new WindowWrapper(e.DialogHwnd).Parent));
+			}
+		}
+
+		/// <summary>
+		/// Without a registered Internet Explorer (the version cannot be read) there is no IE9 and
+		/// so no watcher.
+		/// </summary>
+		private static bool IsIE9OrLater()
+		{
+			try
+			{
+				return IEUtils.IEVersionMajor >= 9;
+			}
+			catch (InvalidOperationException)
+			{
+				return false;
 			}
 		}
 
