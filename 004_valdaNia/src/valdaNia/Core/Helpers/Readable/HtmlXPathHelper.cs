@@ -2,7 +2,7 @@ using System;
 using System.Xml.XPath;
 using mshtml;
 
-namespace valdaNia.Engine.Helpers
+namespace valdaNia.Core.Helpers
 {
     public class HtmlXPathHelper
     {

@@ -2,9 +2,9 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Reflection;
 using System.Globalization;
-using valdaNia.Engine.Entities.Enums;
+using valdaNia.Core.Entities.Enums;
 
-namespace valdaNia.Engine.Helpers
+namespace valdaNia.Core.Helpers
 {
     /// <summary>
     /// Passed to attachEvent as the handler object, so MSHTML calls it through IDispatch; the
@@ -188,8 +188,9 @@ namespace valdaNia.Engine.Helpers
             // and gets null back.
             switch ( name )
             {
-                // Its the function that gets called on an event
-                case "[Wgx.Core.DependencyDependent(\"IHTMLEventObj2\")] Void Invoke(System.Int32, IHTMLEventObj2)":
+                // Its the function that gets called on an event: MSHTML invokes the handler
+                // object's default member, which reaches IReflect under the name "[DISPID=0]".
+                case "[DISPID=0]":
                     {
                         // Whatever comes first in args is cast to IHTMLEventObj2, so e is null
                         // when args is empty or holds another type.
