@@ -1,6 +1,7 @@
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using valdaNia.Core.Entities;
 using valdaNia.Core.Exceptions;
 using valdaNia.Core.Helpers;
 using Xunit;
@@ -28,6 +29,34 @@ namespace valdaNia.Tests.Core
             string cipher = Encryption.EncryptPassword("secret", true, "master key");
 
             Assert.Throws<BadParameterException>(() => Encryption.DecryptPassword(cipher, "other key"));
+        }
+
+        [Fact]
+        public void EncryptedMacroLoadsAndStaysHidden()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string plain = Path.Combine(dir, "plain.iim");
+                string secured = Path.Combine(dir, "secured.iim");
+                File.WriteAllText(plain, "# first\n# second", new UTF8Encoding(false));
+                Encryption.EncryptToFile(plain, secured, true);
+
+                var encrypted = new Macro(secured);
+                encrypted.Reload();
+                var open = new Macro(plain);
+                open.Reload();
+
+                Assert.Equal(2, encrypted.Commands.Count);
+                Assert.True(encrypted.HideEncrypted);
+                Assert.Equal(2, open.Commands.Count);
+                Assert.False(open.HideEncrypted);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
 
         [Fact]

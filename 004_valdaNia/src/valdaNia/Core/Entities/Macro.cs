@@ -6,6 +6,7 @@ using System.Text;
 using valdaNia.Core.Entities.Enums;
 using valdaNia.Core.Exceptions;
 using valdaNia.Core.Helpers;
+using valdaNia.Core.Logic;
 using valdaNia.Core.Logic.MacroCommands;
 
 namespace valdaNia.Core.Entities
@@ -190,10 +191,29 @@ namespace valdaNia.Core.Entities
         {
             if (!File.Exists(fileName))
                 throw new MacroLoadException(string.Format(Strings.MacroNotFound, fileName.ShortenPath()));
-            // UTF-8 is the fallback, but the byte order mark is honoured, so UTF-16 files with a
-            // BOM still read correctly.
-            using (var reader = new StreamReader(fileName, Encoding.UTF8, true))
-                Load(reader);
+            using (var stream = File.OpenRead(fileName))
+            {
+                // An encrypted macro (Encryption.EncryptToFile) starts with its flag byte: bit 0
+                // says it needs the master password, bit 1 that its text stays hidden, and 0x80
+                // marks the newer format. Text files never start with these bytes.
+                int flags = stream.ReadByte();
+                stream.Seek(0, SeekOrigin.Begin);
+                if (flags == 0 || flags == 1 || (flags >= 0x80 && flags <= 0x83))
+                {
+                    string password = (flags & 1) != 0 ? MacroManager.Instance.Player.EncryptionPassword : null;
+                    bool hide;
+                    Load(new StringReader(Encryption.DecryptFile(stream, out hide, password)));
+                    HideEncrypted = hide;
+                }
+                else
+                {
+                    HideEncrypted = false;
+                    // UTF-8 is the fallback, but the byte order mark is honoured, so UTF-16 files
+                    // with a BOM still read correctly.
+                    using (var reader = new StreamReader(stream, Encoding.UTF8, true))
+                        Load(reader);
+                }
+            }
             // Checked after the reader is closed; an empty file still leaves Commands cleared by
             // the load.
             if (Commands.Count == 0)
