@@ -38,7 +38,7 @@ namespace valdaNia.Core.Logic.MacroCommands {
             public double WaitSeconds {
                 get {
                     if (!this._waitSeconds.HasValue) {
-                        string value = this.GetParameters()[1].Value;
+                        string value = this.GetParameters()[2].Value;
                         value = MacroManager.Instance.Player.Variables.ExpandVariables(value, false);
                         value = StringUtils.RestoreReservedCharacters(value, false);
 
@@ -47,7 +47,7 @@ namespace valdaNia.Core.Logic.MacroCommands {
                         // surrounding spaces. The en-US culture fixes the separator as a period.
                         if (!double.TryParse(value, System.Globalization.NumberStyles.AllowDecimalPoint, new CultureInfo("en-US"), out duration)) {
                             // The message shows the raw parameter, before variables were expanded.
-                            throw new BadParameterException(string.Format("Can't parse {0} to double format", this.GetParameters()[1].Value));
+                            throw new BadParameterException(string.Format("Can't parse {0} to double format", this.GetParameters()[2].Value));
                         }
 
                         this._waitSeconds = duration;
