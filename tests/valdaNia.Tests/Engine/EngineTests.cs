@@ -1,0 +1,152 @@
+using System;
+using System.IO;
+using System.Linq;
+using SHDocVw;
+using valdaNia.Core.Entities;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Logic;
+using valdaNia.Core.Logic.MacroCommands;
+using Xunit;
+
+namespace valdaNia.Tests.Engine
+{
+    /// <summary>
+    /// The engine's jobs that need no page: the command table, parsing macro text into commands,
+    /// and the player's rules for loops, variables and errors. The player runs as a host drives it
+    /// (manager with a browser, mode Playing), so all tests share the one manager.
+    /// </summary>
+    [Collection("MacroManager")]
+    public class EngineTests
+    {
+        private static MacroPlayer Player
+        {
+            get
+            {
+                var manager = MacroManager.Instance;
+                if (manager.WebBrowser == null)
+                    manager.WebBrowser = new WebBrowserClass();
+                return manager.Player;
+            }
+        }
+
+        /// <summary>Plays the macro text as a host does; the variables are read just before the
+        /// player clears them.</summary>
+        private static int Play(string macroText, out string[] vars)
+        {
+            return Play(Macro.FromString(macroText), out vars, 1);
+        }
+
+        private static int Play(Macro macro, out string[] vars, int repeat)
+        {
+            var player = Player;
+            string[] seen = null;
+            BeforeClearingVariablesEventHandler look = (s, e) => seen = (string[])player.Variables.Vars.Clone();
+            player.BeforeClearingVariables += look;
+            player.RepeatCount = repeat;
+            MacroManager.Instance.Mode = PlayRecordMode.Playing;
+            try
+            {
+                return player.Play(macro);
+            }
+            finally
+            {
+                MacroManager.Instance.Mode = PlayRecordMode.None;
+                player.BeforeClearingVariables -= look;
+                player.RepeatCount = 0;
+                vars = seen;
+            }
+        }
+
+        [Fact]
+        public void CommandTableHoldsEveryRegisteredCommandUnderItsOwnName()
+        {
+            var table = new MacroCommandTypes();
+
+            Assert.Equal(43, table.Count);
+            foreach (var entry in table)
+                Assert.Equal(entry.Key, ((Command)Activator.CreateInstance(entry.Value)).Name);
+            Assert.Equal(typeof(EventCommand), table["EVENT"]);
+            Assert.Equal(typeof(EventsCommand), table["EVENTS"]);
+            Assert.Equal(typeof(ForwardCommand), table["FORWARD"]);
+        }
+
+        [Fact]
+        public void MacroTextIsParsedIntoItsCommands()
+        {
+            var macro = Macro.FromString("VERSION BUILD=10.4.28.1024\n# opens the start page\nURL GOTO=http://localhost/start.html\nTAB T=2\nSET !VAR1 5\nWAIT SECONDS=0.5");
+
+            Assert.Equal(new[] { typeof(VersionCommand), typeof(CommentCommand), typeof(UrlCommand), typeof(TabCommand), typeof(SetCommand), typeof(WaitCommand) },
+                macro.Commands.Select(c => c.GetType()));
+            Assert.Equal("http://localhost/start.html", ((UrlCommand)macro.Commands[2]).Url);
+            Assert.Equal(2, ((TabCommand)macro.Commands[3]).TabNumber);
+            Assert.Equal(0.5, ((WaitCommand)macro.Commands[5]).WaitSeconds);
+        }
+
+        [Fact]
+        public void LineThatNoCommandMatchesIsTheLoadErrorThePlayerReports()
+        {
+            var ex = Assert.Throws<MacroLoadException>(() => Macro.FromString("URL GOTO=http://localhost/\nFOO BAR=1"));
+            Assert.Equal(string.Format(valdaNia.Core.Properties.Resources.CommandInvalidLineNum, "FOO", 2), ex.Message);
+
+            var player = Player;
+            MacroManager.Instance.Mode = PlayRecordMode.Playing;
+            try
+            {
+                Assert.Equal(-1100, player.HandleMacroExceptions(() => Macro.FromString("FOO BAR=1")));
+            }
+            finally
+            {
+                MacroManager.Instance.Mode = PlayRecordMode.None;
+            }
+            Assert.Equal(-1100, player.ErrorCode);
+        }
+
+        [Fact]
+        public void LoopCounterRunsThroughTheRepeatsAndFeedsLoop()
+        {
+            // A macro file, as hosts play it: each loop reloads it, so !LOOP is read anew.
+            string file = Path.Combine(Path.GetTempPath(), "valdaNia-loop-" + Guid.NewGuid().ToString("N") + ".iim");
+            File.WriteAllText(file, "ADD !VAR1 {{!LOOP}}");
+            try
+            {
+                var macro = new Macro(file);
+                macro.Reload();
+
+                Assert.Equal(1, Play(macro, out var vars, 3));
+                Assert.Equal("6", vars[1]);
+                Assert.Equal(4, Player.LoopCounter);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void SetAndAddWorkOnVariablesAndReferencesAreExpanded()
+        {
+            Assert.Equal(1, Play("SET !VAR1 5\nADD !VAR1 7\nSET !VAR2 a{{!VAR1}}b\nADD !VAR2 c", out var vars));
+
+            Assert.Equal("12", vars[1]);
+            Assert.Equal("a12bc", vars[2]);
+        }
+
+        [Fact]
+        public void EvalComputesItsScript()
+        {
+            Assert.Equal(1, Play("SET !VAR1 4\nSET !VAR2 EVAL(\"{{!VAR1}}*3+1\")", out var vars));
+
+            Assert.Equal("13", vars[2]);
+        }
+
+        [Fact]
+        public void BadParameterStopsThePlayWithItsErrorCode()
+        {
+            Assert.Equal(-1200, Play("SET !VAR1 1\nSET !TIMEOUT_STEP abc\nSET !VAR1 2", out var vars));
+
+            Assert.Equal("1", vars[1]);
+            Assert.Equal(-1200, Player.ErrorCode);
+        }
+    }
+}
