@@ -18,8 +18,8 @@ namespace valdaNia.Core.Properties
         /// <summary>{0} command name.</summary>
         public static string CommandInvalidLineNoNum => "Unknown command {0}";
 
-        /// <summary>{0} macro name, {1} line number, {2} command, {3} message.</summary>
-        public static string CommandStatusError => "Error in macro {0}, line {1} ({2}): {3}";
+        /// <summary>{0} macro name, {1} line number, {2} message.</summary>
+        public static string CommandStatusError => "Error in macro {0}, line {1}: {2}";
 
         /// <summary>{0} this replay, {1} most replays.</summary>
         public static string CommandStatusReplay => " (replay {0} of {1})";
