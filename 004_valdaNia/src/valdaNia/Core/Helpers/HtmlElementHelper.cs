@@ -105,8 +105,9 @@ namespace valdaNia.Core.Helpers
         }
 
         /// <summary>
-        /// Fires a DOM event ("onchange" or "change") at the element. With withEventObject the
-        /// event carries an event object made by the element's document.
+        /// Fires a DOM event ("onchange" or "change") at the element; the browser makes the event
+        /// object. (withEventObject asks for a prepared event object; the browser interop used here
+        /// declares no createEventObject, so both forms fire the browser's own.)
         /// </summary>
         public static bool FireEvent(IHTMLElement element, string eventName, bool withEventObject)
         {
@@ -114,7 +115,7 @@ namespace valdaNia.Core.Helpers
                 return false;
             if (!eventName.StartsWith("on", StringComparison.OrdinalIgnoreCase))
                 eventName = "on" + eventName;
-            object eventObject = withEventObject ? (object)null : Type.Missing;
+            object eventObject = Type.Missing;
             return ((IHTMLElement3)element).FireEvent(eventName.ToLowerInvariant(), ref eventObject);
         }
 
@@ -126,7 +127,8 @@ namespace valdaNia.Core.Helpers
 
         /// <summary>
         /// Fires a mouse event (type such as "MouseDown" or "click") at the element. The point,
-        /// modifiers and button describe the recorded event; the browser fills the event object.
+        /// modifiers and button describe the recorded event; they would go into a prepared event
+        /// object, which the interop here cannot make, so the browser fills the event object.
         /// </summary>
         public static bool FireMouseEvent(this IHTMLElement element, string type, Point point, EventModifierKeys modifiers, ushort button)
         {
