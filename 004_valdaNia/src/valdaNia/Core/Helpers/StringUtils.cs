@@ -27,9 +27,11 @@ namespace valdaNia.Core.Helpers
         public const string UNSET_VARS_REGEXP = @"\{\{[^{}]*\}\}";
 
         /// <summary>
-        /// How a double quote stands inside a quoted macro value.
+        /// How a double quote stands in macro text around variable expansion. The macro text
+        /// writes a quote as itself, so the unwrapping before expansion and the wrapping after it
+        /// (Variables.ExpandVariables) leave quotes, such as those of an EVAL result, as they are.
         /// </summary>
-        public const string WRAPPED_DOUBLEQUOTES = "\\\"";
+        public const string WRAPPED_DOUBLEQUOTES = "\"";
 
         /// <summary>
         /// Name of the group of EVAL_JS_PATTERN that holds the script.
