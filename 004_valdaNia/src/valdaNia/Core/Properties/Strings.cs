@@ -1,5 +1,5 @@
-// Macro.cs (Entities) and Variables.cs (Logic) read these texts without a using for them, so the
-// class is in the namespace that encloses both.
+// Macro.cs (Entities), Variables.cs (Logic) and the options pages (which import valdaNia.Core)
+// read these texts, so the class is in the namespace that encloses the engine's parts.
 namespace valdaNia.Core
 {
     /// <summary>
@@ -30,5 +30,11 @@ namespace valdaNia.Core
 
         /// <summary>{0} number of !VARn variables this edition has.</summary>
         public const string VARIABLE_INDEX_INVALID_FOR_THIS_VERSION = "This valdaNia Edition is limited to {0} !VARn variables.";
+
+        /// <summary>File dialog filter when choosing the external macro editor program.</summary>
+        public const string DlgFilterEXE = "Programs (*.exe)|*.exe|All files (*.*)|*.*";
+
+        /// <summary>{0} a folder typed in the options that does not exist.</summary>
+        public const string ErorDirectoryNoeExist = "The folder {0} does not exist.";
     }
 }
