@@ -31,6 +31,15 @@ namespace valdaNia.Core.Entities
         }
 
         /// <summary>
+        /// An empty macro with no name and no file, filled by the host (the component starts
+        /// with one before it loads a macro).
+        /// </summary>
+        public Macro()
+            : this(null, null, null)
+        {
+        }
+
+        /// <summary>
         /// Initializes new instance of <see cref="Macro"/> class for the
         /// specified <param name="fullPath">full path</param> of the macro.
         /// </summary>

@@ -21,6 +21,11 @@ namespace valdaNia.Core.Entities
         public static class Constants
         {
             public const string MacroExtension = ".iim";
+
+            /// <summary>Extensions a macro file name may have; a name without one gets DefaultMacroExtension.</summary>
+            public static readonly string[] MacroExtensions = { MacroExtension };
+
+            public const string DefaultMacroExtension = MacroExtension;
         }
 
         /// <summary>

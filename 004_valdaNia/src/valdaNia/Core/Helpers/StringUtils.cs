@@ -108,7 +108,7 @@ namespace valdaNia.Core.Helpers
         /// (when dequote is true), and &lt;SP&gt;, &lt;BR&gt;, &lt;LF&gt; become a space, a carriage
         /// return and a line feed.
         /// </summary>
-        public static string RestoreReservedCharacters(string s, bool dequote = true)
+        public static string RestoreReservedCharacters(this string s, bool dequote = true)
         {
             if (string.IsNullOrEmpty(s))
                 return s;
