@@ -45,8 +45,11 @@ namespace valdaNia.Core.Exceptions
         {
         }
 
-        public MacroPlaybackException(Command cmd, string message, int errorCode, bool replayEnabled)
-            : this(cmd, message, errorCode, null, replayEnabled)
+        /// <summary>
+        /// The flag is the replay flag; the sidebar host names it is_warning when it passes it.
+        /// </summary>
+        public MacroPlaybackException(Command cmd, string message, int errorCode, bool is_warning)
+            : this(cmd, message, errorCode, null, is_warning)
         {
         }
 
