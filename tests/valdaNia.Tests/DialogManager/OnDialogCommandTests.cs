@@ -1,0 +1,63 @@
+using System.Linq;
+using System.Windows.Forms;
+using SHDocVw;
+using valdaNia.Core.DialogManager.Logic;
+using valdaNia.Core.Entities;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Logic;
+using Xunit;
+
+namespace valdaNia.Tests.DialogManager
+{
+    // ON* dialog commands answer dialogs that appear later: playing them stores the answers in
+    // the dialog hook's settings, where the handlers look them up.
+    [Collection("MacroManager")]
+    public class OnDialogCommandTests
+    {
+        private static DialogSettings Play(string macroText)
+        {
+            var manager = MacroManager.Instance;
+            if (manager.WebBrowser == null)
+                manager.WebBrowser = new WebBrowserClass();
+            manager.Mode = PlayRecordMode.Playing;
+            try
+            {
+                Assert.Equal(1, manager.Player.Play(Macro.FromString(macroText)));
+            }
+            finally
+            {
+                manager.Mode = PlayRecordMode.None;
+            }
+            return manager.DialogHook.DialogSettings;
+        }
+
+        [Fact]
+        public void OnDialogLinesQueueOneAnswerPerPosition()
+        {
+            JSDialogHandler.InvokeCounter = 5;
+
+            var settings = Play("ONDIALOG POS=1 BUTTON=OK CONTENT=first\nONDIALOG POS=2 BUTTON=NO CONTENT=second\nONDIALOG POS=2 BUTTON=YES CONTENT=again");
+
+            var answers = settings.JSDialogParams.OrderBy(p => p.Position).ToList();
+            Assert.Equal(new[] { 1, 2 }, answers.Select(p => p.Position));
+            Assert.All(answers, p => Assert.True(p.EnablePlayback));
+            Assert.Equal(DialogResult.OK, answers[0].DialogResult);
+            Assert.Equal("first", answers[0].EditText);
+            // The last line for a position wins.
+            Assert.Equal(DialogResult.Yes, answers[1].DialogResult);
+            Assert.Equal("again", answers[1].EditText);
+            // The first ONDIALOG of a run restarts the count of script dialogs.
+            Assert.Equal(0, JSDialogHandler.InvokeCounter);
+        }
+
+        [Fact]
+        public void AnswersOfAnEarlierMacroDoNotCarryOver()
+        {
+            Play("ONDIALOG POS=1 BUTTON=OK CONTENT=first");
+
+            var settings = Play("SET !VAR1 1");
+
+            Assert.Empty(settings.JSDialogParams);
+        }
+    }
+}
