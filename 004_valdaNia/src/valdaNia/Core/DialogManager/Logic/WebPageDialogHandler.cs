@@ -3,16 +3,21 @@ using System.Threading;
 using System.Windows.Forms;
 using valdaNia.Core.DialogManager.Entities.DialogParams;
 using valdaNia.Core.DialogManager.Entities.Enums;
+using valdaNia.Core.DialogManager.Exceptions;
+using valdaNia.Core.Entities;
 using valdaNia.Core.DialogManager.WinUI;
 using valdaNia.Core.Helpers;
 using valdaNia.Core.Interfaces;
+using valdaNia.Core.Logic;
+using mshtml;
 using SendKeys = valdaNia.Core.DialogManager.Helpers.SendKeys;
 
 namespace valdaNia.Core.DialogManager.Logic
 {
     /// <summary>
-    /// Handles a web page dialog (a browser dialog frame showing a page) by sending it the key
-    /// sequence of ONWEBPAGEDIALOG; {WAIT n} and {CLOSE} in the sequence come back here.
+    /// Handles a web page dialog (a browser dialog frame showing a page): plays the macro file of
+    /// ONWEBPAGEDIALOG on the dialog's page, then sends it the key sequence; {WAIT n} and {CLOSE}
+    /// in the sequence come back here.
     /// </summary>
     public class WebPageDialogHandler : BaseDialogHandler, IExtraKeyCommandsHandler
     {
@@ -81,7 +86,38 @@ namespace valdaNia.Core.DialogManager.Logic
         protected override void ApplyRecordedData()
         {
             WaitUntilLoaded();
-            PlayKeySequence(DialogParams.KeySequence);
+            if (!string.IsNullOrEmpty(DialogParams.MacroFile))
+            {
+                PlayMacroFile(DialogParams.MacroFile);
+            }
+            PlayKeySequence(DialogParams.KeySequence ?? string.Empty);
+        }
+
+        /// <summary>
+        /// While the manager's target dialog window is set, its Player is the dialog player and
+        /// the page commands act on the dialog's page. A failure goes to the main player.
+        /// </summary>
+        private void PlayMacroFile(string macroFile)
+        {
+            MacroManager manager = DialogHook.MacroManager;
+            IHTMLDocument2 document = IEUtils.IEDOMFromhWnd(GetServerWindow());
+            int errorCode;
+            string errorText;
+            manager.TargetHTMLDialogWindow = document.parentWindow;
+            try
+            {
+                MacroPlayer dialogPlayer = manager.Player;
+                errorCode = dialogPlayer.Play(new Macro(macroFile));
+                errorText = dialogPlayer.ErrorText;
+            }
+            finally
+            {
+                manager.TargetHTMLDialogWindow = null;
+            }
+            if (errorCode < 0)
+            {
+                manager.Player.DeferredException = new DialogManagerException(errorText, errorCode);
+            }
         }
 
         private IntPtr GetServerWindow()
