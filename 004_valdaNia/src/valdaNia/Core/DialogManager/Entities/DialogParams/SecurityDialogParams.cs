@@ -24,10 +24,14 @@ namespace valdaNia.Core.DialogManager.Entities.DialogParams
         }
 
         /// <summary>
-        /// Certificate picked by its position in the XAML certificate prompt; -1 picks by
-        /// CertificateThumbprint instead.
+        /// The name the XAML certificate prompt reads SelectedCertificate under (set by
+        /// ONCERTIFICATEDIALOG POS=); a negative index picks by CertificateThumbprint instead.
         /// </summary>
-        public int CertificateIndex { get; set; } = -1;
+        public int CertificateIndex
+        {
+            get { return this.selectedCertificate; }
+            set { this.selectedCertificate = value; }
+        }
 
         public string CertificateThumbprint { get; set; }
 
