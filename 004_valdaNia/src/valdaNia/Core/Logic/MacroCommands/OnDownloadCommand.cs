@@ -21,6 +21,15 @@ namespace valdaNia.Core.Logic.MacroCommands
     /// </summary>
     public partial class OnDownloadCommand : Command
     {
+        public OnDownloadCommand()
+        {
+        }
+
+        public OnDownloadCommand(string arguments)
+            : base(arguments)
+        {
+        }
+
         /// <summary>
         /// Emmits name of current command
         /// </summary>
@@ -591,6 +600,24 @@ namespace valdaNia.Core.Logic.MacroCommands
         }
 
         private Downloader _downloader;
+
+        /// <summary>
+        /// ONDOWNLOAD CANCEL=YES|NO on its own: the downloads still running are told to stop (YES)
+        /// or to go on (NO), and a download dialog that is still to come is answered with Cancel.
+        /// </summary>
+        private void AbortDownload(bool cancel)
+        {
+            var downloadManager = MacroManager.Instance.DownloadManager;
+            if (downloadManager != null)
+            {
+                foreach (var downloader in downloadManager.Downloaders.Where(d => !d.IsFree && !d.IsComplete))
+                    downloader.ShouldCancel = cancel;
+            }
+
+            var downloadDialogParams = MacroManager.Instance.DialogHook.DialogSettings.DownloadDialogParams;
+            downloadDialogParams.EnablePlayback = cancel;
+            downloadDialogParams.DialogResult = DialogResult.Cancel;
+        }
 
         private DateTime _downloadStarted;
 

@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+using valdaNia.Core.DialogManager.Logic;
+
+namespace valdaNia.Core.DialogManager.WinUI
+{
+    public partial class JSDialogForm : BaseDialogForm
+    {
+    }
+}
