@@ -81,8 +81,6 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         protected GroupCollection GetMatches() => GetGroups();
 
-        internal GroupCollection avo() => GetGroups();
-
         /// <summary>
         /// The subclass Regex matched against the arguments, or, as most patterns begin with the
         /// command's keyword, against the whole line.

@@ -338,6 +338,24 @@ namespace valdaNia.Core.Logic.MacroCommands
 			}
 		}
 
+		private GroupCollection tagArguments;
+
+		/// <summary>
+		/// The TAG arguments split by RegexConstants.TagCommand: 1 POS, 2 TYPE, 3 FORM, 4 ATTR,
+		/// 5 XPATH, 6 SELECTOR, 7 CONTENT or EXTRACT, 8 its value. Parsed once.
+		/// </summary>
+		internal GroupCollection avo()
+		{
+			if (tagArguments == null)
+			{
+				var match = System.Text.RegularExpressions.Regex.Match(GetArguments() ?? string.Empty, RegexConstants.TagCommand, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+				if (!match.Success)
+					throw new MacroLoadException(string.Format(Properties.Resources.CommandInvalidArguments, this, Index + 1 + MacroManager.Instance.Player.LineNumberDelta));
+				tagArguments = match.Groups;
+			}
+			return tagArguments;
+		}
+
 		public TagCommand()
 		{
 		}
