@@ -1,16 +1,15 @@
 using System;
 using Microsoft.Win32;
-using valdaNia.Engine.Entities.Enums;
+using valdaNia.Core.Entities.Enums;
 using System.IO;
-using valdaNia.Utils;
-using valdaNia.Utils.Helpers;
 using System.ComponentModel;
 using KDLLAESLib;
-using valdaNia.Engine.Logic;
-using valdaNia.Engine.Entities;
 
-namespace valdaNia.Engine.Helpers
+namespace valdaNia.Core.Helpers
 {
+    using LicenseMode = LicenseModes;
+    using LicenseStatus = LicenseStatuses;
+
     /// <summary>
     /// Works out edition, status, expiry and trial days from the license key, and keeps a
     /// browser-start count and trial dates in the registry. Validation runs once in the
@@ -78,6 +77,15 @@ namespace valdaNia.Engine.Helpers
                        this.LicenseMode == LicenseMode.Evaluation || 
                        this.IsTrial; 
             }
+        }
+
+        /// <summary>
+        /// Whether the scripting interface (the connector) may be used: the same rule as
+        /// IsScriptingAllowed, under the name the hosts ask for.
+        /// </summary>
+        public bool CanScript
+        {
+            get { return this.IsScriptingAllowed; }
         }
 
         public bool IsTrial
@@ -511,7 +519,7 @@ namespace valdaNia.Engine.Helpers
         /// </summary>
         public void ActivatevaldaNia()
         {
-            string version = VersionId.GetVersionId();
+            string version = AssemblyHelper.AssemblyVersion;
             if (!string.IsNullOrEmpty(this.LicenseKey))
             {
                 string activationResult = ActivationHelper.Activate(version, this.LicenseKey, InstallDate, SplitTest.AB, SplitTest.CD);
@@ -522,7 +530,7 @@ namespace valdaNia.Engine.Helpers
         /// <summary>
         /// Checks for updates available
         /// </summary>
-        public void CheckForUpdates(WebBrowserType browserType)
+        public void CheckForUpdates(HostAppType browserType)
         {
             // Automated installs never check for updates, and IsUpdatePending stays false.
             if (this.IsAutomated)
@@ -536,7 +544,7 @@ namespace valdaNia.Engine.Helpers
                 {
                     worker.DoWork += (s, e) =>
                                          {
-                                             string version = VersionId.GetVersionId();
+                                             string version = AssemblyHelper.AssemblyVersion;
                                              string browserVersion = string.Empty;
 
                                              DateTime installDate = this.InstallDate;
@@ -544,11 +552,11 @@ namespace valdaNia.Engine.Helpers
                                              Logger.WriteDebug("Install Date: {0}", installDate.Date);
                                              switch (browserType)
                                              {
-                                                 case WebBrowserType.BuiltIn:
+                                                 case HostAppType.valdaNiaBrowser:
                                                      browserVersion = "valdaNia";
                                                      break;
-                                                 case WebBrowserType.IE6:
-                                                 case WebBrowserType.IE7:
+                                                 case HostAppType.IEPluginOld:
+                                                 case HostAppType.IEPluginNew:
                                                      browserVersion = "IE";
                                                      break;
                                                  default:

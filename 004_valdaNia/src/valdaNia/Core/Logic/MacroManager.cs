@@ -85,6 +85,7 @@ namespace valdaNia.Core.Logic
       SetRootMacroNode(new MacroNode(Directories.FolderMacros));
       SetPlayer(new MacroPlayer(this));
       SetRecorder(new MacroRecorder(this));
+      SetLicensor(new ApplicationLicenseProvider());
 
       // The settings are read before the hook is built and then copied onto both the plain save
       // dialog and the save dialog opened from a download.

@@ -126,6 +126,36 @@ namespace valdaNia.Core
         }
 
         [global::System.Configuration.SettingsProvider(typeof(RegistrySettingsProvider))]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.UserScopedSetting()]
+        public string InterfaceType
+        {
+            get
+            {
+                return ((string)(this["InterfaceType"]));
+            }
+            set
+            {
+                this["InterfaceType"] = value;
+            }
+        }
+
+        [global::System.Configuration.SettingsProvider(typeof(RegistrySettingsProvider))]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.UserScopedSetting()]
+        public string LicenseKey
+        {
+            get
+            {
+                return ((string)(this["LicenseKey"]));
+            }
+            set
+            {
+                this["LicenseKey"] = value;
+            }
+        }
+
+        [global::System.Configuration.SettingsProvider(typeof(RegistrySettingsProvider))]
         [global::System.Configuration.DefaultSettingValueAttribute("False")]
         [global::System.Configuration.UserScopedSetting()]
         public bool LogEvents

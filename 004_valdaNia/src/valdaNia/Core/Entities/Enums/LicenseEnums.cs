@@ -22,7 +22,11 @@ namespace valdaNia.Core.Entities.Enums
         [Description("Component")]
         Component,
         [Description("OEM Player")]
-        OEMPlayer
+        OEMPlayer,
+        // The editions ApplicationLicenseProvider reads from a key (A, B, D).
+        Script,
+        Pro,
+        Deploy
     }
 
     public enum LicenseStatuses
