@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
-using valdaNia.App;
 using valdaNia.Core.Helpers;
 using valdaNia.WinUI.Common.Helpers;
 

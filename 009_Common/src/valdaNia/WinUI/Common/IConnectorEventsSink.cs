@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using valdaNia.WinUI.Common.Connector;
 
 namespace valdaNia.WinUI.Common
 {

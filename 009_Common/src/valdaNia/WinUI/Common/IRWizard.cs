@@ -666,7 +666,7 @@ TAG POS=1 TYPE=* ATTR=test-attr:test-value CONTENT=EVENT:SEND_KEYS";
 				searchResult = result;
 			}));
 
-			if (searchResult.Status == ImageMatchStatus.Success) {
+			if (searchResult.Status == ImageMatchStatus.Found) {
 				lastOperationInfo = SearchState.ImagesFound;
 			} else {
 				lastOperationInfo = SearchState.NoImagesFound;

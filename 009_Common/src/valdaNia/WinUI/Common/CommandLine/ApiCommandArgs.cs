@@ -1,3 +1,5 @@
+using valdaNia.Core.Helpers;
+
 namespace valdaNia.WinUI.Common.CommandLine
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using valdaNia.Core.Helpers;
 using valdaNia.WinUI.Common.CommandLine;
 
 namespace valdaNia.WinUI.Common.CommandLine

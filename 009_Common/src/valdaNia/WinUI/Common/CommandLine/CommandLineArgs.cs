@@ -1,4 +1,5 @@
 using System.Linq;
+using valdaNia.Core.Helpers;
 using valdaNia.WinUI.Common.CommandLine;
 
 namespace valdaNia.WinUI.Common.CommandLine

@@ -109,6 +109,17 @@ namespace valdaNia.WinUI.Common.Connector
 
         }
 
+        public void Shutdown()
+        {
+            // Calling this twice does nothing; it is safe to repeat after the object has been
+            // released.
+            if (connector != null)
+            {
+                Marshal.FinalReleaseComObject(connector);
+                connector = null;
+            }
+        }
+
         private void RaiseAppEnd()
         {
             if (m_onAppEnd != null)

@@ -52,7 +52,7 @@ namespace valdaNia.WinUI.Common.Helpers
         private bool canEncrypt = false;
         private bool canSetHomepage = false;
 
-        private Dictionary<string, string> configNamesAndValues = new Dictionary<string, string>();
+        private Dictionary<string, string> configNamesAndValues = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         #endregion
 
@@ -346,6 +346,16 @@ namespace valdaNia.WinUI.Common.Helpers
         #endregion
 
         #region  Private implementation
+
+        /// <summary>
+        /// After an activation, puts the licence file now in force into effect and stores what the
+        /// other parts of the program read from it (the licence path and the interface type).
+        /// </summary>
+        internal void SaveLicenseForGuard()
+            {
+            InitializeConstraints(LicenseFilePath);
+            UpdateInterfaceType();
+            }
 
         internal bool TrySetLicenseFile(string path)
             {

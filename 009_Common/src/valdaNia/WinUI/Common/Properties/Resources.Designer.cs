@@ -286,5 +286,113 @@ namespace valdaNia.WinUI.Common.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+
+        public static string ImageRecWizard_Default_FileName {
+            get {
+                return ResourceManager.GetString("ImageRecWizard_Default_FileName", resourceCulture);
+            }
+        }
+
+        public static string ImageRecWizard_DefaultImageFormatNoExtension {
+            get {
+                return ResourceManager.GetString("ImageRecWizard_DefaultImageFormatNoExtension", resourceCulture);
+            }
+        }
+
+        public static string ImageRecWizard_ImageExtension {
+            get {
+                return ResourceManager.GetString("ImageRecWizard_ImageExtension", resourceCulture);
+            }
+        }
+
+        public static string ImageRecWizard_DynamicFileCurrentImage {
+            get {
+                return ResourceManager.GetString("ImageRecWizard_DynamicFileCurrentImage", resourceCulture);
+            }
+        }
+
+        public static string ImageRecWizard_DynamicFileNameOK {
+            get {
+                return ResourceManager.GetString("ImageRecWizard_DynamicFileNameOK", resourceCulture);
+            }
+        }
+
+        public static string ImageRecWizard_DynamicFileNameAttempts {
+            get {
+                return ResourceManager.GetString("ImageRecWizard_DynamicFileNameAttempts", resourceCulture);
+            }
+        }
+
+        public static string ImageRecWizard_DynamicLogAttempt {
+            get {
+                return ResourceManager.GetString("ImageRecWizard_DynamicLogAttempt", resourceCulture);
+            }
+        }
+
+        public static string ImageRecWizard_DynamicFileNameNoMatch {
+            get {
+                return ResourceManager.GetString("ImageRecWizard_DynamicFileNameNoMatch", resourceCulture);
+            }
+        }
+
+        public static string ImageRecWizard_DynamicErrorMessage {
+            get {
+                return ResourceManager.GetString("ImageRecWizard_DynamicErrorMessage", resourceCulture);
+            }
+        }
+
+        public static string ImageRecWizard_Test_Passed {
+            get {
+                return ResourceManager.GetString("ImageRecWizard_Test_Passed", resourceCulture);
+            }
+        }
+
+        public static string ImageRecWizard_Test_Failed {
+            get {
+                return ResourceManager.GetString("ImageRecWizard_Test_Failed", resourceCulture);
+            }
+        }
+
+        public static string Message_Missing_Image {
+            get {
+                return ResourceManager.GetString("Message_Missing_Image", resourceCulture);
+            }
+        }
+
+        public static string Message_InvalidExtension {
+            get {
+                return ResourceManager.GetString("Message_InvalidExtension", resourceCulture);
+            }
+        }
+
+        public static string Message_RelativeFileExpected {
+            get {
+                return ResourceManager.GetString("Message_RelativeFileExpected", resourceCulture);
+            }
+        }
+
+        public static string Message_InvalidCommand {
+            get {
+                return ResourceManager.GetString("Message_InvalidCommand", resourceCulture);
+            }
+        }
+
+        public static string Tooltip_ImageRecWizard_ImageRecognitionOptions {
+            get {
+                return ResourceManager.GetString("Tooltip_ImageRecWizard_ImageRecognitionOptions", resourceCulture);
+            }
+        }
+
+        public static string Tooltip_ImageRecWizard_Open {
+            get {
+                return ResourceManager.GetString("Tooltip_ImageRecWizard_Open", resourceCulture);
+            }
+        }
+
+        public static string EMessage_Process_Start_Error_Ask_IE {
+            get {
+                return ResourceManager.GetString("EMessage_Process_Start_Error_Ask_IE", resourceCulture);
+            }
+        }
     }
 }
