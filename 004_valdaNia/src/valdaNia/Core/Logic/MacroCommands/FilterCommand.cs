@@ -1,12 +1,11 @@
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using valdaNia.Engine.Entities;
-using valdaNia.Engine.Entities.Enums;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Engine.Helpers;
-using valdaNia.Engine.Properties;
+using valdaNia.Core.Entities;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Switches image loading on or off in the built-in browser.
@@ -42,7 +41,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
         #region public members
         public override string Name { get { return Constants.CommandName; } }
 
-        protected override Regex Regex { get { return new Regex(@"^TYPE=(.*)\s+STATUS=(.*)$", RegexOptions.IgnoreCase | RegexOptions.Compiled); } }
+        protected override Regex Regex { get { return new Regex(RegexConstants.FilterCommand, RegexOptions.IgnoreCase | RegexOptions.Compiled); } }
 
         public string Type
         {
@@ -51,7 +50,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
                 // The value is expanded once. An empty result is not cached, so it is re-read on
                 // the next access.
                 if (string.IsNullOrEmpty(type))
-                    type = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters["TYPE"].Value);
+                    type = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters["type"].Value);
                 return type;
             }
         }
@@ -60,7 +59,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
             get
             {
                 if (string.IsNullOrEmpty(status))
-                    status = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters["STATUS"].Value);
+                    status = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters["status"].Value);
                 return status;
             }
         }
@@ -73,7 +72,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
         protected override void DoPlay()
         {
             // Only the built-in browser supports this command.
-            if (MacroManager.Instance.WebBrowserType != Entities.Enums.WebBrowserType.BuiltIn)
+            if (DirectScreenApi.BrowserType != BrowserType.BuiltIn)
                 throw new CommandNotSupportedException(this, Constants.MsgFilterNotSupportedInIE);
             MacroPlayer player = MacroManager.Instance.Player;
             // Type and status are compared without regard to case.

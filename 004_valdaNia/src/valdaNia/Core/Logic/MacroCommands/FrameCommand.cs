@@ -1,12 +1,10 @@
 using System;
 using System.Text.RegularExpressions;
 
-using valdaNia.Engine.Entities.Scripting;
-using valdaNia.Engine.Exceptions;
-using valdaNia.Engine.IO;
-using valdaNia.Utils.Helpers;
+using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic.MacroCommands
+namespace valdaNia.Core.Logic.MacroCommands
 {
     /// <summary>
     /// Sets the player's current frame, by number when F= is given and otherwise by name; with
@@ -44,7 +42,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
             {
                 // F= accepts a literal number or a !VARn reference; NAME= stops at the first run
                 // of spaces.
-                return new Regex(@"(FRAME)(\x20+F=(!VAR[0-9]+|[0-9]+))?(\x20+NAME=(((?!\x20+)[^{DELIMITER}])+))?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+                return new Regex(RegexConstants.FrameCommand, RegexOptions.Compiled | RegexOptions.IgnoreCase);
             }
         }
 
@@ -116,7 +114,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
             }
             else if (FrameName != null)
             {
-                MacroManager.Instance.Player.FrameName = FrameName;
+                MacroManager.Instance.Player.FrameNameRegex = new Wildcard(FrameName);
             }
         }
 
