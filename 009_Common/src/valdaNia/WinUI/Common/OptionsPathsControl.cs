@@ -61,26 +61,26 @@ namespace valdaNia.WinUI.Common {
 		/// and the text "NotePad.exe".
 		/// </summary>
 		private void InitializeBindings() {
-			logevents.DataBindings.Add(@"Checked", Settings.Default, @"LogEvents", true, DataSourceUpdateMode.OnPropertyChanged);
-			this.logevents.Checked = Settings.Default.LogEvents;
-			this.txtLogs.DataBindings.Add(@"Text", Settings.Default, @"FolderLogs", true, DataSourceUpdateMode.OnPropertyChanged);
-			this.txtLogs.Text = Settings.Default.FolderLogs;
+			logevents.DataBindings.Add(@"Checked", Core.Settings.Default, @"LogEvents", true, DataSourceUpdateMode.OnPropertyChanged);
+			this.logevents.Checked = Core.Settings.Default.LogEvents;
+			this.txtLogs.DataBindings.Add(@"Text", Core.Settings.Default, @"FolderLogs", true, DataSourceUpdateMode.OnPropertyChanged);
+			this.txtLogs.Text = Core.Settings.Default.FolderLogs;
 
-			this.txtDownloads.DataBindings.Add(@"Text", Settings.Default, @"FolderDownloads", true, DataSourceUpdateMode.OnPropertyChanged);
-			this.txtDownloads.Text = Settings.Default.FolderDownloads;
-			this.txtDatasources.DataBindings.Add(@"Text", Settings.Default, @"FolderDataSources", true, DataSourceUpdateMode.OnPropertyChanged);
-			this.txtDatasources.Text = Settings.Default.FolderDataSources;
-			this.txtMacros.DataBindings.Add(@"Text", Settings.Default, @"FolderMacros", true, DataSourceUpdateMode.OnPropertyChanged);
-			this.txtMacros.Text = Settings.Default.FolderMacros;
+			this.txtDownloads.DataBindings.Add(@"Text", Core.Settings.Default, @"FolderDownloads", true, DataSourceUpdateMode.OnPropertyChanged);
+			this.txtDownloads.Text = Core.Settings.Default.FolderDownloads;
+			this.txtDatasources.DataBindings.Add(@"Text", Core.Settings.Default, @"FolderDataSources", true, DataSourceUpdateMode.OnPropertyChanged);
+			this.txtDatasources.Text = Core.Settings.Default.FolderDataSources;
+			this.txtMacros.DataBindings.Add(@"Text", Core.Settings.Default, @"FolderMacros", true, DataSourceUpdateMode.OnPropertyChanged);
+			this.txtMacros.Text = Core.Settings.Default.FolderMacros;
 
-			this.txtSelectedExtEditor.DataBindings.Add(@"Text", Settings.Default, @"ExtEditor", true, DataSourceUpdateMode.OnPropertyChanged);
+			this.txtSelectedExtEditor.DataBindings.Add(@"Text", Core.Settings.Default, @"ExtEditor", true, DataSourceUpdateMode.OnPropertyChanged);
 			// UseExtEditor drives three bindings: this Enabled, the checkbox and the button's
 			// Enabled. The designer's Enabled = false holds only until these bindings apply.
-			this.txtSelectedExtEditor.DataBindings.Add(@"Enabled", Settings.Default, @"UseExtEditor", true, DataSourceUpdateMode.OnPropertyChanged);
-			this.txtSelectedExtEditor.Text = Settings.Default.ExtEditor;
-			this.chkExtEditor.DataBindings.Add(@"Checked", Settings.Default, @"UseExtEditor", true, DataSourceUpdateMode.OnPropertyChanged);
-			this.chkExtEditor.Checked = Settings.Default.UseExtEditor;
-			this.btnExtEditor.DataBindings.Add(@"Enabled", Settings.Default, @"UseExtEditor", true, DataSourceUpdateMode.OnPropertyChanged);
+			this.txtSelectedExtEditor.DataBindings.Add(@"Enabled", Core.Settings.Default, @"UseExtEditor", true, DataSourceUpdateMode.OnPropertyChanged);
+			this.txtSelectedExtEditor.Text = Core.Settings.Default.ExtEditor;
+			this.chkExtEditor.DataBindings.Add(@"Checked", Core.Settings.Default, @"UseExtEditor", true, DataSourceUpdateMode.OnPropertyChanged);
+			this.chkExtEditor.Checked = Core.Settings.Default.UseExtEditor;
+			this.btnExtEditor.DataBindings.Add(@"Enabled", Core.Settings.Default, @"UseExtEditor", true, DataSourceUpdateMode.OnPropertyChanged);
 		}
 
 		/// <summary>

@@ -42,11 +42,11 @@ namespace valdaNia.WinUI.Common
                 return;
             }
 
-            encryptionRadioPanel.DataSource = Settings.Default;
+            encryptionRadioPanel.DataSource = Core.Settings.Default;
 
-            this.masterPasswordTextBox.DataBindings.Add("Text", Settings.Default, "MasterPassword", true, DataSourceUpdateMode.OnPropertyChanged);
+            this.masterPasswordTextBox.DataBindings.Add("Text", Core.Settings.Default, "EncryptionPassword", true, DataSourceUpdateMode.OnPropertyChanged);
             // With OnPropertyChanged, every keystroke is written back to the setting.
-            this.masterPasswordTextBox.Text = Settings.Default.MasterPassword;
+            this.masterPasswordTextBox.Text = Core.Settings.Default.EncryptionPassword;
 
             this.autoLoginMacroEncryptionKeyTextBox.DataBindings.Add("Text", Settings.Default, "MacroEncryptionKey", true, DataSourceUpdateMode.OnPropertyChanged);
             this.autoLoginMacroEncryptionKeyTextBox.Text = Settings.Default.MacroEncryptionKey;

@@ -123,5 +123,24 @@ namespace valdaNia.WinUI.Common
 				this["SortMacrosByDate"] = value;
 			}
 		}
+
+		/// <summary>
+		/// Key the Options page keeps for the auto-login macros; empty until the user sets one.
+		/// </summary>
+		[global::System.Configuration.SettingsProvider(typeof(RegistrySettingsProvider))]
+		[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+		[global::System.Configuration.DefaultSettingValueAttribute("")]
+		[global::System.Configuration.UserScopedSetting()]
+		public string MacroEncryptionKey
+		{
+			get
+			{
+				return ((string)(this["MacroEncryptionKey"]));
+			}
+			set
+			{
+				this["MacroEncryptionKey"] = value;
+			}
+		}
 	}
 }
