@@ -14,7 +14,7 @@ using HtmlAgilityPack;
 namespace mshtml
 {
     /// <summary>A node of the stand-in DOM (element, text node or the document itself).</summary>
-    public abstract class DomNode : IHTMLDOMNode
+    internal abstract class DomNode : IHTMLDOMNode
     {
         internal readonly HtmlNode Node;
         internal readonly HTMLDocumentClass Doc;
@@ -103,12 +103,12 @@ namespace mshtml
         public string data
         {
             get => WebUtility.HtmlDecode(((HtmlTextNode)Node).Text);
-            set { ((HtmlTextNode)Node).Text = WebUtility.HtmlEncode(value ?? string.Empty); Doc.Changed(); }
+            set => ((HtmlTextNode)Node).Text = WebUtility.HtmlEncode(value ?? string.Empty);
         }
     }
 
     /// <summary>An element of the stand-in DOM; the element kinds below add their own interfaces.</summary>
-    public class DomElement : DomNode, IHTMLElement, IHTMLElement2, IHTMLElement3, IHTMLElement4
+    internal class DomElement : DomNode, IHTMLElement, IHTMLElement2, IHTMLElement3, IHTMLElement4
     {
         private static readonly HashSet<string> Blocks = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
@@ -123,16 +123,11 @@ namespace mshtml
         internal void SetAttr(string name, string value)
         {
             Node.SetAttributeValue(name.ToLowerInvariant(), WebUtility.HtmlEncode(value ?? string.Empty));
-            Doc.Changed();
         }
 
         internal bool HasAttr(string name) => Node.Attributes[name.ToLowerInvariant()] != null;
 
-        internal void RemoveAttr(string name)
-        {
-            Node.Attributes.Remove(name.ToLowerInvariant());
-            Doc.Changed();
-        }
+        internal void RemoveAttr(string name) => Node.Attributes.Remove(name.ToLowerInvariant());
 
         internal IEnumerable<DomElement> Ancestors() => Node.Ancestors().Where(n => n.NodeType == HtmlNodeType.Element).Select(n => (DomElement)Doc.Wrap(n));
 
@@ -736,8 +731,8 @@ namespace mshtml
         public IHTMLElementCollection cells => new HTMLElementCollectionClass(Node.ChildNodes.Where(n => n.Name == "td" || n.Name == "th").Select(n => (DomElement)Doc.Wrap(n)));
     }
 
-    /// <summary>A table cell (td or th); the code walks a row's cells as this class.</summary>
-    public class HTMLTableCellClass : DomElement
+    /// <summary>A table cell (td or th).</summary>
+    internal sealed class HTMLTableCellClass : DomElement
     {
         internal HTMLTableCellClass(HTMLDocumentClass doc, HtmlNode node) : base(doc, node) { }
     }

@@ -243,7 +243,7 @@ namespace valdaNia.Core.DialogManager.Logic
 		public IESaveDialogWatcher SaveDialogWatcher { get; private set; }
 
 		[ComVisible(false)]
-		public IE9DownloadWatcher IE9DownloadWatcher { get; private set; }
+		public IEObserver.IE9DownloadWatcher IE9DownloadWatcher { get; private set; }
 
 		[ComVisible(false)]
 		public IEUploadDialogWatcher IEUploadDialogWatcher { get; private set; }
@@ -267,10 +267,10 @@ namespace valdaNia.Core.DialogManager.Logic
 			InvokeHelper = macroManager.InvokeHelper;
 			DialogSettings = new DialogSettings();
 
-			if (IEUtils.IEVersionMajor >= 9)
+			if (IsIE9OrLater())
 			{
 				SaveDialogWatcher = new IESaveDialogWatcher(macroManager);
-				IE9DownloadWatcher = new IE9DownloadWatcher(macroManager);
+				IE9DownloadWatcher = new IEObserver.IE9DownloadWatcher(macroManager);
 				IEUploadDialogWatcher = new IEUploadDialogWatcher(macroManager);
 				IECredentialXamlDialogWatcher = new IECredentialXamlDialogWatcher(macroManager);
 				IEPrintDialogWatcher = new IEPrintDialogWatcher(macroManager);
@@ -286,6 +286,22 @@ namespace valdaNia.Core.DialogManager.Logic
 				// The notification bar is handled through the window that holds it.
 				IE9DownloadWatcher.DownloadStarted += (sender, e) =>
 					InvokeHandleExceptions(() => HandleDialog(new WindowWrapper(e.DialogHwnd).Parent));
+			}
+		}
+
+		/// <summary>
+		/// Without a registered Internet Explorer (the version cannot be read) there is no IE9 and
+		/// so no watcher.
+		/// </summary>
+		private static bool IsIE9OrLater()
+		{
+			try
+			{
+				return IEUtils.IEVersionMajor >= 9;
+			}
+			catch (InvalidOperationException)
+			{
+				return false;
 			}
 		}
 
@@ -469,14 +485,15 @@ namespace valdaNia.Core.DialogManager.Logic
 		/// <summary>
 		/// Fires when dialog window is closed
 		/// </summary>
+		/// <param name="dialogHandler">The handler of the dialog</param>
 		/// <param name="dialogType">Dialog type</param>
 		/// <param name="dialogSubType">Dialog subtype</param>
 		/// <param name="dialogParams">Dialog params</param>
-		internal void RaiseDialogClosed(DialogType dialogType, int dialogSubType, object dialogParams)
+		internal void RaiseDialogClosed(BaseDialogHandler dialogHandler, DialogType dialogType, int dialogSubType, object dialogParams)
 		{
 			if (DialogClosed != null)
 			{
-				DialogClosed(this, new DialogClosedEventArgs(dialogType, dialogSubType, dialogParams));
+				DialogClosed(this, new DialogClosedEventArgs(this, dialogHandler, dialogType, dialogSubType, dialogParams));
 			}
 		}
 
