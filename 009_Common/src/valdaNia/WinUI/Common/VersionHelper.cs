@@ -12,7 +12,7 @@ namespace valdaNia.WinUI.Common
     {
         internal static string GetValdaNiaVersionId()
         {
-            return new Version(AssemblyHelper.AssemblyVersion).ToString().Replace(".", string.Empty);
+            return AssemblyHelper.AssemblyVersion.Replace(".", string.Empty);
         }
 
         internal static int GetMajorValdaNiaVersion()
