@@ -3,11 +3,15 @@ namespace valdaNia.Core.DialogManager.Logic
     using System;
     using System.Windows.Automation;
     using System.Windows.Forms;
-    using Helpers;
+    using valdaNia.Core.Helpers;
     using WinUI;
 
     public class CredentialsXamlDialogHandler : BaseDialogHandler
     {
+        public CredentialsXamlDialogHandler(WindowWrapper window, DialogHook dialogHook) : base(window, dialogHook)
+        {
+        }
+
         public override Type HookDialogClass => typeof(SecurityDialogForm);
 
         protected override void ApplyRecordedData()

@@ -1,7 +1,9 @@
 using valdaNia.Core.Exceptions;
+using valdaNia.Core.Entities.Enums;
 using valdaNia.Core.Helpers;
 using valdaNia.Core.Logic;
 using valdaNia.Core.WinApi;
+using Declarations = valdaNia.Core.WinApi.Declarations;
 using SHDocVw;
 using System;
 using System.Drawing;
@@ -11,6 +13,15 @@ namespace valdaNia.Core.Logic.MacroCommands
 {
     public class DSCommand : Command
     {
+        public DSCommand()
+        {
+        }
+
+        public DSCommand(string arguments)
+            : base(arguments)
+        {
+        }
+
         private static Regex regex;
 
         public override string Name
