@@ -9,6 +9,7 @@ using valdaNia.WinUI.Common.CommandLine;
 using valdaNia.WinUI.Common.Connector;
 using valdaNia.WinUI.Common.Helpers;
 using SHDocVw;
+using CommandLineArgs = valdaNia.WinUI.Common.CommandLine.CommandLineArgs;
 using System;
 using System.CodeDom.Compiler;
 using System.Configuration;

@@ -1,0 +1,14 @@
+using System.Resources;
+
+/// <summary>
+/// This assembly's hidden-string lookup (WindowAccessor's window class names). Its strings live in
+/// an encoded table that is not part of this build, so no text is produced here: each call reports
+/// that the table is absent.
+/// </summary>
+internal static class StringDecoder
+{
+	internal static string bc(int id)
+	{
+		throw new MissingManifestResourceException("valdaNia.Sidebar's string table is not part of this build; string " + id + " cannot be read.");
+	}
+}
