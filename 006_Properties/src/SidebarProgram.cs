@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using valdaNia.Core.Helpers;
@@ -10,7 +11,9 @@ using valdaNia.WinUI.Common.Helpers;
 using CommandLineArgs = valdaNia.WinUI.Common.CommandLine.CommandLineArgs;
 using CommandLineAliasAttribute = valdaNia.WinUI.Common.CommandLine.CommandLineAliasAttribute;
 
-internal static class Program
+[assembly: InternalsVisibleTo("valdaNia.Tests")]
+
+internal static class SidebarProgram
 {
 	/// <summary>
 	/// Reads the command line into the switches of the sidebar and of the scripting interface,
