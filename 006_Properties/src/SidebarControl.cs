@@ -86,10 +86,10 @@ public partial class SidebarControl : UserControl, IConnectorEventsSink
 			return;
 		}
 		MacroManager macroManager = MacroManager.Instance;
-		macroManager.StatusChanged += delegate(object sender, StatusChangedEventArgs e) { ShowStatus(e.StatusText); };
-		macroManager.Player.MacroExceptionOccurred += delegate(object sender, MacroExceptionOccurredEventArgs e) { ShowStatus(e.ErrorMessage); };
+		macroManager.StatusChanged += OnStatusChanged;
+		macroManager.Player.MacroExceptionOccurred += OnMacroExceptionOccurred;
 		macroManager.Player.PromptRequested += OnPromptRequested;
-		macroManager.ModeChanged += delegate { UpdateButtons(); };
+		macroManager.ModeChanged += OnModeChanged;
 		RefreshMacroTree();
 		UpdateButtons();
 	}
@@ -218,6 +218,35 @@ public partial class SidebarControl : UserControl, IConnectorEventsSink
 		{
 			adapter.CompleteCommand(cookie, (int)MacroErrorCodes.CommandNotSupported, "Unknown command: " + commandName);
 		}
+	}
+
+	/// <summary>The engine outlives this control (SidebarHost recreates it): its events are let go.</summary>
+	protected override void Dispose(bool disposing)
+	{
+		if (disposing && System.ComponentModel.LicenseManager.UsageMode != System.ComponentModel.LicenseUsageMode.Designtime)
+		{
+			MacroManager macroManager = MacroManager.Instance;
+			macroManager.StatusChanged -= OnStatusChanged;
+			macroManager.Player.MacroExceptionOccurred -= OnMacroExceptionOccurred;
+			macroManager.Player.PromptRequested -= OnPromptRequested;
+			macroManager.ModeChanged -= OnModeChanged;
+		}
+		base.Dispose(disposing);
+	}
+
+	private void OnStatusChanged(object sender, StatusChangedEventArgs e)
+	{
+		ShowStatus(e.StatusText);
+	}
+
+	private void OnMacroExceptionOccurred(object sender, MacroExceptionOccurredEventArgs e)
+	{
+		ShowStatus(e.ErrorMessage);
+	}
+
+	private void OnModeChanged(object sender, ModeChangedEventArgs e)
+	{
+		UpdateButtons();
 	}
 
 	private static void AddNodes(TreeNodeCollection nodes, MacroNode parent)
