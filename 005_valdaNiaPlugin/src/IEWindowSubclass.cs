@@ -1,7 +1,7 @@
 using System;
-using valdaNia.Utils.WinApi.Declarations;
+using valdaNia.Core.WinApi.Declarations;
 using System.Runtime.InteropServices;
-using IMD = valdaNia.Utils.WinApi.Declarations;
+using IMD = valdaNia.Core.WinApi.Declarations;
 
 namespace valdaNia.Plugin
 {
