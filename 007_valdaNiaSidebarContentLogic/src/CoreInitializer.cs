@@ -24,6 +24,7 @@ using valdaNia.Core;
 using valdaNia.Core.Entities.Enums;
 using valdaNia.Core.Logic;
 using valdaNia.WinUI.Common;
+using valdaNia.WinUI.Common.Connector;
 using valdaNia.Sidebar.Content.Helpers;
 using HRESULT = valdaNia.Core.Helpers.ComInterop.HRESULT;
 
@@ -295,7 +296,7 @@ namespace valdaNia.Sidebar.Content.Logic
             MacroPlayer macroPlayer = this.MacroManager.Player;
             macroPlayer.HostAppResize += new ResizeEventHandler(this.OnHostAppResize);
             macroPlayer.TabSwitch += new TabSwitchEventHandler(this.OnTabSwitch);
-            macroPlayer.TabOpen += delegate(object sender, EventArgs e)
+            macroPlayer.TabOpen += delegate(object sender, TabEventArgs e)
             {
                 this.EnsureTabbedBrowsing();
                 this.OpenTab(false, "about:blank");
@@ -368,7 +369,9 @@ namespace valdaNia.Sidebar.Content.Logic
 
         private bool TryUpdateActiveTab()
         {
-            IntPtr activeTabHwnd = IEUtils.GetActiveTabHwnd(this.ieFrameHwnd, true);
+            // The active tab's document view holds the content window (Internet Explorer_Server)
+            // that SetActiveTabHandle takes.
+            IntPtr activeTabHwnd = User32Dll.FindWindowEx(IEUtils.GetActiveTabHwnd(this.ieFrameHwnd, true), IntPtr.Zero, ExplorerConstants.InternetExplorerServer, null);
             if (activeTabHwnd != IntPtr.Zero)
             {
                 this.SetActiveTabHandle(activeTabHwnd);
