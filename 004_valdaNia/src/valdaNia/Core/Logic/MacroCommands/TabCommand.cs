@@ -16,6 +16,14 @@ namespace valdaNia.Core.Logic.MacroCommands
         {
         }
 
+        /// <summary>
+        /// Builds "T=n" so the argument goes through the same parsing as script text.
+        /// </summary>
+        public TabCommand(int tabNumber)
+            : this(string.Format("T={0}", tabNumber))
+        {
+        }
+
         private string _type;
         private int? _number;
 
