@@ -70,6 +70,9 @@ namespace valdaNia.Sidebar.Content.Logic
             // The browser object is reached late-bound (IDispatch): its HWND is the frame window.
             int ieFrameHwnd = ((dynamic)browser).HWND;
             this.coreInitializer = new CoreInitializer(this, new IntPtr(ieFrameHwnd));
+            // The browser of the bar's own tab is the core's first; the core reattaches through the
+            // global interface table when the active tab changes.
+            this.coreInitializer.SetBrowser(browser as WebBrowserClass ?? (WebBrowserClass)Marshal.CreateWrapperOfType(browser, typeof(WebBrowserClass)));
         }
 
         public void GetSite(ref Guid riid, out object ppvSite)

@@ -32,15 +32,16 @@ namespace valdaNia.Sidebar.Content.Helpers
             }
         }
 
+        /// <summary>Without tabbed browsing the frame has no tab row: its one page is the one tab.</summary>
         public int GetTabCount()
         {
-            return new WindowAccessor(this.ieFrameHwnd).GetLastChildIndex();
+            return this.IsTabbedBrowsingEnabled ? new WindowAccessor(this.ieFrameHwnd).GetLastChildIndex() : 1;
         }
 
         /// <summary>Zero-based; -1 when no tab is selected.</summary>
         public int GetActiveTabIndex()
         {
-            return new WindowAccessor(this.ieFrameHwnd).IndexOfSelectedChild();
+            return this.IsTabbedBrowsingEnabled ? new WindowAccessor(this.ieFrameHwnd).IndexOfSelectedChild() : 0;
         }
 
         public void ActivateTab(int index)
