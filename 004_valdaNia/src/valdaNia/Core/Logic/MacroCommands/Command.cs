@@ -337,8 +337,8 @@ namespace valdaNia.Core.Logic.MacroCommands
         public static Command FromString(string commandStr, int lineNumber = -1)
         {
             // Comment lines are detected before command lookup so any text after '#' is kept
-            // verbatim.
-            var regCmt = new Regex(@"^\s*#(.*)");
+            // verbatim; an empty line is an empty comment, so line numbers stay those of the file.
+            var regCmt = new Regex(@"^\s*(?:#(.*))?$");
             var matchCmt = regCmt.Match(commandStr);
             if (matchCmt.Success)
                 return new CommentCommand(matchCmt.Groups[1].Value);
