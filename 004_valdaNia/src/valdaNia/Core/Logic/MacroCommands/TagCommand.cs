@@ -81,9 +81,9 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (commandRegex == null)
 				{
-					// Groups: 1 POS, 2 TYPE, 3 FORM, 4 ATTR, 5 XPATH, 6 CSS. The getters read them
-					// by these group numbers.
-					commandRegex = new Regex("^\\s*(POS=(?<SIGN>[R]?)(?<POS>[+-]?\\d+)\\s*)?(type=(?<TYPE>\\S+)(:(?<TYPEVALUE>.*))?\\s+)?(form=(?<FORMNAME>(\\\\.|[^ ])+)(:(?<FORMVALUE>.*))?\\s+)?(attr=(?<ATTR>.*?)(\\s+xpath=(?<XPATH>.*)|\\s+css=(?<CSS>.*))?)?\\s*$", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+					// Groups: 1 POS, 2 TYPE, 3 FORM, 4 ATTR, 5 XPATH, 6 SELECTOR, 7 CONTENT or
+					// EXTRACT, 8 its value. The getters read them by these group numbers.
+					commandRegex = new Regex(RegexConstants.TagCommand, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 				}
 				return commandRegex;
 			}
@@ -555,15 +555,15 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				return result;
 			}
-			// Conditions are joined with "&&"; empty pieces are dropped, so "A=1&&&&B=2" gives two
+			// Conditions are joined with "&&"; empty pieces are dropped, so "A:1&&&&B:2" gives two
 			// conditions.
 			string[] parts = value.Split(new string[1]
 			{
 				"&&"
 			}, StringSplitOptions.RemoveEmptyEntries);
-			// The match is greedy after the first "=", so in "HREF=a=b" the name is HREF and the
-			// pattern is "a=b".
-			Regex regex = new Regex("(\\S+)=(.*)$");
+			// The name ends at the first ":", so in "HREF:http://a" the name is HREF and the
+			// pattern is "http://a".
+			Regex regex = new Regex("^([-\\w]+):(.*)$");
 			foreach (string part in parts)
 			{
 				Match match = regex.Match(part);
