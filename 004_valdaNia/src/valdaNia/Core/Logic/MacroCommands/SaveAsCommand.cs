@@ -65,9 +65,10 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         protected override Regex Regex
         {
-            // Three groups in order: TYPE, then optional FOLDER, then optional FILE; the lazy
-            // quantifiers with the trailing \s*$ keep trailing spaces out of the captured values.
-            get { return new Regex(@"^SAVEAS\s+TYPE\s*=\s*(.+?)(?:\s+FOLDER\s*=\s*(.+?))?(?:\s+FILE\s*=\s*(.+?))?\s*$",
+            // Three groups in order, named as the properties read them: TYPE, then optional
+            // FOLDER, then optional FILE; the lazy quantifiers with the trailing \s*$ keep
+            // trailing spaces out of the captured values.
+            get { return new Regex(@"^SAVEAS\s+TYPE\s*=\s*(?<TYPE>.+?)(?:\s+FOLDER\s*=\s*(?<FOLDER>.+?))?(?:\s+FILE\s*=\s*(?<FILE>.+?))?\s*$",
                     RegexOptions.IgnoreCase | RegexOptions.CultureInvariant); }
         }
 
