@@ -4,7 +4,8 @@
 // A navigation is done before Navigate (or the click that started it) returns: events come in the
 // browser's order (BeforeNavigate2, DownloadBegin, NavigateError, NavigateComplete2, the frames' own,
 // DownloadComplete, DocumentComplete), and Busy/ReadyState say "complete" when it returns.
-// It renders nothing, runs no page script, and prints nothing.
+// It renders nothing, runs no page script, and prints nothing. Like the browser's setup, it records its version
+// (11, the mshtml stand-in's document mode) in the registry when no version is there.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +29,24 @@ namespace SHDocVw
         private readonly Dictionary<string, object> properties = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         private int current = -1;
         private string statusText = string.Empty;
+
+        /// <summary>
+        /// Says which browser version is installed, where the browser's own setup says it (the
+        /// version of the document mode the mshtml stand-in reports), unless something already does.
+        /// </summary>
+        static WebBrowserClass()
+        {
+            try
+            {
+                using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Internet Explorer"))
+                {
+                    if (key.GetValue("svcVersion") == null && key.GetValue("Version") == null) key.SetValue("svcVersion", "11.0");
+                }
+            }
+            catch (Exception ex) when (ex is UnauthorizedAccessException || ex is System.Security.SecurityException || ex is IOException)
+            {
+            }
+        }
 
         public WebBrowserClass()
         {
