@@ -1471,8 +1471,9 @@ namespace valdaNia.Core.Logic.MacroCommands
 			IHTMLInputElement inputElement = (IHTMLInputElement)htmlElement;
 			if (StringUtils.MatchesOneOf(value, new string[2] { "CHECKED", "!NOT_CHECKED" }))
 			{
-				// Below document mode 9, checked is set directly. From mode 9 on, only onchange is
-				// fired, and for a checkbox only when the state would differ.
+				// Below document mode 9, checked is set directly. From mode 9 on, the element is
+				// clicked (which checks it and fires its events), for a checkbox only when the
+				// state would differ.
 				if (IEUtils.GetIEDocumentMode((IHTMLDocument2)htmlElement.document) < 9)
 				{
 					inputElement.@checked = StringUtils.EqualsNoCase(value, "CHECKED");
@@ -1482,7 +1483,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 				string inputType = inputElement.type.ToLowerInvariant();
 				if (inputType == "radio")
 				{
-					HtmlElementHelper.FireEvent(htmlElement, "onchange", false);
+					htmlElement.click();
 					return;
 				}
 				if (inputType != "checkbox")
@@ -1491,7 +1492,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 				}
 				if (inputElement.@checked != StringUtils.EqualsNoCase(value, "CHECKED"))
 				{
-					HtmlElementHelper.FireEvent(htmlElement, "onchange", false);
+					htmlElement.click();
 				}
 			}
 			else
