@@ -151,6 +151,14 @@ namespace valdaNia.Core.Helpers
             var oleContainer = document as IOleContainer;
             if (oleContainer == null)
             {
+                // A document that is no OLE container has no embeddings to enumerate; its frames
+                // are then its frame elements, taken in the same depth-first order.
+                foreach (var htmlFrameBase in document.all.OfType<IHTMLFrameBase2>().Where(f => IEUtils.GetContentWindow(f) != null))
+                {
+                    yield return htmlFrameBase;
+                    foreach (var innerHtmlFrameBase in GetFrames(IEUtils.GetDocument(htmlFrameBase), waitUntilLoaded, showProgress, true))
+                        yield return innerHtmlFrameBase;
+                }
                 yield break;
             }
 
