@@ -30,9 +30,9 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         protected override Regex Regex
         {
-            // Groups: query, SOURCE, then optional EXTRACT; the query must begin and end with
-            // non-space text.
-            get { return new Regex(@"^SEARCH\s+(\S.*\S)\s+SOURCE\s*=\s*(.+?)(?:\s+EXTRACT\s*=\s*(.+?))?\s*$",
+            // Groups, named as the properties read them: query, SOURCE, then optional EXTRACT;
+            // the query must begin and end with non-space text.
+            get { return new Regex(@"^SEARCH\s+(?<QUERY>\S.*\S)\s+SOURCE\s*=\s*(?<SOURCE>.+?)(?:\s+EXTRACT\s*=\s*(?<extract>.+?))?\s*$",
                     RegexOptions.IgnoreCase | RegexOptions.CultureInvariant); }
         }
 
@@ -69,7 +69,9 @@ namespace valdaNia.Core.Logic.MacroCommands
                 if (string.IsNullOrEmpty(extract))
                 {
                     extract = Parameters["extract"].Value ?? string.Empty;
-                    extract = MacroManager.Instance.Player.Variables.ExpandVariables(extract, false);
+                    // References other than {{!EXTRACT_REGEX_n}}, which DoPlay fills from the match,
+                    // are expanded here.
+                    extract = Regex.Replace(extract, @"\{\{(?!!EXTRACT_REGEX_\d+\}\})[^{}]*\}\}", m => MacroManager.Instance.Player.Variables.ExpandVariables(m.Value, false));
                     extract = StringUtils.RestoreReservedCharacters(extract, false);
                 }
 
