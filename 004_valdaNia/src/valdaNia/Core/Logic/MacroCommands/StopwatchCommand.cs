@@ -20,9 +20,10 @@ namespace valdaNia.Core.Logic.MacroCommands
         {
             get
             {
-                // The pattern is built once and reused by every STOPWATCH command; ID and
-                // START|END are matched case-insensitively.
-                return re ?? (re = new Regex(@"^STOPWATCH\s+ID=(.+?)\s+(START|END)\s*$",
+                // The pattern is built once and reused by every STOPWATCH command; the groups are
+                // numbered as the properties read them: 1 ID or LABEL, 2 START|END, 3 the value,
+                // as in "STOPWATCH ID=MY_TIMER START".
+                return re ?? (re = new Regex(@"^STOPWATCH\s+(?<1>ID|LABEL)=(?<3>.+?)(?:\s+(?<2>START|END))?\s*$",
                                                RegexOptions.CultureInvariant | RegexOptions.IgnoreCase));
             }
         }
