@@ -48,8 +48,9 @@ namespace valdaNia.Core.Logic.MacroCommands
             // TEXT is required. An optional second token starting with $ is the variable, and a
             // further token is the default. "PROMPT Hi $VAR1 x" stores the answer in VAR1 with
             // default "x". "PROMPT Hi x" has no variable, so "x" becomes the default and only an
-            // alert is shown.
-            get { return new Regex(@"^PROMPT\s+(?<TEXT>\S+)(\s+(?<VAR>\$\S+))?(\s+(?<DEFAULT>\S+))?$", RegexOptions.IgnoreCase | RegexOptions.Compiled); }
+            // alert is shown. The outer groups do not capture, so TEXT, VAR and DEFAULT are groups
+            // 1, 2 and 3, as the properties read them.
+            get { return new Regex(@"^PROMPT\s+(?<TEXT>\S+)(?:\s+(?<VAR>\$\S+))?(?:\s+(?<DEFAULT>\S+))?$", RegexOptions.IgnoreCase | RegexOptions.Compiled); }
         }
 
         /// <summary>
@@ -123,18 +124,18 @@ namespace valdaNia.Core.Logic.MacroCommands
             if (!string.IsNullOrEmpty(VarName))
             {
                 string value = player.TargetWindow.prompt(PromptText, DefaultValue).ToString();
-                // Only $VAR1 to $VAR3 are mapped, to Vars[0] to Vars[2]. Any other name discards
-                // the answer.
+                // Only $VAR1 to $VAR3 are mapped, to the slots {{!VAR1}} to {{!VAR3}} read. Any
+                // other name discards the answer.
                 switch (VarName.ToUpperInvariant())
                 {
                     case "$VAR1":
-                        player.Variables.Vars[0] = value;
-                        break;
-                    case "$VAR2":
                         player.Variables.Vars[1] = value;
                         break;
-                    case "$VAR3":
+                    case "$VAR2":
                         player.Variables.Vars[2] = value;
+                        break;
+                    case "$VAR3":
+                        player.Variables.Vars[3] = value;
                         break;
                 }
             }
