@@ -230,7 +230,7 @@ namespace valdaNia.Core.Helpers
         public static string GetCacheFileName(string url)
         {
             var sb = new StringBuilder(260);
-            var result = UrlMonDll.URLDownloadToCacheFile(0, url, sb, sb.Length, 0, IntPtr.Zero);
+            var result = UrlMonDll.URLDownloadToCacheFile(0, url, sb, sb.Capacity, 0, IntPtr.Zero);
 
             return result == 0 ? sb.ToString() : url;
         }
@@ -241,7 +241,7 @@ namespace valdaNia.Core.Helpers
         public static string GetDocumentSource(string url)
         {
             var sb = new StringBuilder(260);
-            var result = UrlMonDll.URLDownloadToCacheFile(0, url, sb, sb.Length, 0, IntPtr.Zero);
+            var result = UrlMonDll.URLDownloadToCacheFile(0, url, sb, sb.Capacity, 0, IntPtr.Zero);
 
             // The page is read from the cached copy; null is returned when caching fails.
             if (result == 0)
