@@ -114,7 +114,7 @@ namespace valdaNia.Core.Logic
 			List<string> list = new List<string>();
 			if (!(element is IHTMLFormElement) && !string.IsNullOrEmpty(element.innerText))
 			{
-				list.Add(MacroRecorder.FormatProperty("CONTENT", StringUtils.EscapeTextContent(element.innerText)));
+				list.Add(MacroRecorder.FormatProperty("TXT", StringUtils.EscapeTextContent(element.innerText)));
 			}
 			IEnumerable<string> specifiedAttributes = GetSpecifiedAttributes(element);
 			foreach (string item in specifiedAttributes)
@@ -162,7 +162,7 @@ namespace valdaNia.Core.Logic
 			for (int i = 0; i < array2.Length; i++)
 			{
 				string propertyName = array2[i];
-				string text = MacroRecorder.GetAttributeProperties(element, propertyName + ":", excludeValue);
+				string text = MacroRecorder.GetAttributeProperties(element, propertyName, excludeValue);
 				if (!string.IsNullOrEmpty(text))
 				{
 					return text;
@@ -173,7 +173,7 @@ namespace valdaNia.Core.Logic
 			// so the element isn't identified by what the user entered.
 			if (!(element is IHTMLFormElement) && !string.IsNullOrEmpty(text2) && (string.IsNullOrEmpty(excludeValue) || !StringUtils.EqualsNoCase(text2, excludeValue)))
 			{
-				return MacroRecorder.FormatProperty("CONTENT", text2);
+				return MacroRecorder.FormatProperty("TXT", text2);
 			}
 			text2 = MacroRecorder.GetAttributeProperties(element, "custom", excludeValue);
 			if (!string.IsNullOrEmpty(text2))
@@ -702,7 +702,8 @@ namespace valdaNia.Core.Logic
 		private void OnHtmlEvent(object sender, IHTMLEventObj2 e)
 		{
 			string attribute = HtmlElementHelper.GetAttribute(e.srcElement, "type");
-			string a = e.type.ToLowerInvariant();
+			// The event object names the event without its "on" (click, mousedown, change).
+			string a = "on" + e.type.ToLowerInvariant();
 			if (a != null)
 			{
 				if (a == "onmousedown")
