@@ -27,9 +27,11 @@ namespace valdaNia.Core.Helpers
         public const string UNSET_VARS_REGEXP = @"\{\{[^{}]*\}\}";
 
         /// <summary>
-        /// How a double quote stands inside a quoted macro value.
+        /// How a double quote stands in macro text around variable expansion. The macro text
+        /// writes a quote as itself, so the unwrapping before expansion and the wrapping after it
+        /// (Variables.ExpandVariables) leave quotes, such as those of an EVAL result, as they are.
         /// </summary>
-        public const string WRAPPED_DOUBLEQUOTES = "\\\"";
+        public const string WRAPPED_DOUBLEQUOTES = "\"";
 
         /// <summary>
         /// Name of the group of EVAL_JS_PATTERN that holds the script.
@@ -106,7 +108,7 @@ namespace valdaNia.Core.Helpers
         /// (when dequote is true), and &lt;SP&gt;, &lt;BR&gt;, &lt;LF&gt; become a space, a carriage
         /// return and a line feed.
         /// </summary>
-        public static string RestoreReservedCharacters(string s, bool dequote = true)
+        public static string RestoreReservedCharacters(this string s, bool dequote = true)
         {
             if (string.IsNullOrEmpty(s))
                 return s;
