@@ -65,7 +65,7 @@ namespace valdaNia.Core.Helpers
                     // The browser is only enlarged when the page is taller than the control; a
                     // wider page alone does not resize it.
                     changedBodySize = rectangle.Height > webBrowser.Height;
-                    Logger.WriteDebug(@"Saving browser image; Saving complete page; To: ""{0}""; Original size: {1}x{2}; Proper size: {3}x{4};", webBrowser.Width, webBrowser.Height, rectangle.Width, rectangle.Height);
+                    Logger.WriteDebug(@"Saving browser image; Saving complete page; To: ""{0}""; Original size: {1}x{2}; Proper size: {3}x{4};", fileName, webBrowser.Width, webBrowser.Height, rectangle.Width, rectangle.Height);
 
                     if (changedBodySize)
                     {
@@ -91,7 +91,7 @@ namespace valdaNia.Core.Helpers
                 else
                 {
                     rectangle = GetVisbleRectangle();
-                    Logger.WriteDebug(@"Saving browser image; Saving visible area; To: ""{0}""; Original size: {1}x{2}; Proper size: {3}x{4};", webBrowser.Width, webBrowser.Height, rectangle.Width, rectangle.Height);
+                    Logger.WriteDebug(@"Saving browser image; Saving visible area; To: ""{0}""; Original size: {1}x{2}; Proper size: {3}x{4};", fileName, webBrowser.Width, webBrowser.Height, rectangle.Width, rectangle.Height);
                 }
 
                 var hr = HRESULT.S_FALSE;
