@@ -48,8 +48,9 @@ namespace valdaNia.Core.Logic.MacroCommands
         {
             get
             {
-                // TYPE accepts only page or browser; any other value fails to parse.
-                return new Regex(@"^SCREENSHOT TYPE\s*=\s*(page|browser)(?:\s+FOLDER\s*=\s*(.+?))?(?:\s+FILE\s*=\s*(.+?))?$",
+                // TYPE accepts only page or browser; any other value fails to parse. The groups are
+                // named as the properties read them.
+                return new Regex(@"^SCREENSHOT TYPE\s*=\s*(?<TYPE>page|browser)(?:\s+FOLDER\s*=\s*(?<FOLDER>.+?))?(?:\s+FILE\s*=\s*(?<FILE>.+?))?$",
                     RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
             }
         }
