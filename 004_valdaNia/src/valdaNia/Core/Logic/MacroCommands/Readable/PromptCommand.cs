@@ -120,10 +120,14 @@ namespace valdaNia.Core.Logic.MacroCommands
             // was already suspended stays suspended.
             MacroManager.Instance.DialogHook.IsSuspended = true;
 
-            // With no variable, the text is shown in an alert and the default value is ignored.
+            // With no variable, the text is only shown to the user and the answer is ignored.
             if (!string.IsNullOrEmpty(VarName))
             {
-                string value = player.TargetWindow.prompt(PromptText, DefaultValue).ToString();
+                // The host answers through the player's PromptRequested event, as 004's copy of
+                // this command asks it.
+                var promptArgs = new PromptRequestedEventArgs(PromptText, DefaultValue, true);
+                player.OnPromptRequested(this, promptArgs);
+                string value = promptArgs.Value;
                 // Only $VAR1 to $VAR3 are mapped, to the slots {{!VAR1}} to {{!VAR3}} read. Any
                 // other name discards the answer.
                 switch (VarName.ToUpperInvariant())
@@ -141,7 +145,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             }
             else
             {
-                player.TargetWindow.alert(PromptText);
+                player.OnPromptRequested(this, new PromptRequestedEventArgs(PromptText, DefaultValue, false));
             }
 
             // Resume normal dialog hook operation.
