@@ -44,10 +44,9 @@ namespace EngineExample {
             manager.StatusChanged += (s, e) => Console.WriteLine("status: {0}", manager.StatusText);
             player.MacroExceptionOccurred += (s, e) => Console.WriteLine("error {0}: {1}", e.ErrorCode, e.ErrorMessage);
             player.PromptRequested += (s, e) => {
-                Console.Write("prompt: {0} [{1}] ", e.Text, e.DefaultResponse);
+                Console.WriteLine(e.NeedsInput ? "prompt: {0} [{1}]" : "prompt: {0}", e.Text, e.DefaultResponse);
                 string line = e.NeedsInput ? Console.ReadLine() : null;
                 e.Value = string.IsNullOrEmpty(line) ? e.DefaultResponse : line;
-                Console.WriteLine();
             };
             player.DiplayMessageRequested += (s, e) => Console.WriteLine("message: {0}", e.Message);
             player.HostAppResize += (s, e) => Console.WriteLine("resize to {0}", e.Size);

@@ -183,6 +183,8 @@ SEARCH Total:<SP>([0-9.]+)<SP>(\w+) SOURCE=HTML EXTRACT={{{{!EXTRACT_REGEX_2}}}}
         public void VariablesPromptAndEvalFillTheSlots()
         {
             Player.Variables["who"] = "Ann";
+            PromptRequestedEventHandler answer = (s, e) => e.Value = e.Text == "Your name?" ? "Bo" : null;
+            Player.PromptRequested += answer;
             Assert.Equal(1, Play($@"URL GOTO={Page("form.html")}
 PROMPT Your<SP>name? $VAR1 nobody
 SET !VAR2 {{{{who}}}}<SP>and<SP>{{{{!VAR1}}}}
@@ -192,7 +194,9 @@ ADD !VAR3 8
 SET !EXTRACT {{{{total}}}}
 SET !EXTRACT_TEST_POPUP YES", out var vars));
 
-            Assert.Equal(new[] { "nobody", "Ann and nobody", "50" }, vars.Skip(1).Take(3));
+            Player.PromptRequested -= answer;
+
+            Assert.Equal(new[] { "Bo", "Ann and Bo", "50" }, vars.Skip(1).Take(3));
             Assert.Equal(new[] { "42" }, Player.ExtractedValues);
             Assert.True(Player.ExtractTestPopup);
         }
