@@ -550,8 +550,9 @@ namespace valdaNia.Core.Logic.MacroCommands
 		internal static Entities.Attributes ParseAttributes(string value)
 		{
 			Entities.Attributes result = new Entities.Attributes();
-			// "NULL" or an empty value yields an empty set, which matches every element.
-			if (string.IsNullOrEmpty(value) || value == "NULL")
+			// "NULL", "*" (the lone asterisk the TAG pattern admits) or an empty value yields an
+			// empty set, which matches every element.
+			if (string.IsNullOrEmpty(value) || value == "NULL" || value == "*")
 			{
 				return result;
 			}
