@@ -769,7 +769,8 @@ namespace valdaNia.Core.Logic
 				}))
 				{
 					bool @checked = ((IHTMLInputElement)element).@checked;
-					this.RecordTagCommand(element, @checked ? "YES" : "NO", false);
+					// The tokens TagCommand checks and extracts a checkbox or radio button with.
+					this.RecordTagCommand(element, @checked ? "CHECKED" : "!NOT_CHECKED", false);
 					return;
 				}
 			}
