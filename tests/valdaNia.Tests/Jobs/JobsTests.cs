@@ -134,9 +134,10 @@ TAG POS=1 TYPE=H1 ATTR=ID:head EXTRACT=HTM
 TAG POS=1 TYPE=A ATTR=ID:next EXTRACT=HREF
 TAG POS=1 TYPE=A ATTR=ID:next EXTRACT=TITLE
 TAG POS=1 TYPE=IMG ATTR=SRC:*logo* EXTRACT=ALT
-TAG POS=1 TYPE=SELECT ATTR=NAME:size EXTRACT=TXTALL"));
+TAG POS=1 TYPE=SELECT ATTR=NAME:size EXTRACT=TXTALL
+TAG POS=2 TYPE=INPUT:TEXT ATTR=* EXTRACT=TXT"));
 
-            Assert.Equal(new[] { "Total: 42.00 EUR", "<h1 id=\"head\">Order <b>now</b></h1>", "result.html", "Go on", "Shop logo", "Small|Medium|Large" },
+            Assert.Equal(new[] { "Total: 42.00 EUR", "<h1 id=\"head\">Order <b>now</b></h1>", "result.html", "Go on", "Shop logo", "Small|Medium|Large", "gift wrap" },
                 Player.ExtractedValues);
         }
 
