@@ -231,7 +231,9 @@ STOPWATCH ID=all"));
 FILTER TYPE=IMAGES STATUS=ON
 ONSECURITYDIALOG BUTTON=NO CONTINUE=YES
 ONPRINT P=1 BUTTON=PRINT
-ONWEBPAGEDIALOG KEYS={{ENTER}}"));
+ONWEBPAGEDIALOG KEYS={{ENTER}}
+ONLOGIN PASSWORD=secret USER=ann RETRY=2
+ONINSECURECONNECTION ACTION=NO CONTINUE=YES"));
 
             Assert.False(Player.ShowPictures);
             var settings = MacroManager.Instance.DialogHook.DialogSettings;
@@ -239,6 +241,9 @@ ONWEBPAGEDIALOG KEYS={{ENTER}}"));
             Assert.Equal(DialogResult.No, settings.SecurityDialogParams.DialogResult);
             Assert.True(settings.PrintDialogParams.EnablePlayback);
             Assert.True(settings.WebPageDialogParams.EnablePlayback);
+            Assert.Equal("ann", settings.LoginDialogParams.UserName);
+            Assert.True(settings.InsecureConnectionParams.EnablePlayback);
+            Assert.True(settings.InsecureConnectionParams.Continue);
         }
 
         [Fact]
