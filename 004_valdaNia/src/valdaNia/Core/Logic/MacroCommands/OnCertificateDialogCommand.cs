@@ -42,9 +42,9 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         protected override Regex Regex
         {
-            // Parameters[1] is the POS value and Parameters[5] is CONTENT; POS is optional within
-            // the group.
-            get { return new Regex(@"(ONCERTIFICATEDIALOG)((\x20+POS=((!VAR[0-9]+|[0-9]+)|\*))?(\x20+CONTENT=([^{DELIMITER}]*)))?", RegexOptions.Compiled | RegexOptions.IgnoreCase); }
+            // RegexConstants' pattern, "C=n BUTTON=x": Parameters[1] is the certificate number and
+            // Parameters[2] the button, as the properties read them.
+            get { return new Regex(RegexConstants.OnCertificateDialogCommand, RegexOptions.Compiled | RegexOptions.IgnoreCase); }
         }
 
         #endregion
@@ -85,7 +85,6 @@ namespace valdaNia.Core.Logic.MacroCommands
             {
                 if (button == null)
                 {
-                    // Parameters[2] is the whole " POS=..." group, not a button value.
                     button = Parameters[2].Value ?? string.Empty;
                     button = MacroManager.Instance.Player.Variables.ExpandVariables(button);
                     button = button.ToUpperInvariant();
