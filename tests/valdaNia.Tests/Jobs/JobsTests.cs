@@ -233,7 +233,8 @@ ONSECURITYDIALOG BUTTON=NO CONTINUE=YES
 ONPRINT P=1 BUTTON=PRINT
 ONWEBPAGEDIALOG KEYS={{ENTER}}
 ONLOGIN PASSWORD=secret USER=ann RETRY=2
-ONINSECURECONNECTION ACTION=NO CONTINUE=YES"));
+ONINSECURECONNECTION ACTION=NO CONTINUE=YES
+ONCERTIFICATEDIALOG C=2 BUTTON=CANCEL"));
 
             Assert.False(Player.ShowPictures);
             var settings = MacroManager.Instance.DialogHook.DialogSettings;
@@ -244,6 +245,8 @@ ONINSECURECONNECTION ACTION=NO CONTINUE=YES"));
             Assert.Equal("ann", settings.LoginDialogParams.UserName);
             Assert.True(settings.InsecureConnectionParams.EnablePlayback);
             Assert.True(settings.InsecureConnectionParams.Continue);
+            Assert.Equal(1, settings.CertificateDialogParams.SelectedCertificate);
+            Assert.Equal(DialogResult.Cancel, settings.CertificateDialogParams.DialogResult);
         }
 
         [Fact]
