@@ -55,17 +55,12 @@ namespace valdaNia.Tests.Jobs
             }
         }
 
-        private static int Play(string macroText) => Play(Macro.FromString(macroText), out _, 0);
+        private static int Play(string macroText) => Play(Macro.FromString(macroText), 0);
 
-        private static int Play(string macroText, out string[] vars) => Play(Macro.FromString(macroText), out vars, 0);
-
-        /// <summary>Plays the macro; the variables are read just before the player clears them.</summary>
-        private static int Play(Macro macro, out string[] vars, int repeat)
+        /// <summary>Plays the macro as a host does: mode Playing while it runs, repeated as asked.</summary>
+        private static int Play(Macro macro, int repeat)
         {
             var player = Player;
-            string[] seen = null;
-            BeforeClearingVariablesEventHandler look = (s, e) => seen = (string[])player.Variables.Vars.Clone();
-            player.BeforeClearingVariables += look;
             player.RepeatCount = repeat;
             MacroManager.Instance.Mode = PlayRecordMode.Playing;
             try
@@ -75,9 +70,7 @@ namespace valdaNia.Tests.Jobs
             finally
             {
                 MacroManager.Instance.Mode = PlayRecordMode.None;
-                player.BeforeClearingVariables -= look;
                 player.RepeatCount = 0;
-                vars = seen;
             }
         }
 
@@ -163,7 +156,7 @@ TAG POS=1 TYPE=P ATTR=TXT:Top* EXTRACT=TXT"));
             Player.Variables["pages"] = Path.Combine(Here, "pages");
             Player.Variables["out"] = output;
 
-            Assert.Equal(1, Play(macro, out _, 3));
+            Assert.Equal(1, Play(macro, 3));
 
             Assert.Equal(new[] { "\"Anchor\",\"12.50\"", "\"Buoy\",\"7.25\"", "\"Compass\",\"31.00\"" },
                 File.ReadAllLines(Path.Combine(output, "rows.csv")).Select(l => l.TrimStart('\uFEFF')));
@@ -193,12 +186,13 @@ SET total EVAL(""6*7"")
 ADD !VAR3 {{{{total}}}}
 ADD !VAR3 8
 SET !EXTRACT {{{{total}}}}
-SET !EXTRACT_TEST_POPUP YES", out var vars));
-
+ADD !EXTRACT {{{{!VAR1}}}}
+ADD !EXTRACT {{{{!VAR2}}}}
+ADD !EXTRACT {{{{!VAR3}}}}
+SET !EXTRACT_TEST_POPUP YES"));
             Player.PromptRequested -= answer;
 
-            Assert.Equal(new[] { "Bo", "Ann and Bo", "50" }, vars.Skip(1).Take(3));
-            Assert.Equal(new[] { "42" }, Player.ExtractedValues);
+            Assert.Equal(new[] { "42", "Bo", "Ann and Bo", "50" }, Player.ExtractedValues);
             Assert.True(Player.ExtractTestPopup);
         }
 
