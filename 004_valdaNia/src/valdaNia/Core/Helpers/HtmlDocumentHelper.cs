@@ -151,6 +151,14 @@ namespace valdaNia.Core.Helpers
             var oleContainer = document as IOleContainer;
             if (oleContainer == null)
             {
+                // A document that is no OLE container has no embeddings to enumerate; its frames
+                // are then its frame elements, taken in the same depth-first order.
+                foreach (var htmlFrameBase in document.all.OfType<IHTMLFrameBase2>().Where(f => IEUtils.GetContentWindow(f) != null))
+                {
+                    yield return htmlFrameBase;
+                    foreach (var innerHtmlFrameBase in GetFrames(IEUtils.GetDocument(htmlFrameBase), waitUntilLoaded, showProgress, true))
+                        yield return innerHtmlFrameBase;
+                }
                 yield break;
             }
 
@@ -222,7 +230,7 @@ namespace valdaNia.Core.Helpers
         public static string GetCacheFileName(string url)
         {
             var sb = new StringBuilder(260);
-            var result = UrlMonDll.URLDownloadToCacheFile(0, url, sb, sb.Length, 0, IntPtr.Zero);
+            var result = UrlMonDll.URLDownloadToCacheFile(0, url, sb, sb.Capacity, 0, IntPtr.Zero);
 
             return result == 0 ? sb.ToString() : url;
         }
@@ -233,7 +241,7 @@ namespace valdaNia.Core.Helpers
         public static string GetDocumentSource(string url)
         {
             var sb = new StringBuilder(260);
-            var result = UrlMonDll.URLDownloadToCacheFile(0, url, sb, sb.Length, 0, IntPtr.Zero);
+            var result = UrlMonDll.URLDownloadToCacheFile(0, url, sb, sb.Capacity, 0, IntPtr.Zero);
 
             // The page is read from the cached copy; null is returned when caching fails.
             if (result == 0)
