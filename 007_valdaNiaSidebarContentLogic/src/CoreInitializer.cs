@@ -164,6 +164,9 @@ namespace valdaNia.Sidebar.Content.Logic
         {
             lock (this.disposeLock)
             {
+                // A pending lookup of the active tab would attach a browser to the closed core.
+                if (this.activeTabTimer != null)
+                    this.activeTabTimer.Dispose();
                 if (disposing)
                 {
                     if (this.GetBrowser() != null)

@@ -9,6 +9,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using SHDocVw;
@@ -49,6 +50,22 @@ internal static class Program
 
         Console.WriteLine("Attached browser: {0}", core.MacroManager.WebBrowser == null ? "none" : core.MacroManager.WebBrowser.LocationURL);
         frame.Show();
+
+        // 500 ms after it starts, the core looks for the active tab's window among the frame's
+        // windows, to reattach through the global interface table; only a real browser has them.
+        DateTime until = DateTime.UtcNow.AddMilliseconds(700);
+        while (DateTime.UtcNow < until)
+        {
+            try
+            {
+                Application.DoEvents();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("The core's look for the active tab's window stopped: {0}: {1}", ex.GetType().Name, ex.Message);
+            }
+            Thread.Sleep(20);
+        }
 
         SidebarControl sidebar = bar.Controls.OfType<SidebarControl>().Single();
         foreach (string line in new[] { "TAB T=1", "TAB T=2", "TAB OPEN", "TAB CLOSE", "TAB CLOSEALLOTHERS" })

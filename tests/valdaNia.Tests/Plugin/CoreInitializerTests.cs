@@ -1,4 +1,6 @@
 using System;
+using System.Threading;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using SHDocVw;
 using valdaNia.Core.ComInterop.Interfaces;
@@ -39,6 +41,27 @@ namespace valdaNia.Tests.Plugin
             }
         }
 
+        /// <summary>
+        /// The core looks for the active tab's window 500 ms after it starts, through the frame's
+        /// windows, which only the browser has (user32 answers nothing here). That lookup is let
+        /// run before the plays, so it does not land in the middle of one.
+        /// </summary>
+        private static void LetActiveTabLookupRun()
+        {
+            DateTime until = DateTime.UtcNow.AddMilliseconds(700);
+            while (DateTime.UtcNow < until)
+            {
+                try
+                {
+                    Application.DoEvents();
+                }
+                catch (Exception ex) when (ex is EntryPointNotFoundException || ex is DllNotFoundException)
+                {
+                }
+                Thread.Sleep(20);
+            }
+        }
+
         private static int Play(string macroText)
         {
             var manager = MacroManager.Instance;
@@ -67,6 +90,7 @@ namespace valdaNia.Tests.Plugin
                 ((IObjectWithSite)bar).SetSite(new BrowserSite(browser));
                 // Sited with its tab's browser, the bar's core attached it to the engine.
                 Assert.Same(browser, MacroManager.Instance.WebBrowser);
+                LetActiveTabLookupRun();
 
                 foreach (var refused in new[] { "TAB OPEN", "TAB CLOSE", "TAB T=2" })
                 {
