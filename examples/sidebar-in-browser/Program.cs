@@ -15,7 +15,6 @@ using Microsoft.Win32;
 using SHDocVw;
 using valdaNia.Core.ComInterop.Interfaces;
 using valdaNia.Core.Entities;
-using valdaNia.Core.WinApi.Declarations;
 using valdaNia.Sidebar.Content.Logic;
 
 internal static class Program
@@ -80,22 +79,5 @@ internal static class Program
         frame.Close();
         Console.WriteLine("Bar closed.");
         return 0;
-    }
-}
-
-/// <summary>The browser's site for its bars: serves the browser of the tab (SID_SWebBrowserApp).</summary>
-internal sealed class BrowserSite : valdaNia.Core.ComInterop.Interfaces.IServiceProvider
-{
-    private readonly WebBrowserClass browser;
-
-    public BrowserSite(WebBrowserClass browser)
-    {
-        this.browser = browser;
-    }
-
-    public int QueryService(ref Guid guidService, ref Guid riid, out object ppvObject)
-    {
-        ppvObject = guidService == ExplorerGUIDs.IID_IWebBrowserApp ? browser : null;
-        return ppvObject != null ? 0 : unchecked((int)0x80004002);
     }
 }

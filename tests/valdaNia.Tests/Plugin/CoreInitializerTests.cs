@@ -7,7 +7,6 @@ using valdaNia.Core.ComInterop.Interfaces;
 using valdaNia.Core.Entities;
 using valdaNia.Core.Entities.Enums;
 using valdaNia.Core.Logic;
-using valdaNia.Core.WinApi.Declarations;
 using valdaNia.Sidebar.Content.Logic;
 using Xunit;
 
@@ -23,23 +22,6 @@ namespace valdaNia.Tests.Plugin
     public class CoreInitializerTests
     {
         private const string TabbedBrowsingKey = "Software\\Microsoft\\Internet Explorer\\TabbedBrowsing";
-
-        /// <summary>The browser's site: serves the browser of the tab (SID_SWebBrowserApp).</summary>
-        private sealed class BrowserSite : valdaNia.Core.ComInterop.Interfaces.IServiceProvider
-        {
-            private readonly WebBrowserClass browser;
-
-            public BrowserSite(WebBrowserClass browser)
-            {
-                this.browser = browser;
-            }
-
-            public int QueryService(ref Guid guidService, ref Guid riid, out object ppvObject)
-            {
-                ppvObject = guidService == ExplorerGUIDs.IID_IWebBrowserApp ? browser : null;
-                return ppvObject != null ? 0 : unchecked((int)0x80004002);
-            }
-        }
 
         /// <summary>
         /// The core looks for the active tab's window 500 ms after it starts, through the frame's
