@@ -19,7 +19,7 @@ namespace valdaNia.Sidebar.Content.Helpers
 
         /// <summary>
         /// Moves the command bar button of the extension registered under progId to the given
-        /// position in every browser frame of this process. The button is found by the text the
+        /// position in the browser frame of this process. The button is found by the text the
         /// extension registers for it (Extensions\{CLSID}\ButtonText); nothing is moved when the
         /// extension or its button is not there.
         /// </summary>
@@ -29,8 +29,10 @@ namespace valdaNia.Sidebar.Content.Helpers
             if (string.IsNullOrEmpty(buttonText))
                 return;
             IntPtr ieFrameHwnd = IEUtils.GetIEFrameHwndByProcessId((uint)Process.GetCurrentProcess().Id);
+            if (ieFrameHwnd == IntPtr.Zero)
+                return;
             IntPtr toolbarHwnd = new WindowWrapper(ieFrameHwnd).GetChildWindowByClassNames("CommandBarClass", "ReBarWindow32", "ToolbarWindow32");
-            if (ieFrameHwnd == IntPtr.Zero || toolbarHwnd == IntPtr.Zero)
+            if (toolbarHwnd == IntPtr.Zero)
                 return;
             IAccessible toolbar = null;
             AccessibleWrapper.AccessibleObjectFromWindow(toolbarHwnd, OBJID_CLIENT, ref toolbar);
