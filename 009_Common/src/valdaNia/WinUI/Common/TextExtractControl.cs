@@ -125,7 +125,7 @@ namespace valdaNia.WinUI.Common
             var recorder = MacroManager.Instance.Recorder;
             var result = string.Empty;
 
-            SelectedFrame = recorder.GetFrameIdentifier(Element, true);
+            SelectedFrame = recorder.GetFrameIdentifier(Element);
 
             // A FRAME line is prepended only when the element's frame differs from the last frame
             // written to the macro, so consecutive extracts in one frame share a single FRAME
@@ -188,7 +188,7 @@ namespace valdaNia.WinUI.Common
             // The identifying attribute is derived from the escaped value for the chosen extract
             // type, then position lookup depends on both the type and this attribute, so these
             // three steps must keep this order.
-            m_labelIdentify.Text = MacroRecorder.GetIdentifyingElementProperty(element, result, null);
+            m_labelIdentify.Text = MacroRecorder.GetIdentifyingElementProperty(element, result);
             GetElementPosition();
             m_textboxResult.Text = GetExtractResult();
 

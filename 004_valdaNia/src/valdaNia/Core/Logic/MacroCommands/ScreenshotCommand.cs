@@ -35,6 +35,18 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         #region Constructors
 
+        public ScreenshotCommand()
+        {
+        }
+
+        /// <summary>
+        /// A page screenshot into the given file (folder and name), as the host's Save Page action records it.
+        /// </summary>
+        public ScreenshotCommand(string location)
+            : base(string.Format("TYPE=PAGE FOLDER={0} FILE={1}", Path.GetDirectoryName(location), Path.GetFileName(location)))
+        {
+        }
+
         #endregion
 
         #region Properties
