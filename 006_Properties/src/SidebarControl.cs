@@ -18,7 +18,7 @@ using valdaNia.WinUI.Common.Helpers;
 /// dialogs, and the status of the player. It is also the connector's sink: the commands of the
 /// scripting interface are played here and answered through the adapter.
 /// </summary>
-public partial class SidebarControl : UserControl, IConnectorEventsSink
+public class SidebarControl : UserControl, IConnectorEventsSink
 {
 	private readonly TreeView macroTree = new TreeView();
 
@@ -30,7 +30,7 @@ public partial class SidebarControl : UserControl, IConnectorEventsSink
 
 	private readonly ToolStripButton recordButton = new ToolStripButton("Record");
 
-	private ToolStripMenuItem extractItem;
+	private readonly ToolStripMenuItem extractItem = new ToolStripMenuItem("Extract text...");
 
 	private readonly StringBuilder appendedMacro = new StringBuilder();
 
@@ -288,10 +288,7 @@ public partial class SidebarControl : UserControl, IConnectorEventsSink
 		}
 		bool recording = MacroManager.Instance.IsRecordingOrPaused();
 		recordButton.Checked = recording;
-		if (extractItem != null)
-		{
-			extractItem.Enabled = recording;
-		}
+		extractItem.Enabled = recording;
 	}
 
 	private void Pause()
@@ -364,8 +361,37 @@ public partial class SidebarControl : UserControl, IConnectorEventsSink
 		}
 	}
 
-	/// <summary>The browser actions and the text extraction while recording (SidebarControl.BrowserActions.cs).</summary>
-	partial void AddBrowserActions(ToolStripDropDownButton tools);
+	/// <summary>
+	/// Back, Forward, Refresh, Clear cache, Add comment, Print and Save page (UIHelper), and the text
+	/// extraction panel, enabled while recording.
+	/// </summary>
+	private void AddBrowserActions(ToolStripDropDownButton tools)
+	{
+		extractItem.Click += delegate { ShowTextExtract(); };
+		tools.DropDownItems.Add(extractItem);
+		tools.DropDownItems.Add(new ToolStripSeparator());
+		tools.DropDownItems.Add("Back", null, delegate { UIHelper.NavigateBack(); });
+		tools.DropDownItems.Add("Forward", null, delegate { UIHelper.NavigateForward(); });
+		tools.DropDownItems.Add("Refresh", null, delegate { UIHelper.RefreshPage(); });
+		tools.DropDownItems.Add("Clear cache", null, delegate { UIHelper.ClearCache(this); });
+		tools.DropDownItems.Add("Add comment", null, delegate { UIHelper.AddComment(); });
+		tools.DropDownItems.Add("Print", null, delegate { UIHelper.PrintPage(); });
+		tools.DropDownItems.Add("Save page", null, delegate { UIHelper.SavePage(); });
+	}
+
+	/// <summary>While recording: the text extraction panel in a window of its own.</summary>
+	private void ShowTextExtract()
+	{
+		Form form = new Form
+		{
+			Text = "Extract text",
+			FormBorderStyle = FormBorderStyle.SizableToolWindow,
+			ShowInTaskbar = false,
+			ClientSize = new Size(260, 180)
+		};
+		form.Controls.Add(new TextExtractControl { Dock = DockStyle.Fill });
+		form.Show(ParentForm);
+	}
 
 	/// <summary>The option pages; OK stores the settings and lists the Macros folder anew.</summary>
 	private void ShowOptions()
