@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using valdaNia.Core.Helpers;
@@ -10,8 +9,6 @@ using valdaNia.WinUI.Common.CommandLine;
 using valdaNia.WinUI.Common.Helpers;
 using CommandLineArgs = valdaNia.WinUI.Common.CommandLine.CommandLineArgs;
 using CommandLineAliasAttribute = valdaNia.WinUI.Common.CommandLine.CommandLineAliasAttribute;
-
-[assembly: InternalsVisibleTo("valdaNia.Tests")]
 
 internal static class SidebarProgram
 {
