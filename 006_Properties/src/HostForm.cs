@@ -135,7 +135,8 @@ public class HostForm : Form
 
 	/// <summary>
 	/// Plays the -macro (or each macro of the -playlist) -loop times with the -variables set; the
-	/// sidebar closes afterwards unless -noexit is given.
+	/// sidebar closes when playback ends unless -noexit is given. A macro or playlist that cannot
+	/// be found or read is shown instead.
 	/// </summary>
 	private void PlayCommandLine()
 	{
@@ -150,7 +151,7 @@ public class HostForm : Form
 			{
 				foreach (Playlist.PlaylistItem item in PlaylistHelper.ParsePlaylist(ct.Playlist).Items)
 				{
-					if (sidebarControl.PlayMacro(FindMacro(item.Macro), item.Loop) != (int)MacroErrorCodes.Ok)
+					if (sidebarControl.PlayMacro(FindMacro(item.Macro), item.Loop, ParseVariables(ct.Variables)) != (int)MacroErrorCodes.Ok)
 					{
 						break;
 					}
@@ -166,7 +167,7 @@ public class HostForm : Form
 			sidebarControl.ShowStatus(ex.Message);
 			return;
 		}
-		if (!ct.NoExit && player.ErrorCode == (int)MacroErrorCodes.Ok)
+		if (!ct.NoExit)
 		{
 			Close();
 		}

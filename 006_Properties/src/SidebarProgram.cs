@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using valdaNia.Core.Helpers;
 using valdaNia.WinUI.Common;
 using valdaNia.WinUI.Common.CommandLine;
-using valdaNia.WinUI.Common.Helpers;
 using CommandLineArgs = valdaNia.WinUI.Common.CommandLine.CommandLineArgs;
 using CommandLineAliasAttribute = valdaNia.WinUI.Common.CommandLine.CommandLineAliasAttribute;
 
