@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using valdaNia.Core.Helpers;
 using valdaNia.WinUI.Common;
 using valdaNia.WinUI.Common.CommandLine;
-using valdaNia.WinUI.Common.Helpers;
 using CommandLineArgs = valdaNia.WinUI.Common.CommandLine.CommandLineArgs;
 using CommandLineAliasAttribute = valdaNia.WinUI.Common.CommandLine.CommandLineAliasAttribute;
-
-[assembly: InternalsVisibleTo("valdaNia.Tests")]
 
 internal static class SidebarProgram
 {
