@@ -4,6 +4,7 @@ using System.Drawing;
 namespace valdaNia.Component.EventHelpers
 {
     /// <summary>
+    /// Carries the new browser size to resize handlers.
     /// Size is read-only to handlers; only the component changes it, through SetSize.
     /// </summary>
     public sealed class BrowserResizeEventArgs : EventArgs

@@ -3,6 +3,7 @@ using System;
 namespace valdaNia.Component.EventHelpers
 {
     /// <summary>
+    /// Carries the requested top-most state of the browser.
     /// Handlers can only read TopMost; the component sets it through SetTopMost.
     /// </summary>
     public sealed class BrowserTopMostEventArgs : EventArgs

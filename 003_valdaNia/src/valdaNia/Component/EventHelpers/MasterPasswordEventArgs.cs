@@ -2,6 +2,9 @@ using System;
 
 namespace valdaNia.Component.EventHelpers
 {
+    /// <summary>
+    /// Handlers can set the password but only internal code can read it.
+    /// </summary>
     public sealed class MasterPasswordEventArgs : EventArgs
     {
 		private string masterPassword;
@@ -11,6 +14,14 @@ namespace valdaNia.Component.EventHelpers
 		internal string GetMasterPassword()
         {
 			return masterPassword;
+        }
+
+        /// <summary>
+        /// The name the older control reads the password by.
+        /// </summary>
+        internal string GetPassword()
+        {
+            return masterPassword;
         }
 
         /// <summary>

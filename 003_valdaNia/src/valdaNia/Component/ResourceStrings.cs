@@ -30,6 +30,15 @@ internal sealed class ResourceStrings
 		ResourceStrings.resourceCulture = value;
 	}
 
+	/// <summary>
+	/// Hidden strings: the id names an entry of this assembly's own string table, which the tree
+	/// does not hold. Nothing is decoded here: the resource manager reports the missing table.
+	/// </summary>
+	internal static string LookupString(int id)
+	{
+		return ResourceStrings.GetResourceManager().GetString(id.ToString(CultureInfo.InvariantCulture), ResourceStrings.resourceCulture);
+	}
+
 	internal static string GetLocalizedString01()
 	{
 		return ResourceStrings.GetResourceManager().GetString("AboutNotAvailableMessage", ResourceStrings.resourceCulture);
