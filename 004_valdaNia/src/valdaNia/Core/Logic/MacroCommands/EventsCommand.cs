@@ -4,6 +4,7 @@ using valdaNia.Core.Exceptions;
 using valdaNia.Core.Helpers;
 using valdaNia.Core.Logic;
 using valdaNia.Core.WinApi;
+using Declarations = valdaNia.Core.WinApi.Declarations;
 using mshtml;
 using SHDocVw;
 using System;
@@ -29,7 +30,7 @@ namespace valdaNia.Core.Logic.MacroCommands
         public EventsCommand(string type, string selector, string chars, IHTMLElement element)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("EVENT TYPE={0}", type.ToUpperInvariant());
+            sb.AppendFormat("EVENTS TYPE={0}", type.ToUpperInvariant());
             if (!string.IsNullOrEmpty(selector))
             {
                 sb.AppendFormat(" SELECTOR=\"{0}\"", selector);
@@ -42,7 +43,7 @@ namespace valdaNia.Core.Logic.MacroCommands
         public EventsCommand(string type, string selector, List<Point> points, EventModifierKeys modifiers, IHTMLElement element)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("EVENT TYPE={0}", type.ToUpperInvariant());
+            sb.AppendFormat("EVENTS TYPE={0}", type.ToUpperInvariant());
             if (!string.IsNullOrEmpty(selector))
             {
                 sb.AppendFormat(" SELECTOR=\"{0}\"", selector);
@@ -75,7 +76,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         public override string Name
         {
-            get { return "EVENT"; }
+            get { return "EVENTS"; }
         }
 
         protected override Regex Regex
