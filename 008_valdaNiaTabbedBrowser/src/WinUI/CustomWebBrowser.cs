@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using SHDocVw;
 
@@ -13,16 +14,21 @@ namespace valdaNia.TabbedBrowser.WinUI {
     public class CustomWebBrowser : Control {
         private readonly WebBrowserClass activeXInstance;
 
-        private string statusText = string.Empty;
+        private int pagesLoaded;
 
         private bool canGoBack;
 
+        /// <summary>
+        /// Raised when the browser starts and ends loading a page, the points where its status
+        /// text changes.
+        /// </summary>
         public event EventHandler StatusTextChanged;
 
         public CustomWebBrowser() {
             activeXInstance = new WebBrowserClass();
-            activeXInstance.StatusTextChange += OnStatusTextChange;
-            activeXInstance.CommandStateChange += OnCommandStateChange;
+            activeXInstance.BeforeNavigate2 += ActiveXInstance_BeforeNavigate2;
+            activeXInstance.NavigateComplete2 += ActiveXInstance_NavigateComplete2;
+            activeXInstance.DocumentComplete += ActiveXInstance_DocumentComplete;
         }
 
         /// <summary>
@@ -33,9 +39,13 @@ namespace valdaNia.TabbedBrowser.WinUI {
         }
 
         public string StatusText {
-            get { return statusText; }
+            get { return activeXInstance.StatusText ?? string.Empty; }
         }
 
+        /// <summary>
+        /// True once a second page has loaded in this tab. Going back through the history (here or
+        /// by the engine) is not counted, so a GoBack that finds no page clears it.
+        /// </summary>
         public bool CanGoBack {
             get { return canGoBack; }
         }
@@ -49,29 +59,40 @@ namespace valdaNia.TabbedBrowser.WinUI {
         /// With no page to go back to, the browser is left as it is.
         /// </summary>
         public void GoBack() {
-            if (CanGoBack) {
+            if (!canGoBack) {
+                return;
+            }
+            try {
                 activeXInstance.GoBack();
+            } catch (COMException) {
+                canGoBack = false;
             }
         }
 
-        private void OnStatusTextChange(string text) {
-            statusText = text ?? string.Empty;
-            StatusTextChanged?.Invoke(this, EventArgs.Empty);
+        private void ActiveXInstance_BeforeNavigate2(object pDisp, ref object URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers, ref bool Cancel) {
+            if (pDisp == activeXInstance) {
+                StatusTextChanged?.Invoke(this, EventArgs.Empty);
+            }
         }
 
-        /// <summary>
-        /// The browser reports with CSC_NAVIGATEBACK whether its history allows going back.
-        /// </summary>
-        private void OnCommandStateChange(int command, bool enable) {
-            if (command == (int)CommandStateChangeConstants.CSC_NAVIGATEBACK) {
-                canGoBack = enable;
+        private void ActiveXInstance_NavigateComplete2(object pDisp, ref object URL) {
+            if (pDisp == activeXInstance) {
+                pagesLoaded++;
+                canGoBack = pagesLoaded > 1;
+            }
+        }
+
+        private void ActiveXInstance_DocumentComplete(object pDisp, ref object URL) {
+            if (pDisp == activeXInstance) {
+                StatusTextChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
         protected override void Dispose(bool disposing) {
             if (disposing) {
-                activeXInstance.StatusTextChange -= OnStatusTextChange;
-                activeXInstance.CommandStateChange -= OnCommandStateChange;
+                activeXInstance.BeforeNavigate2 -= ActiveXInstance_BeforeNavigate2;
+                activeXInstance.NavigateComplete2 -= ActiveXInstance_NavigateComplete2;
+                activeXInstance.DocumentComplete -= ActiveXInstance_DocumentComplete;
             }
             base.Dispose(disposing);
         }

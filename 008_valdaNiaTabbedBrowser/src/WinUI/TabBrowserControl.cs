@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using valdaNia.Core.Logic;
 
@@ -113,9 +114,7 @@ namespace valdaNia.TabbedBrowser.WinUI {
 
         private void Player_TabCloseOthers(object sender, TabEventArgs e) {
             TabPage selected = tabControl.SelectedTab;
-            TabPage[] tabPages = new TabPage[tabControl.TabCount];
-            tabControl.TabPages.CopyTo(tabPages, 0);
-            foreach (TabPage tabPage in tabPages) {
+            foreach (TabPage tabPage in tabControl.TabPages.Cast<TabPage>().ToList()) {
                 if (tabPage != selected) {
                     CloseTab(tabPage);
                 }
