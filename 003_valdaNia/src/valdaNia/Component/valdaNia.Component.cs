@@ -458,7 +458,7 @@ namespace valdaNia.Component
 			if (macroCodeOrPath.StartsWith("!MACRO:", StringComparison.InvariantCultureIgnoreCase))
 			{
 				Macro = new Macro();
-				macroCodeOrPath = macroCodeOrPath.Remove(0, 5);
+				macroCodeOrPath = macroCodeOrPath.Remove(0, "!MACRO:".Length);
 				macroCodeOrPath = StringUtils.RestoreReservedCharacters(macroCodeOrPath, true);
 				macro = Macro.FromString(macroCodeOrPath);
 			}

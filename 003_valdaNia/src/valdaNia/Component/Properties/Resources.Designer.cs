@@ -3,10 +3,10 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Resources;
 
-// The component's own strings. The control imports valdaNia.Core.Properties (the namespace its
-// resources had when it was built with the engine), so the class keeps that namespace; it is
-// internal to this assembly and read from Resources.resx beside it.
-namespace valdaNia.Core.Properties
+// The control's own strings, read from Resources.resx beside this file. The class sits in the
+// control's namespace, so the control's Resources.* names bind here before the engine's
+// valdaNia.Core.Properties.Resources, which does not hold them.
+namespace valdaNia.Component
 {
 	[GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0")]
 	[DebuggerNonUserCode]
