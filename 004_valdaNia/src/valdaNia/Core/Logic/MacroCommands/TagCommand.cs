@@ -81,9 +81,9 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (commandRegex == null)
 				{
-					// Groups: 1 POS, 2 TYPE, 3 FORM, 4 ATTR, 5 XPATH, 6 CSS. The getters read them
-					// by these group numbers.
-					commandRegex = new Regex("^\\s*(POS=(?<SIGN>[R]?)(?<POS>[+-]?\\d+)\\s*)?(type=(?<TYPE>\\S+)(:(?<TYPEVALUE>.*))?\\s+)?(form=(?<FORMNAME>(\\\\.|[^ ])+)(:(?<FORMVALUE>.*))?\\s+)?(attr=(?<ATTR>.*?)(\\s+xpath=(?<XPATH>.*)|\\s+css=(?<CSS>.*))?)?\\s*$", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+					// Groups: 1 POS, 2 TYPE, 3 FORM, 4 ATTR, 5 XPATH, 6 SELECTOR, 7 CONTENT or
+					// EXTRACT, 8 its value. The getters read them by these group numbers.
+					commandRegex = new Regex(RegexConstants.TagCommand, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 				}
 				return commandRegex;
 			}
@@ -568,20 +568,21 @@ namespace valdaNia.Core.Logic.MacroCommands
 		internal static Entities.Attributes ParseAttributes(string value)
 		{
 			Entities.Attributes result = new Entities.Attributes();
-			// "NULL" or an empty value yields an empty set, which matches every element.
-			if (string.IsNullOrEmpty(value) || value == "NULL")
+			// "NULL", "*" (the lone asterisk the TAG pattern admits) or an empty value yields an
+			// empty set, which matches every element.
+			if (string.IsNullOrEmpty(value) || value == "NULL" || value == "*")
 			{
 				return result;
 			}
-			// Conditions are joined with "&&"; empty pieces are dropped, so "A=1&&&&B=2" gives two
+			// Conditions are joined with "&&"; empty pieces are dropped, so "A:1&&&&B:2" gives two
 			// conditions.
 			string[] parts = value.Split(new string[1]
 			{
 				"&&"
 			}, StringSplitOptions.RemoveEmptyEntries);
-			// The match is greedy after the first "=", so in "HREF=a=b" the name is HREF and the
-			// pattern is "a=b".
-			Regex regex = new Regex("(\\S+)=(.*)$");
+			// The name ends at the first ":", so in "HREF:http://a" the name is HREF and the
+			// pattern is "http://a".
+			Regex regex = new Regex("^([-\\w]+):(.*)$");
 			foreach (string part in parts)
 			{
 				Match match = regex.Match(part);
@@ -1489,8 +1490,9 @@ namespace valdaNia.Core.Logic.MacroCommands
 			IHTMLInputElement inputElement = (IHTMLInputElement)htmlElement;
 			if (StringUtils.MatchesOneOf(value, new string[2] { "CHECKED", "!NOT_CHECKED" }))
 			{
-				// Below document mode 9, checked is set directly. From mode 9 on, only onchange is
-				// fired, and for a checkbox only when the state would differ.
+				// Below document mode 9, checked is set directly. From mode 9 on, the element is
+				// clicked (which checks it and fires its events), for a checkbox only when the
+				// state would differ.
 				if (IEUtils.GetIEDocumentMode((IHTMLDocument2)htmlElement.document) < 9)
 				{
 					inputElement.@checked = StringUtils.EqualsNoCase(value, "CHECKED");
@@ -1500,7 +1502,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 				string inputType = inputElement.type.ToLowerInvariant();
 				if (inputType == "radio")
 				{
-					HtmlElementHelper.FireEvent(htmlElement, "onchange", false);
+					htmlElement.click();
 					return;
 				}
 				if (inputType != "checkbox")
@@ -1509,7 +1511,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 				}
 				if (inputElement.@checked != StringUtils.EqualsNoCase(value, "CHECKED"))
 				{
-					HtmlElementHelper.FireEvent(htmlElement, "onchange", false);
+					htmlElement.click();
 				}
 			}
 			else
