@@ -45,7 +45,7 @@ namespace valdaNia.TabbedBrowser.WinUI {
             get { return ActiveWebBrowser == null ? string.Empty : ActiveWebBrowser.StatusText; }
         }
 
-        private TabPage AddTab() {
+        private void AddTab() {
             CustomWebBrowser browser = new CustomWebBrowser {
                 Dock = DockStyle.Fill
             };
@@ -53,7 +53,6 @@ namespace valdaNia.TabbedBrowser.WinUI {
             TabPage tabPage = new TabPage();
             tabPage.Controls.Add(browser);
             tabControl.TabPages.Add(tabPage);
-            return tabPage;
         }
 
         private void CloseTab(TabPage tabPage) {
