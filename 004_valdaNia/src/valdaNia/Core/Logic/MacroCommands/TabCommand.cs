@@ -16,6 +16,11 @@ namespace valdaNia.Core.Logic.MacroCommands
         {
         }
 
+        public TabCommand(int tabNumber)
+            : this(string.Format("T={0}", tabNumber))
+        {
+        }
+
         private string _type;
         private int? _number;
 
