@@ -225,31 +225,6 @@ namespace valdaNia.Engine.Helpers
     }
 
     /// <summary>
-    /// Gets all existing attribute lists (specified in document) for html element.
-    /// </summary>
-    public static IEnumerable<string> GetSpecifiedAttributes(IHTMLElement element)
-    {
-      var element4 = element as IHTMLElement4;
-      if (element4 == null)
-        yield break;
-      var node = (IHTMLDOMNode)element4;
-      var attributes = (IHTMLAttributeCollection)node.attributes;
-
-      for (var i = 0; i < attributes.length; ++i)
-      {
-        object attrIndex = i.ToString();
-        var attr = (IHTMLDOMAttribute)attributes.item(ref attrIndex);
-        if (!attr.specified)
-          continue;
-        yield return attr.nodeName;
-      }
-
-      var cssText = GetAttribute(element, "style");
-      if (!string.IsNullOrEmpty(cssText))
-        yield return "style";
-    }
-
-    /// <summary>
     /// Gets the name of the cached file for specified url.
     /// </summary>
     /// <param name="url">Url to get the fileName of.</param>

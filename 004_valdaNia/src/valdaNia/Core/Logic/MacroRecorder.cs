@@ -116,7 +116,7 @@ namespace valdaNia.Core.Logic
 			{
 				list.Add(MacroRecorder.FormatProperty("TXT", StringUtils.EscapeTextContent(element.innerText)));
 			}
-			IEnumerable<string> specifiedAttributes = GetSpecifiedAttributes(element);
+			IEnumerable<string> specifiedAttributes = HtmlDocumentHelper.GetSpecifiedAttributes(element);
 			foreach (string item in specifiedAttributes)
 			{
 				string text = MacroRecorder.GetAttributeProperty(element, item, null);

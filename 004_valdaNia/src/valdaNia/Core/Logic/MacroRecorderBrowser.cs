@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using mshtml;
 using SHDocVw;
 using valdaNia.Core.Helpers;
@@ -55,31 +54,6 @@ namespace valdaNia.Core.Logic
         {
             bool topDocument = ReferenceEquals(pDisp, MacroManager.Instance.WebBrowser);
             this.OnDocumentComplete(0, topDocument ? 0 : 1);
-        }
-
-        /// <summary>
-        /// Names of the attributes the page itself gives the element (style included when set).
-        /// </summary>
-        private static IEnumerable<string> GetSpecifiedAttributes(IHTMLElement element)
-        {
-            var element4 = element as IHTMLElement4;
-            if (element4 == null)
-                yield break;
-            var node = (IHTMLDOMNode)element4;
-            var attributes = (IHTMLAttributeCollection)node.attributes;
-
-            for (var i = 0; i < attributes.length; ++i)
-            {
-                object attrIndex = i.ToString();
-                var attr = (IHTMLDOMAttribute)attributes.item(ref attrIndex);
-                if (!attr.specified)
-                    continue;
-                yield return attr.nodeName;
-            }
-
-            var cssText = HtmlElementHelper.GetAttribute(element, "style");
-            if (!string.IsNullOrEmpty(cssText))
-                yield return "style";
         }
     }
 }
