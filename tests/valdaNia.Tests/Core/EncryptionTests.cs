@@ -32,34 +32,6 @@ namespace valdaNia.Tests.Core
         }
 
         [Fact]
-        public void EncryptedMacroLoadsAndStaysHidden()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(dir);
-            try
-            {
-                string plain = Path.Combine(dir, "plain.iim");
-                string secured = Path.Combine(dir, "secured.iim");
-                File.WriteAllText(plain, "# first\n# second", new UTF8Encoding(false));
-                Encryption.EncryptToFile(plain, secured, true);
-
-                var encrypted = new Macro(secured);
-                encrypted.Reload();
-                var open = new Macro(plain);
-                open.Reload();
-
-                Assert.Equal(2, encrypted.Commands.Count);
-                Assert.True(encrypted.HideEncrypted);
-                Assert.Equal(2, open.Commands.Count);
-                Assert.False(open.HideEncrypted);
-            }
-            finally
-            {
-                Directory.Delete(dir, true);
-            }
-        }
-
-        [Fact]
         public void EncryptedMacroFileKeepsTextAndHideFlag()
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -71,8 +43,16 @@ namespace valdaNia.Tests.Core
                 const string macro = "URL GOTO=http://localhost/\nTAG POS=1 TYPE=A ATTR=TXT:Next";
                 File.WriteAllText(plain, macro, new UTF8Encoding(false));
 
-                Encryption.EncryptToFile(plain, secured, true, "pw");
+                Encryption.EncryptToFile(plain, secured, true);
+                var encrypted = new Macro(secured);
+                encrypted.Reload();
+                var open = new Macro(plain);
+                open.Reload();
+                Assert.Equal(2, encrypted.Commands.Count);
+                Assert.True(encrypted.HideEncrypted);
+                Assert.False(open.HideEncrypted);
 
+                Encryption.EncryptToFile(plain, secured, true, "pw");
                 using (var stream = File.OpenRead(secured))
                 {
                     Assert.Equal(macro, Encryption.DecryptFile(stream, out bool hide, "pw"));

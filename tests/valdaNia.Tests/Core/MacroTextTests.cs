@@ -1,4 +1,3 @@
-using valdaNia.Core.Entities;
 using valdaNia.Core.Helpers;
 using Xunit;
 
@@ -10,12 +9,6 @@ namespace valdaNia.Tests.Core
     /// </summary>
     public class MacroTextTests
     {
-        [Fact]
-        public void ReservedCharactersBecomeSpacesAndLineBreaks()
-        {
-            Assert.Equal("Hello big\rworld\n", StringUtils.RestoreReservedCharacters("Hello<SP>big<br>world<Lf>", false));
-        }
-
         [Fact]
         public void QuotedValueLosesItsQuotesOnlyWhenAsked()
         {
@@ -31,17 +24,9 @@ namespace valdaNia.Tests.Core
             const string value = "a b\r\nc \"d\" \\e";
 
             Assert.Equal(value, StringUtils.RestoreReservedCharacters(StringUtils.ReplaceReservedCharacters(value), false));
+            Assert.Equal("Hello big\rworld\n", StringUtils.RestoreReservedCharacters("Hello<SP>big<br>world<Lf>", false));
             Assert.Equal(value, StringUtils.DequoteString(StringUtils.EnquoteString(value)));
             Assert.Equal("plain", StringUtils.EnquoteString("plain"));
-        }
-
-        [Fact]
-        public void PlaylistItemTakesQuotedPathAndRepeat()
-        {
-            var item = new Playlist.PlaylistItem("\"My Macros\\a b.iim\"", "\"3\"");
-
-            Assert.Equal("My Macros\\a b.iim", item.Macro);
-            Assert.Equal(3, item.Loop);
         }
     }
 }

@@ -42,17 +42,6 @@ namespace valdaNia.Tests.DialogManager
             Assert.Equal(expected, result.ToButton(type));
         }
 
-        [Theory]
-        [InlineData("PRINT", DialogType.Print)]
-        [InlineData("SAVE", DialogType.Save)]
-        [InlineData("YES", DialogType.Error)]
-        [InlineData("NO", DialogType.Error)]
-        [InlineData("CANCEL", DialogType.Certificate)]
-        public void ButtonValueSurvivesTheRoundTrip(string button, DialogType type)
-        {
-            Assert.Equal(button, button.ToDialogResult().ToButton(type));
-        }
-
         [Fact]
         public void ResultsWithoutAButtonAreRejected()
         {

@@ -1,6 +1,8 @@
 using System.Linq;
 using System.Windows.Forms;
 using SHDocVw;
+using valdaNia.Core.DialogManager.Entities.DialogParams;
+using valdaNia.Core.DialogManager.Entities.Enums;
 using valdaNia.Core.DialogManager.Logic;
 using valdaNia.Core.Entities;
 using valdaNia.Core.Entities.Enums;
@@ -53,11 +55,30 @@ namespace valdaNia.Tests.DialogManager
         [Fact]
         public void AnswersOfAnEarlierMacroDoNotCarryOver()
         {
-            Play("ONDIALOG POS=1 BUTTON=OK CONTENT=first");
+            var settings = Play("ONDIALOG POS=1 BUTTON=OK CONTENT=first");
+            LoginDialogParams login = settings.LoginDialogParams;
+            login.EnablePlayback = true;
+            login.UserName = "user";
+            login.Password = "secret";
+            settings.DownloadDialogParams.EnablePlayback = true;
+            settings.DownloadDialogParams.DownloadPending = true;
+            settings.DownloadDialogParams.ChildSaveDialogParams.EnablePlayback = true;
+            settings.PrintDialogParams.EnablePlayback = true;
+            settings.HookDialogPlacement = HookDialogPlacement.CenterScreen;
 
-            var settings = Play("SET !VAR1 1");
+            Play("SET !VAR1 1");
 
+            Assert.Same(login, settings.LoginDialogParams);
+            Assert.False(login.EnablePlayback);
+            Assert.Null(login.UserName);
+            Assert.Null(login.Password);
             Assert.Empty(settings.JSDialogParams);
+            Assert.False(settings.DownloadDialogParams.EnablePlayback);
+            Assert.False(settings.DownloadDialogParams.DownloadPending);
+            Assert.False(settings.DownloadDialogParams.ChildSaveDialogParams.EnablePlayback);
+            Assert.False(settings.DownloadDialogParams.ChildSaveDialogParams.EnableOurHookDialog);
+            Assert.False(settings.PrintDialogParams.EnablePlayback);
+            Assert.Equal(HookDialogPlacement.Hidden, settings.HookDialogPlacement);
         }
     }
 }

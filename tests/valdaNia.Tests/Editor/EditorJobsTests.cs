@@ -48,12 +48,11 @@ namespace valdaNia.Tests.Editor
         [Fact]
         public void WebDriverJavaExportTranslatesTheMacro()
         {
-            var editor = EditorWith(Macro);
-            string java = CodeExporter.ExportToWD(editor.ActiveTextAreaControl, "java");
+            string java = CodeExporter.ExportToWD(EditorWith(Macro).ActiveTextAreaControl, "java");
 
             Assert.Contains("public class FromvaldaNia", java);
-            Assert.Contains("driver.get(\"http://localhost/page.html\");", java);
-            Assert.Contains(SeleniumTranslator.Translate(editor.ActiveTextAreaControl).Trim(), java);
+            Assert.Contains("// VERSION BUILD=1000\r\ndriver.get(\"http://localhost/page.html\");\r\n" +
+                "element = driver.findElement(By.name(\"q\"));\r\nelement.clear();\r\nelement.sendKeys(\"hello\");\r\n", java);
         }
 
         [Fact]

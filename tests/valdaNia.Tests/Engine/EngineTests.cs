@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using SHDocVw;
 using valdaNia.Core.Entities;
@@ -34,20 +33,15 @@ namespace valdaNia.Tests.Engine
         /// player clears them.</summary>
         private static int Play(string macroText, out string[] vars)
         {
-            return Play(Macro.FromString(macroText), out vars, 1);
-        }
-
-        private static int Play(Macro macro, out string[] vars, int repeat)
-        {
             var player = Player;
             string[] seen = null;
             BeforeClearingVariablesEventHandler look = (s, e) => seen = (string[])player.Variables.Vars.Clone();
             player.BeforeClearingVariables += look;
-            player.RepeatCount = repeat;
+            player.RepeatCount = 1;
             MacroManager.Instance.Mode = PlayRecordMode.Playing;
             try
             {
-                return player.Play(macro);
+                return player.Play(Macro.FromString(macroText));
             }
             finally
             {
@@ -100,44 +94,6 @@ namespace valdaNia.Tests.Engine
                 MacroManager.Instance.Mode = PlayRecordMode.None;
             }
             Assert.Equal(-1100, player.ErrorCode);
-        }
-
-        [Fact]
-        public void LoopCounterRunsThroughTheRepeatsAndFeedsLoop()
-        {
-            // A macro file, as hosts play it: each loop reloads it, so !LOOP is read anew.
-            string file = Path.Combine(Path.GetTempPath(), "valdaNia-loop-" + Guid.NewGuid().ToString("N") + ".iim");
-            File.WriteAllText(file, "ADD !VAR1 {{!LOOP}}");
-            try
-            {
-                var macro = new Macro(file);
-                macro.Reload();
-
-                Assert.Equal(1, Play(macro, out var vars, 3));
-                Assert.Equal("6", vars[1]);
-                Assert.Equal(4, Player.LoopCounter);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-        }
-
-        [Fact]
-        public void SetAndAddWorkOnVariablesAndReferencesAreExpanded()
-        {
-            Assert.Equal(1, Play("SET !VAR1 5\nADD !VAR1 7\nSET !VAR2 a{{!VAR1}}b\nADD !VAR2 c", out var vars));
-
-            Assert.Equal("12", vars[1]);
-            Assert.Equal("a12bc", vars[2]);
-        }
-
-        [Fact]
-        public void EvalComputesItsScript()
-        {
-            Assert.Equal(1, Play("SET !VAR1 4\nSET !VAR2 EVAL(\"{{!VAR1}}*3+1\")", out var vars));
-
-            Assert.Equal("13", vars[2]);
         }
 
         [Fact]

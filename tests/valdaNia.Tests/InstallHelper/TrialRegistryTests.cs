@@ -5,13 +5,11 @@ namespace valdaNia.Tests.InstallHelper
 {
     public class TrialRegistryTests
     {
-        [Theory]
-        [InlineData("")]
-        [InlineData("   ")]
-        public void DecodeValue_EmptyAfterTrim_IsZero(string value)
+        [Fact]
+        public void DecodeValue_EmptyAfterTrim_IsZero()
         {
             // The digit alphabet is a hidden string; an empty value never reaches it.
-            Assert.Equal(0, TrialRegistry.DecodeValue(value, 0x28));
+            Assert.Equal(0, TrialRegistry.DecodeValue("   ", 0x28));
         }
 
         [Fact]

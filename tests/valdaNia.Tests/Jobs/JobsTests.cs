@@ -157,6 +157,7 @@ TAG POS=1 TYPE=P ATTR=TXT:Top* EXTRACT=TXT"));
             Player.Variables["out"] = output;
 
             Assert.Equal(1, Play(macro, 3));
+            Assert.Equal(4, Player.LoopCounter);
 
             Assert.Equal(new[] { "\"Anchor\",\"12.50\"", "\"Buoy\",\"7.25\"", "\"Compass\",\"31.00\"" },
                 File.ReadAllLines(Path.Combine(output, "rows.csv")).Select(l => l.TrimStart('\uFEFF')));
