@@ -119,6 +119,18 @@ TAG POS=1 TYPE=INPUT:SUBMIT FORM=NAME:order ATTR=VALUE:Send*"));
         }
 
         [Fact]
+        public void OtherInputsTakeTheirContentAndButtonsKeepTheirValue()
+        {
+            Assert.Equal(1, Play($@"URL GOTO={Page("form.html")}
+TAG POS=1 TYPE=INPUT:EMAIL ATTR=NAME:mail CONTENT=ann@example.org
+TAG POS=1 TYPE=INPUT:SUBMIT ATTR=NAME:send"));
+
+            var query = new Uri(Browser.LocationURL).Query;
+            Assert.Contains("mail=ann%40example.org", query);
+            Assert.Contains("send=Send+order", query);
+        }
+
+        [Fact]
         public void ExtractionReadsTextMarkupAndAttributes()
         {
             Assert.Equal(1, Play($@"URL GOTO={Page("form.html")}
@@ -132,6 +144,13 @@ TAG POS=2 TYPE=INPUT:TEXT ATTR=* EXTRACT=TXT"));
 
             Assert.Equal(new[] { "Total: 42.00 EUR", "<h1 id=\"head\">Order <b>now</b></h1>", "result.html", "Go on", "Shop logo", "Small|Medium|Large", "gift wrap" },
                 Player.ExtractedValues);
+        }
+
+        [Fact]
+        public void AnHrefPatternMatchesTheLinksHref()
+        {
+            Assert.Equal(1, Play($"URL GOTO={Page("form.html")}\nTAG POS=1 TYPE=A ATTR=HREF:*result* EXTRACT=TXT"));
+            Assert.Equal(new[] { "Next page" }, Player.ExtractedValues);
         }
 
         [Fact]
@@ -174,6 +193,12 @@ SEARCH Total:<SP>([0-9.]+)<SP>(\w+) SOURCE=HTML EXTRACT={{{{!EXTRACT_REGEX_2}}}}
         }
 
         [Fact]
+        public void SearchWithCaseIgnorecaseFindsTextInAnotherCase()
+        {
+            Assert.Equal(1, Play($"URL GOTO={Page("form.html")}\nSEARCH total:* SOURCE=TXT CASE=IGNORECASE"));
+        }
+
+        [Fact]
         public void VariablesPromptAndEvalFillTheSlots()
         {
             Player.Variables["who"] = "Ann";
@@ -194,6 +219,15 @@ SET !EXTRACT_TEST_POPUP YES"));
 
             Assert.Equal(new[] { "42", "Bo", "Ann and Bo", "50" }, Player.ExtractedValues);
             Assert.True(Player.ExtractTestPopup);
+        }
+
+        [Fact]
+        public void BuiltInVariablesExpandWithTheirExclamationMark()
+        {
+            Assert.Equal(1, Play($@"URL GOTO={Page("result.html")}
+TAG POS=1 TYPE=P ATTR=ID:done EXTRACT=TXT
+SET !EXTRACT {{{{!EXTRACT}}}}<SP>at<SP>{{{{!URLCURRENT}}}}"));
+            Assert.Equal(new[] { "Order received at " + Page("result.html") }, Player.ExtractedValues);
         }
 
         [Fact]

@@ -413,10 +413,10 @@ namespace valdaNia.Core.Logic
                 return StringUtils.FormatDateString(m3.Groups[1].Value, DateTime.Now, false);
             }
 
-            // Only names starting with "!" reach the built-in lookup, so built-ins listed without
-            // "!" (CLIPBOARD, URLCURRENT and so on) resolve as user variables here.
+            // Only names starting with "!" reach the built-in lookup; a built-in listed without
+            // "!" (CLIPBOARD, URLCURRENT and so on) is looked up by its name without it.
             if(varName.StartsWith("!"))
-                return GetBuiltInVarByName(varName);
+                return GetBuiltInVarByName(IsMacroVariable(varName.Substring(1)) ? varName.Substring(1) : varName);
 
             // Any other name is a user variable, and in the limited edition the indexer throws for
             // it.

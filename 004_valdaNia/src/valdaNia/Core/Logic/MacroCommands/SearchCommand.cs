@@ -30,9 +30,9 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         protected override Regex Regex
         {
-            // Groups, named as the properties read them: query, SOURCE, then optional EXTRACT;
-            // the query must begin and end with non-space text.
-            get { return new Regex(@"^SEARCH\s+(?<QUERY>\S.*\S)\s+SOURCE\s*=\s*(?<SOURCE>.+?)(?:\s+EXTRACT\s*=\s*(?<extract>.+?))?\s*$",
+            // Groups, named as the properties read them: query, SOURCE, then optional CASE and
+            // EXTRACT; the query must begin and end with non-space text.
+            get { return new Regex(@"^SEARCH\s+(?<QUERY>\S.*\S)\s+SOURCE\s*=\s*(?<SOURCE>.+?)(?:\s+CASE\s*=\s*(?<CASE>\S+))?(?:\s+EXTRACT\s*=\s*(?<extract>.+?))?\s*$",
                     RegexOptions.IgnoreCase | RegexOptions.CultureInvariant); }
         }
 

@@ -610,11 +610,6 @@ namespace valdaNia.Core.Logic.MacroCommands
 					text = MacroManager.Instance.Player.Variables.ExpandVariables(text, false);
 					text = StringUtils.EscapeTextContent(text);
 				}
-				if (StringUtils.EqualsNoCase(name, "HREF"))
-				{
-					// For HREF, the pattern is replaced by the text of the MatchesOneOf result.
-					text = StringUtils.MatchesOneOf(text, new string[3] { "javascript:*", "mailto:*", "tel:*" }).ToString();
-				}
 				result.Add(name, new Wildcard(text, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant));
 			}
 			return result;
@@ -1020,10 +1015,10 @@ namespace valdaNia.Core.Logic.MacroCommands
 				}
 				else
 				{
-					// A content-editable input, or a type in EditableInputTypes, gets its value
-					// set before the click. Every other input is only clicked.
+					// A content-editable input, or a type not in EditableInputTypes, gets its value
+					// set before the click. The types listed there (buttons) are only clicked.
 					IHTMLElement3 htmlElement3 = htmlElement as IHTMLElement3;
-					if ((htmlElement3 != null && htmlElement3.isContentEditable) || StringUtils.MatchesOneOf(TagType, EditableInputTypes))
+					if ((htmlElement3 != null && htmlElement3.isContentEditable) || !StringUtils.MatchesOneOf(TagType, EditableInputTypes))
 					{
 						SetValue(htmlElement, Content, true);
 					}
