@@ -75,7 +75,8 @@ namespace ICSharpCode.TextEditor
             RefreshAreas();
         }
 
-        /// <summary>Reads the file; a byte order mark names the encoding, else valid UTF-8 is UTF-8 and anything else ANSI.</summary>
+        /// <summary>Reads the file; a byte order mark names the encoding, else valid UTF-8 is UTF-8 without a byte order mark
+        /// (so a save writes none) and anything else ANSI.</summary>
         public void LoadFile(string fileName)
         {
             byte[] bytes = File.ReadAllBytes(fileName);
@@ -87,7 +88,7 @@ namespace ICSharpCode.TextEditor
             }
             if (enc == null)
             {
-                try { new UTF8Encoding(false, true).GetString(bytes); enc = Encoding.UTF8; }
+                try { new UTF8Encoding(false, true).GetString(bytes); enc = new UTF8Encoding(false); }
                 catch (DecoderFallbackException) { enc = Encoding.Default; }
             }
             int skip = enc.GetPreamble().Length;

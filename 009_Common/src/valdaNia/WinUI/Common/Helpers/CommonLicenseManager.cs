@@ -52,7 +52,7 @@ namespace valdaNia.WinUI.Common.Helpers
         private bool canEncrypt = false;
         private bool canSetHomepage = false;
 
-        private Dictionary<string, string> configNamesAndValues = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private Dictionary<string, string> configNamesAndValues = new Dictionary<string, string>();
 
         #endregion
 

@@ -1,4 +1,4 @@
-namespace valdaNia.Engine.Helpers.ComInterop
+namespace valdaNia.Core.Helpers.ComInterop
 {
     /// <summary>
     /// Bit flags returned for the ambient download-control property of the WebBrowser host. Combine

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace valdaNia.Engine.Logic {
+namespace valdaNia.Core.Logic {
 	/// <summary>
 	/// Wrapper for Image Recognition Engine
 	/// </summary>

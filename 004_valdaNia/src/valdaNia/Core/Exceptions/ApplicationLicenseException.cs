@@ -1,6 +1,6 @@
 using System;
 
-namespace valdaNia.Engine.Exceptions
+namespace valdaNia.Core.Exceptions
 {
     /// <summary>
     /// Raised when a licence check prevents an operation.

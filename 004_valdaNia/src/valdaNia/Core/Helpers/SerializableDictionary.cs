@@ -3,7 +3,7 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 
-namespace valdaNia.Engine.Helpers
+namespace valdaNia.Core.Helpers
 {
     /// <summary>
     /// A plain Dictionary cannot be handled by XmlSerializer; this type writes each entry as an
