@@ -18,6 +18,7 @@ namespace ICSharpCode.TextEditor
         private readonly SplitContainer _split;
         private TextAreaControl _second;
         private int _updateLevel;
+        private bool _readWithoutBom;
 
         public TextEditorControl()
         {
@@ -75,8 +76,8 @@ namespace ICSharpCode.TextEditor
             RefreshAreas();
         }
 
-        /// <summary>Reads the file; a byte order mark names the encoding, else valid UTF-8 is UTF-8 without a byte order mark
-        /// (so a save writes none) and anything else ANSI.</summary>
+        /// <summary>Reads the file; a byte order mark names the encoding, else valid UTF-8 is UTF-8 (saved again without
+        /// a byte order mark while it stays UTF-8) and anything else ANSI.</summary>
         public void LoadFile(string fileName)
         {
             byte[] bytes = File.ReadAllBytes(fileName);
@@ -88,11 +89,12 @@ namespace ICSharpCode.TextEditor
             }
             if (enc == null)
             {
-                try { new UTF8Encoding(false, true).GetString(bytes); enc = new UTF8Encoding(false); }
+                try { new UTF8Encoding(false, true).GetString(bytes); enc = Encoding.UTF8; }
                 catch (DecoderFallbackException) { enc = Encoding.Default; }
             }
             int skip = enc.GetPreamble().Length;
             if (bytes.Length < skip || !enc.GetPreamble().SequenceEqual(bytes.Take(skip))) skip = 0;
+            _readWithoutBom = skip == 0 && enc == Encoding.UTF8;
             FileName = fileName;
             Encoding = enc;
             Text = enc.GetString(bytes, skip, bytes.Length - skip);
@@ -101,7 +103,7 @@ namespace ICSharpCode.TextEditor
 
         public void SaveFile(string fileName)
         {
-            File.WriteAllText(fileName, Document.TextContent, Encoding);
+            File.WriteAllText(fileName, Document.TextContent, _readWithoutBom && Encoding == Encoding.UTF8 ? new UTF8Encoding(false) : Encoding);
             FileName = fileName;
         }
 

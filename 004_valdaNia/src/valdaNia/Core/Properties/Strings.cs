@@ -36,5 +36,8 @@ namespace valdaNia.Core
 
         /// <summary>{0} a folder typed in the options that does not exist.</summary>
         public const string ErorDirectoryNoeExist = "The folder {0} does not exist.";
+
+        /// <summary>ImageSearch: {0} the match position asked for, {1} the number of matches found.</summary>
+        public const string E_WrongMatchPositionToFind = "No match at position {0}: {1} matches found.";
     }
 }

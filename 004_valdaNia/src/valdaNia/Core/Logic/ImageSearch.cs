@@ -1,11 +1,11 @@
 using System;
 using System.Drawing;
 using System.Threading;
-using valdaNia.Engine.Entities;
-using valdaNia.Engine.Entities.Enums;
-using valdaNia.Engine.Helpers;
+using valdaNia.Core.Entities;
+using valdaNia.Core.Entities.Enums;
+using valdaNia.Core.Helpers;
 
-namespace valdaNia.Engine.Logic {
+namespace valdaNia.Core.Logic {
 	/// <summary>
 	/// Image searching helper
 	/// </summary>
