@@ -104,5 +104,20 @@ namespace valdaNia.Tests.Component
                 }
             }
         }
+
+        [Fact]
+        public void MacroTextWithASyntaxErrorIsReportedAsABadMacroFileIs()
+        {
+            using (valdaNiaControl control = CreateBehindLicenceCheck())
+            {
+                int raised = 0;
+                control.MacroErrorOccurred += (sender, e) => raised++;
+
+                Assert.Equal(-1100, control.Play("!MACRO:FOO BAR=1"));
+                Assert.Equal(-1100, control.ErrorCode);
+                Assert.Equal(-1200, control.Play("!MACRO:SET !TIMEOUT_STEP abc"));
+                Assert.Equal(2, raised);
+            }
+        }
     }
 }

@@ -59,5 +59,26 @@ namespace valdaNia.Tests.DialogManager
 
             Assert.Empty(settings.JSDialogParams);
         }
+
+        [Fact]
+        public void OnWebPageDialogStoresItsKeysAndMayStandBare()
+        {
+            Assert.Equal("{TAB}{ENTER}", Play("ONWEBPAGEDIALOG KEYS={TAB}{ENTER}").WebPageDialogParams.KeySequence);
+
+            var settings = Play("ONWEBPAGEDIALOG");
+
+            Assert.True(settings.WebPageDialogParams.EnablePlayback);
+            Assert.Equal(string.Empty, settings.WebPageDialogParams.KeySequence);
+        }
+
+        [Fact]
+        public void OnLoginLineAsTheRecorderWritesItPlays()
+        {
+            var login = Play("ONLOGIN USER=ann PASSWORD=secret").LoginDialogParams;
+
+            Assert.Equal("ann", login.UserName);
+            Assert.Equal("secret", login.Password);
+            Assert.True(login.Retry);
+        }
     }
 }

@@ -1,10 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using mshtml;
 using SHDocVw;
 using valdaNia.Core.Entities;
 using valdaNia.Core.Entities.Enums;
 using valdaNia.Core.Exceptions;
+using valdaNia.Core.Helpers;
 using valdaNia.Core.Logic;
 using valdaNia.Core.Logic.MacroCommands;
 using Xunit;
@@ -147,6 +149,30 @@ namespace valdaNia.Tests.Engine
 
             Assert.Equal("1", vars[1]);
             Assert.Equal(-1200, Player.ErrorCode);
+        }
+
+        [Fact]
+        public void EventAndEventsFireTheirMouseEventsAtTheElementTheyLocate()
+        {
+            string page = Path.Combine(Path.GetTempPath(), "valdaNia-event-" + Guid.NewGuid().ToString("N") + ".html");
+            File.WriteAllText(page, "<html><body><button id=\"go\">Go</button></body></html>");
+            try
+            {
+                var player = Player;
+                MacroManager.Instance.WebBrowser.Navigate(new Uri(page).AbsoluteUri);
+                var button = (IHTMLElement2)((IHTMLDocument2)MacroManager.Instance.WebBrowser.Document).parentWindow.GetElementBySelector("#go");
+                int clicks = 0, moves = 0;
+                using (HtmlEventProxy.Create(HtmlEvent.onclick, button, (s, e) => clicks++))
+                using (HtmlEventProxy.Create(HtmlEvent.onmousemove, button, (s, e) => moves++))
+                    Assert.Equal(1, Play("EVENT TYPE=CLICK SELECTOR=\"#go\" BUTTON=0\nEVENTS TYPE=MOUSEMOVE XPATH=//button POINTS=\"(1,2),(3,4)\"", out _));
+
+                Assert.Equal(1, clicks);
+                Assert.Equal(2, moves);
+            }
+            finally
+            {
+                File.Delete(page);
+            }
         }
     }
 }

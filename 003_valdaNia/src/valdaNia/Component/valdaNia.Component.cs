@@ -454,13 +454,15 @@ namespace valdaNia.Component
 			MacroManager.Instance.Player.PromptRequested += MacroManager_PromptRequested;
 			MacroManager.Instance.StatusChanged += MacroManager_StatusChanged;
 			MacroManager.Instance.Player.PlayFinished += MacroManager_Player_PlayFinished;
-			Macro macro;
+			Macro macro = null;
+			Func<Macro> macroPlayCode = () => macro;
 			if (macroCodeOrPath.StartsWith("!MACRO:", StringComparison.InvariantCultureIgnoreCase))
 			{
 				Macro = new Macro();
 				macroCodeOrPath = macroCodeOrPath.Remove(0, "!MACRO:".Length);
 				macroCodeOrPath = StringUtils.RestoreReservedCharacters(macroCodeOrPath, true);
-				macro = Macro.FromString(macroCodeOrPath);
+				macro = Macro;
+				macroPlayCode = () => Macro.FromString(macroCodeOrPath);
 			}
 			else
 			{
@@ -485,7 +487,7 @@ namespace valdaNia.Component
 				OnMacroErrorOccurred(message, -1110);
 				return player.ErrorCode = -1110;
 			}
-			int result = PlayLoopM(() => macro, 0);
+			int result = PlayLoopM(macroPlayCode, 0);
 			// Zero when the player never recorded a loop start time.
 			TimeSpan timeSpan = player.PlayLoopStartTime.HasValue ? (DateTime.UtcNow - player.PlayLoopStartTime.Value) : TimeSpan.Zero;
 			// Holds the timings of the latest Play only.

@@ -52,9 +52,8 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         internal GroupCollection GetGroups()
         {
-            // Groups are matched once and cached; empty arguments give null groups instead of a
-            // match attempt.
-            if (_cachedGroupCollection == null && !string.IsNullOrEmpty(GetArguments()))
+            // Groups are matched once and cached; empty arguments are matched as the bare command.
+            if (_cachedGroupCollection == null)
             {
                 var match = RegexMatch;
                 if (match.Success)

@@ -101,8 +101,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             {
                 // The compiled pattern is cached statically and shared across instances.
                 if (regex == null)
-                    regex = new Regex(@"^EVENT\sTYPE=(.+?)(?:\sSELECTOR=(.+?))?(?:\sCHAR=(.+?))?(?:\sBUTTON=([0-9]))?(?:\sPOINT=(?:(?:'\((.+?)\)')|(?:`\((.+?)\)`)|(?:""\((.+?)\)"")))?(?:\sMODIFIERS=(.+?))?\s*$",
-                        RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+                    regex = new Regex(RegexConstants.EventCommand, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
                 return regex;
             }
         }

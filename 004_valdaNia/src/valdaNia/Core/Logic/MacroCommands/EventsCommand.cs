@@ -83,10 +83,8 @@ namespace valdaNia.Core.Logic.MacroCommands
         {
             get
             {
-                // CHARS uses (?s), so the typed text may span several lines.
                 if (regex == null)
-                    regex = new Regex(@"^EVENTS\sTYPE=((?:.)+?)(?:\sSELECTOR=((?:.)+?))?(?:\sCHARS=((?s).+?))?(?:\sPOINTS=(?:(?:'((?:.)+?)')|(?:`((?:.)+?)`)|(?:""((?:.)+?)"")))?(?:\sMODIFIERS=((?:.)+?))?\s*$",
-                        RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+                    regex = new Regex(RegexConstants.EventsCommand, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
                 return regex;
             }
         }
@@ -99,7 +97,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             {
                 if (!type.HasValue)
                 {
-                    var typeValue = Parameters["Type"].Value;
+                    var typeValue = Parameters["type"].Value;
                     if (string.IsNullOrEmpty(typeValue))
                     {
                         throw new BadParameterException("EVENT should have event type");
@@ -123,9 +121,9 @@ namespace valdaNia.Core.Logic.MacroCommands
                 if (!localizer.HasValue)
                 {
                     Localizer local = Localizer.None;
-                    // Parameters["Selector"] is parsed as a localizer name; an unrecognised value
+                    // Parameters["localizer"] is parsed as a localizer name; an unrecognised value
                     // leaves None, which makes Query empty.
-                    Enum.TryParse(Parameters["Selector"].Value, true, out local);
+                    Enum.TryParse(Parameters["localizer"].Value, true, out local);
                     localizer = local;
                 }
                 return localizer.Value;
@@ -143,7 +141,7 @@ namespace valdaNia.Core.Logic.MacroCommands
                     switch (this.Localizer)
                     {
                         case Localizer.Selector:
-                            query = Parameters["Selector"].Value ?? string.Empty;
+                            query = Parameters["query"].Value ?? string.Empty;
                             query = MacroManager.Instance.Player.Variables.ExpandVariables(query);
                             // A CSS selector is dequoted and has doubled backslashes collapsed,
                             // while an XPath only has its reserved characters restored.
@@ -151,7 +149,7 @@ namespace valdaNia.Core.Logic.MacroCommands
                             query = StringUtils.RemoveDoubleBackslashesInSelector(query);
                             break;
                         case Localizer.XPath:
-                            query = Parameters["Selector"].Value ?? string.Empty;
+                            query = Parameters["query"].Value ?? string.Empty;
                             query = MacroManager.Instance.Player.Variables.ExpandVariables(query);
                             query = StringUtils.RestoreReservedCharacters(query);
                             break;
@@ -173,7 +171,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             {
                 if (!kind.HasValue)
                 {
-                    var kindValue = Parameters["Kind"].Value;
+                    var kindValue = Parameters["kind"].Value;
                     if (string.IsNullOrEmpty(kindValue))
                     {
                         // The missing-kind case reuses the event-type message.
@@ -195,7 +193,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             {
                 if (content == null)
                 {
-                    this.content = Parameters["Content"].Value ?? string.Empty;
+                    this.content = Parameters["content"].Value ?? string.Empty;
                     this.content = MacroManager.Instance.Player.Variables.ExpandVariables(content);
                     this.content = StringUtils.RestoreReservedCharacters(content);
                 }
@@ -212,7 +210,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             {
                 if (modifiers == null)
                 {
-                    modifiers = Parameters["Modifiers"].Value ?? string.Empty;
+                    modifiers = Parameters["modifiers"].Value ?? string.Empty;
                     modifiers = MacroManager.Instance.Player.Variables.ExpandVariables(modifiers);
                     modifiers = StringUtils.RestoreReservedCharacters(modifiers);
                     modifiers = modifiers.ToLowerInvariant();

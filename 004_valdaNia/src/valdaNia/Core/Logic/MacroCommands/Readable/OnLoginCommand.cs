@@ -48,17 +48,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 		{
 			get
 			{
-				return new Regex(@"^\s*(?<name>ONLOGIN)"+
-								 @"\s+PASSWORD=" +
-								 @"(?<password>(?<passwordParam>[-\w$%{}]+))"+
-								 // end of password parameter
-				                 // (ONLOGIN command: username parameter)
-								 @"\s+USER=" +
-								 @"(?<username>(?<usernameParam>[-.\w$%{}« »%~+;]+))" +
-				                 // username parameter
-								 @"\s+RETRY=" +
-								 @"(?<retry>(?<retryParam>[-\w$%{}]+))$",
-								 RegexOptions.IgnoreCase | RegexOptions.Compiled);
+				return new Regex(RegexConstants.OnLoginCommand, RegexOptions.IgnoreCase | RegexOptions.Compiled);
 			}
 		}
 
@@ -68,7 +58,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if(userNameValue == null)
 				{
-					userNameValue = Parameters["username"].Value ?? String.Empty;
+					userNameValue = Parameters["user"].Value ?? String.Empty;
 					userNameValue = StringUtils.RestoreReservedCharacters(userNameValue, false);
 					userNameValue = MacroManager.Instance.Player.Variables.ExpandVariables(userNameValue);
 					userNameValue = userNameValue.Trim();

@@ -45,8 +45,7 @@ namespace valdaNia.Core.Logic.MacroCommands
         /// </summary>
         protected override Regex Regex
         {
-            // Checks only the command name and defines no named groups here for KEYS or MACROFILE.
-            get { return new Regex("^ONWEBPAGEDIALOG\\b", RegexOptions.IgnoreCase | RegexOptions.Compiled); }
+            get { return new Regex(@"^ONWEBPAGEDIALOG(\s+MACROFILE=(?<MACROFILE>\S+))?(\s+KEYS=(?<KEYS>\S+))?$", RegexOptions.IgnoreCase | RegexOptions.Compiled); }
         }
 
         /// <summary>
