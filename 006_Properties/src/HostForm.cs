@@ -11,9 +11,9 @@ using valdaNia.WinUI.Common.Helpers;
 using CommandLineArgs = valdaNia.WinUI.Common.CommandLine.CommandLineArgs;
 
 /// <summary>
-/// The sidebar window: holds the SidebarControl, docks beside the browser through the
-/// BrowserWindowSynchronizer, starts the SidebarHost once its handle exists and then plays the
-/// macro or playlist of the command line.
+/// The sidebar window: holds the SidebarControl, shows the trial reminder where the licence asks
+/// for it, docks beside the browser through the BrowserWindowSynchronizer, starts the SidebarHost
+/// once its handle exists and then plays the macro or playlist of the command line.
 /// </summary>
 public class HostForm : Form
 {
@@ -94,9 +94,34 @@ public class HostForm : Form
 		}
 	}
 
+	/// <summary>
+	/// The trial reminder where the licence says it is needed, with the trial's days and how the
+	/// sidebar was started (NeedsNagScreen reads IsAutomated, which SidebarHost sets only later).
+	/// An expired trial (TrialDue below zero) blocks: the reminder cannot be passed and the start
+	/// goes no further. Returns whether the start goes on.
+	/// </summary>
+	private bool ShowTrialReminder()
+	{
+		CommonLicenseManager licenseManager = CommonLicenseManager.Instance;
+		licenseManager.IsAutomated = dp() || dm();
+		if (!licenseManager.NeedsNagScreen)
+		{
+			return true;
+		}
+		NaggingHelper.Remote remote = dp() ? NaggingHelper.Remote.ScrInterface : (dm() ? NaggingHelper.Remote.CommandLine : NaggingHelper.Remote.No);
+		bool block = licenseManager.TrialDue < 0;
+		NaggingHelper.ShowNagScreen(licenseManager.TrialDue, this, remote, block);
+		return !block;
+	}
+
 	protected override void OnLoad(EventArgs e)
 	{
 		base.OnLoad(e);
+		if (!ShowTrialReminder())
+		{
+			Close();
+			return;
+		}
 		try
 		{
 			sidebarHost = new SidebarHost(this);
@@ -138,7 +163,7 @@ public class HostForm : Form
 	/// sidebar closes when playback ends unless -noexit is given. A macro or playlist that cannot
 	/// be found or read is shown instead.
 	/// </summary>
-	private void PlayCommandLine()
+	internal void PlayCommandLine()
 	{
 		MacroPlayer player = GetMacroManager().Player;
 		try

@@ -89,6 +89,8 @@ public class SidebarControl : UserControl, IConnectorEventsSink
 		macroManager.StatusChanged += OnStatusChanged;
 		macroManager.Player.MacroExceptionOccurred += OnMacroExceptionOccurred;
 		macroManager.Player.PromptRequested += OnPromptRequested;
+		macroManager.Player.MasterPasswordRequested += OnMasterPasswordRequested;
+		macroManager.Recorder.MacroUpdated += OnMacroUpdated;
 		macroManager.ModeChanged += OnModeChanged;
 		RefreshMacroTree();
 		UpdateButtons();
@@ -229,6 +231,8 @@ public class SidebarControl : UserControl, IConnectorEventsSink
 			macroManager.StatusChanged -= OnStatusChanged;
 			macroManager.Player.MacroExceptionOccurred -= OnMacroExceptionOccurred;
 			macroManager.Player.PromptRequested -= OnPromptRequested;
+			macroManager.Player.MasterPasswordRequested -= OnMasterPasswordRequested;
+			macroManager.Recorder.MacroUpdated -= OnMacroUpdated;
 			macroManager.ModeChanged -= OnModeChanged;
 		}
 		base.Dispose(disposing);
@@ -247,6 +251,20 @@ public class SidebarControl : UserControl, IConnectorEventsSink
 	private void OnModeChanged(object sender, ModeChangedEventArgs e)
 	{
 		UpdateButtons();
+	}
+
+	/// <summary>
+	/// While recording, the recorded macro's file is written anew with each change. The recorder
+	/// holds its macro from Start to Stop; the in-browser sidebar also raises the event outside a
+	/// recording, when there is no macro to write.
+	/// </summary>
+	private void OnMacroUpdated(object sender, EventArgs e)
+	{
+		Macro macro = MacroManager.Instance.Recorder.CurrentMacro;
+		if (macro != null)
+		{
+			macro.Save();
+		}
 	}
 
 	private static void AddNodes(TreeNodeCollection nodes, MacroNode parent)
@@ -431,6 +449,19 @@ public class SidebarControl : UserControl, IConnectorEventsSink
 		page.Dock = DockStyle.Fill;
 		tab.Controls.Add(page);
 		pages.TabPages.Add(tab);
+	}
+
+	/// <summary>
+	/// SET !ENCRYPTION TMPKEY: the master password that is not stored is asked of the user and
+	/// handed to the player.
+	/// </summary>
+	private void OnMasterPasswordRequested(object sender, EventArgs e)
+	{
+		using (EncryptionPasswordForm form = new EncryptionPasswordForm())
+		{
+			form.ShowDialog(this);
+			MacroManager.Instance.Player.EncryptionPassword = form.EncryptionPasswordFormResult;
+		}
 	}
 
 	/// <summary>PROMPT: the text in a prompt box; an answer is handed back when one is wanted.</summary>

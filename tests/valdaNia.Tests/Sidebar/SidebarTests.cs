@@ -4,9 +4,15 @@ using System.IO.Pipes;
 using System.Linq;
 using System.Windows.Forms;
 using IIMCONNECTORLib;
+using mshtml;
+using SHDocVw;
 using valdaNia.Core.Entities;
+using valdaNia.Core.Helpers;
+using valdaNia.Core.Logic;
+using valdaNia.WinUI.Common;
 using valdaNia.WinUI.Common.CommandLine;
 using valdaNia.WinUI.Common.Connector;
+using valdaNia.WinUI.Common.Helpers;
 using Xunit;
 using CommandLineArgs = valdaNia.WinUI.Common.CommandLine.CommandLineArgs;
 
@@ -18,6 +24,50 @@ namespace valdaNia.Tests.Sidebar
         private static HostForm Start(string commandLine)
         {
             return new HostForm(SidebarProgram.ParseCommandLine<CommandLineArgs>(commandLine), SidebarProgram.ParseCommandLine<ApiCommandArgs>(commandLine));
+        }
+
+        /// <summary>Runs action; the first dialog of type T it opens is answered by answer and returned.</summary>
+        private static T AnswerDialog<T>(Action action, Action<T> answer) where T : Form
+        {
+            T dialog = null;
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += delegate
+                {
+                    dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
+                    if (dialog != null)
+                    {
+                        timer.Stop();
+                        answer(dialog);
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            Assert.NotNull(dialog);
+            return dialog;
+        }
+
+        private static WebBrowserClass Browser => MacroManager.Instance.WebBrowser ?? (MacroManager.Instance.WebBrowser = new WebBrowserClass());
+
+        private static void ClickButton(SidebarControl sidebar, string text)
+        {
+            sidebar.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
+        }
+
+        [Fact]
+        public void ExpiredTrialStopsTheStartAtTheBlockingReminder()
+        {
+            // No licence and no trial start here: the trial has run out (TrialDue < 0).
+            using (HostForm form = Start("installrip32.exe -macro \"Demo\\Wait\""))
+            {
+                NagForm reminder = AnswerDialog<NagForm>(form.Show, nag => nag.Close());
+
+                Assert.True(reminder.DaysUp < 0);
+                Assert.True(reminder.Block);
+                Assert.Equal(NaggingHelper.Remote.CommandLine, reminder.Remote);
+                Assert.True(form.IsDisposed);
+            }
         }
 
         [Fact]
@@ -105,6 +155,94 @@ namespace valdaNia.Tests.Sidebar
                     writer.WriteLine("iimGetLastError\t");
                     Assert.Equal("-1500\tUnknown command: iimGetLastError", Answer(reader));
                 }
+            }
+        }
+
+        [Fact]
+        public void VariablesOfTheCommandLineReachTheMacroWithTheirColons()
+        {
+            string macro = Path.Combine(Path.GetTempPath(), "valdaNia-vars-" + Guid.NewGuid().ToString("N") + ".iim");
+            File.WriteAllText(macro, "SET !EXTRACT_TEST_POPUP NO\nSET !EXTRACT {{url}}\nADD !EXTRACT {{who}}");
+            try
+            {
+                using (HostForm form = Start("installrip32.exe -macro " + macro + " -variables {\"url\":\"http://a/b\",\"who\":\"me\"} -noexit"))
+                {
+                    form.PlayCommandLine();
+                    Assert.Equal(new[] { "http://a/b", "me" }, MacroManager.Instance.Player.ExtractedValues);
+                }
+            }
+            finally
+            {
+                File.Delete(macro);
+            }
+        }
+
+        [Fact]
+        public void MasterPasswordIsAskedOfTheUserAndHandedToThePlayer()
+        {
+            string page = Path.Combine(Path.GetTempPath(), "valdaNia-login-" + Guid.NewGuid().ToString("N") + ".html");
+            File.WriteAllText(page, "<html><body><form><input type=\"password\" name=\"pw\"></form></body></html>");
+            string cipher = Encryption.EncryptPassword("s3cret", true, "master key");
+            Macro macro = Macro.FromString($"URL GOTO={new Uri(page).AbsoluteUri}\nSET !ENCRYPTION TMPKEY\nTAG POS=1 TYPE=INPUT:PASSWORD ATTR=NAME:pw CONTENT={cipher}");
+            WebBrowserClass browser = Browser;
+            try
+            {
+                using (SidebarControl sidebar = new SidebarControl())
+                {
+                    int result = 0;
+                    AnswerDialog<EncryptionPasswordForm>(() => result = sidebar.PlayMacro(macro, 1), dialog =>
+                    {
+                        foreach (TextBox box in dialog.Controls.OfType<TextBox>())
+                        {
+                            box.Text = "master key";
+                        }
+                        ((Button)dialog.AcceptButton).PerformClick();
+                    });
+
+                    Assert.Equal(1, result);
+                    var field = (IHTMLInputElement)((IHTMLDocument2)browser.Document).all.OfType<IHTMLElement>().Single(e => e.tagName == "INPUT");
+                    Assert.Equal("s3cret", field.value);
+                }
+            }
+            finally
+            {
+                MacroManager.Instance.Player.EncryptionPassword = null;
+                File.Delete(page);
+            }
+        }
+
+        [Fact]
+        public void RecordingKeepsItsFileInMacroTextThatPlaysAgain()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "valdaNia-record-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "start.html"), "<html><body><a id=\"next\" href=\"end.html\">Next</a></body></html>");
+            File.WriteAllText(Path.Combine(folder, "end.html"), "<html><body>end</body></html>");
+            string start = new Uri(Path.Combine(folder, "start.html")).AbsoluteUri;
+            string saved = valdaNia.Core.Settings.Default.FolderMacros;
+            valdaNia.Core.Settings.Default.FolderMacros = folder;
+            try
+            {
+                using (SidebarControl sidebar = new SidebarControl())
+                {
+                    Browser.Navigate(start);
+                    ClickButton(sidebar, "Record");
+                    ((IHTMLDocument2)Browser.Document).all.OfType<IHTMLElement>().Single(e => e.tagName == "A").click();
+                    // Written while the recording goes on, before Stop.
+                    string text = File.ReadAllText(sidebar.CurrentMacro.FullPath);
+                    ClickButton(sidebar, "Stop");
+
+                    Assert.Contains("TAG POS=1 TYPE=A ATTR=ID:next", text);
+                    Browser.Navigate(start);
+                    Assert.Equal(1, sidebar.PlayMacro(sidebar.CurrentMacro, 1));
+                    Assert.EndsWith("end.html", Browser.LocationURL);
+                }
+            }
+            finally
+            {
+                valdaNia.Core.Settings.Default.FolderMacros = saved;
+                valdaNia.Core.Settings.Default.Save();
+                Directory.Delete(folder, true);
             }
         }
     }

@@ -89,11 +89,12 @@ namespace valdaNia.Core.Entities
         }
 
         /// <summary>
-        /// Gets macro represented as a string.
+        /// Gets macro represented as a string: each command as its macro line, the keyword and its
+        /// arguments (a command's own ToString is a debug text); a comment writes its own line.
         /// </summary>
         public override string ToString()
         {
-            return string.Join(Environment.NewLine, Commands.Select(x => x.ToString()).ToArray());
+            return string.Join(Environment.NewLine, Commands.Select(x => x is CommentCommand ? x.ToString() : string.IsNullOrEmpty(x.GetArguments()) ? x.Name : x.Name + " " + x.GetArguments()).ToArray());
         }
 
         /// <summary>

@@ -140,7 +140,8 @@ namespace valdaNia.WinUI.Common.CommandLine
 
         /// <summary>
         /// Splits a command line into words at white space outside double quotes. The quotes are
-        /// dropped; \" stands for a quote inside a word.
+        /// dropped, except within a list in curly brackets, whose items ParseOrderedListParameter
+        /// splits outside them ({"url":"http://a/b"}); \" stands for a quote inside a word.
         /// </summary>
         private static List<string> SplitWords(string line)
         {
@@ -161,6 +162,8 @@ namespace valdaNia.WinUI.Common.CommandLine
                 {
                     quoted = !quoted;
                     inWord = true;
+                    if (word.ToString().IndexOf('{') >= 0)
+                        word.Append(c);
                 }
                 else if (char.IsWhiteSpace(c) && !quoted)
                 {
