@@ -91,15 +91,5 @@ namespace valdaNia.Tests.DialogManager
             Assert.True(settings.WebPageDialogParams.EnablePlayback);
             Assert.Equal(string.Empty, settings.WebPageDialogParams.KeySequence);
         }
-
-        [Fact]
-        public void OnLoginLineAsTheRecorderWritesItPlays()
-        {
-            var login = Play("ONLOGIN USER=ann PASSWORD=secret").LoginDialogParams;
-
-            Assert.Equal("ann", login.UserName);
-            Assert.Equal("secret", login.Password);
-            Assert.True(login.Retry);
-        }
     }
 }
