@@ -117,12 +117,13 @@ public class SidebarControl : UserControl, IConnectorEventsSink
 	/// <summary>Lists the Macros folder again: its folders first, then its macros.</summary>
 	public void RefreshMacroTree()
 	{
+		Macro selected = currentMacro;
 		MacroManager.Instance.ReloadMacros();
 		using (new valdaNia.WinUI.Common.Helpers.TreeViewUpdateHelper(macroTree, true))
 		{
 			AddNodes(macroTree.Nodes, MacroManager.Instance.RootMacroNode);
 		}
-		CurrentMacro = currentMacro;
+		CurrentMacro = selected;
 	}
 
 	public void ShowStatus(string text)

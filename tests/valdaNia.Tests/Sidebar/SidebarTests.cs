@@ -219,6 +219,8 @@ namespace valdaNia.Tests.Sidebar
             File.WriteAllText(Path.Combine(folder, "start.html"), "<html><body><a id=\"next\" href=\"end.html\">Next</a></body></html>");
             File.WriteAllText(Path.Combine(folder, "end.html"), "<html><body>end</body></html>");
             string start = new Uri(Path.Combine(folder, "start.html")).AbsoluteUri;
+            // Another macro in the folder: after Stop the recording stays the one selected.
+            File.WriteAllText(Path.Combine(folder, "extract.iim"), "URL GOTO=" + start + "\n");
             string saved = valdaNia.Core.Settings.Default.FolderMacros;
             valdaNia.Core.Settings.Default.FolderMacros = folder;
             try
