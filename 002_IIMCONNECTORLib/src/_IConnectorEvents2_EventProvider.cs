@@ -151,6 +151,28 @@ namespace IIMCONNECTORLib
         // Dispose.
         public void Dispose ()
         {
+            lock(this)
+            {
+                if (m_ConnectionPoint != null)
+                {
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int index = 0; index < count; index++)
+                    {
+                        _IConnectorEvents2_SinkHelper eventSink = (_IConnectorEvents2_SinkHelper)m_aEventSinkHelpers[index];
+                        try
+                        {
+                            m_ConnectionPoint.Unadvise(eventSink.m_dwCookie);
+                        }
+                        catch (Exception)
+                        {
+                            // The connection may already be dead; continue with the remaining sinks.
+                        }
+                    }
+                    Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             GC.SuppressFinalize(this);
         }
     
