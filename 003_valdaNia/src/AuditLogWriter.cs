@@ -74,7 +74,7 @@ internal static class AuditLogWriter
     public static void WriteLogEntry(PageStep step, int progress, DateTime startTime, DateTime endTime, Exception exception, int errorCode)
     {
         bool flag;
-        if ((MacroHost.GetInstance().GetBrowserState() != BrowserState.Playing) || !MacroHost.GetInstance().GetAutomationHost().ani().bhf())
+        if ((MacroHost.GetInstance().GetBrowserState() != BrowserState.Playing) || (MacroHost.GetInstance().GetAutomationHost().ani() == null) || !MacroHost.GetInstance().GetAutomationHost().ani().bhf())
         {
             return;
         }
@@ -173,9 +173,10 @@ internal static class AuditLogWriter
     /// </summary>
     public static void AppendBufferToLogFile()
     {
-        string logFilePath = GetLogFilePath();
+        string logFilePath = string.Empty;
         try
         {
+            logFilePath = GetLogFilePath();
             if (string.IsNullOrEmpty(logFilePath) || (MacroHost.GetInstance().GetBrowserState() != BrowserState.Playing))
             {
                 return;
