@@ -136,13 +136,13 @@ internal static class CryptoHelper
 	private static string DecryptBase64(string input)
 	{
 		byte[] array = Convert.FromBase64String(input);
-		if (array.Length != 64)
+		if (array.Length < 64 || array.Length % 32 != 0)
 		{
 			throw new ScriptException(StringTable.GetString(-1313122012));
 		}
 		byte[] array2 = new byte[32];
 		Array.ConstrainedCopy(array, 0, array2, 0, 32);
-		byte[] array3 = new byte[32];
+		byte[] array3 = new byte[array.Length - 32];
 		Array.ConstrainedCopy(array, 32, array3, 0, array.Length - 32);
 		SymmetricAlgorithm symmetricAlgorithm = CreateMachineAlgorithm();
 		symmetricAlgorithm.IV = array2;
