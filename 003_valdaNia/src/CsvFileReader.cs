@@ -38,15 +38,17 @@ public sealed class CsvFileReader
     /// </summary>
     public void SetFilePath(string path)
     {
-        if (!(this.filePath != path))
+        if (!(this.filePath != path) || (!string.IsNullOrEmpty(path) && !Path.IsPathRooted(path) && this.filePath == Path.Combine(MacroHost.GetInstance().GetEventLog().bgm(), path)))
             return;
         this.filePath = path;
         // Any previous parser and reader are released before a new file is opened or the path is
         // cleared.
         if (this.parser != null)
             this.parser.Dispose();
+        this.parser = (CsvParser)null;
         if (this.reader != null)
             this.reader.Dispose();
+        this.reader = (StreamReader)null;
         if (string.IsNullOrEmpty(this.filePath))
         {
             this.currentRow = -1L;
