@@ -331,6 +331,7 @@ internal sealed class ElementAction : PageStep
 
     protected override void Execute()
     {
+        bool blnQueued = false;
         try
         {
             MacroHost oHost = MacroHost.GetInstance();
@@ -354,10 +355,31 @@ internal sealed class ElementAction : PageStep
             {
                 // The action itself is queued with BeginInvoke, so this method can return before
                 // the action has run.
-                oHost.GetTabManager().BeginInvoke(() => PerformAction(GetElement()));
+                oHost.GetTabManager().BeginInvoke(() =>
+                {
+                    try
+                    {
+                        PerformAction(GetElement());
+                    }
+                    finally
+                    {
+                        ResetStepState();
+                    }
+                });
+                blnQueued = true;
             }
         }
         finally
+        {
+            if (!blnQueued)
+            {
+                ResetStepState();
+            }
+        }
+    }
+
+    private void ResetStepState()
+    {
         {
             SetAction(null);
             if (GetAttributeFilters() != null)
@@ -456,7 +478,7 @@ internal sealed class ElementAction : PageStep
         if (p_objElementStart != null)
         {
             var oParentChildren = p_objElementStart.children as IHTMLElementCollection;
-            var oLastChild = oParentChildren.item(oParentChildren.length, Missing.Value) as IHTMLElement;
+            var oLastChild = oParentChildren.item(oParentChildren.length - 1, Missing.Value) as IHTMLElement;
             p_objElementStart = oLastChild ?? p_objElementStart;
             oParentChildrenIndex = p_objElementStart.sourceIndex;
         }
@@ -564,7 +586,7 @@ internal sealed class ElementAction : PageStep
             if (GetOccurrence() > 0)
             {
                 oParentChildren = (IHTMLElementCollection)p_objDocRoot.children;
-                oLastChild = (IHTMLElement)oParentChildren.item(oParentChildren.length, Missing.Value);
+                oLastChild = (IHTMLElement)oParentChildren.item(oParentChildren.length - 1, Missing.Value);
                 p_objDocRoot = oLastChild ?? p_objDocRoot;
             }
             oMatchedNodeSrcIndex = p_objDocRoot.sourceIndex;
