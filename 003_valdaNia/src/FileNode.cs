@@ -211,9 +211,8 @@ public partial class FileNode
         FileNode.BaseNameMatcher matcher = new BaseNameMatcher();
         string extension = Path.GetExtension(fileName);
         matcher.baseName = Path.GetFileNameWithoutExtension(fileName);
-        // Siblings are compared by full name against the base name without extension, so a sibling
-        // with the same base name but an extension does not count as a clash.
-        while ((null != GetChildren().Find(new Predicate<FileNode>(matcher.MatchesBaseName))))
+        // Siblings are compared by full name against the base name with the extension appended.
+        while ((null != GetChildren().Find((n) => StringExtensions.EqualsIgnoreCase(n.GetName(), matcher.baseName + extension))))
         {
             Regex numberPattern = new Regex("(.+?)(\\d+)$");
             Match match = numberPattern.Match(matcher.baseName);
