@@ -140,18 +140,21 @@ internal sealed partial class HtmlElementNavigator : NodeBase
 		}
 
 		IHTMLDOMChildrenCollection childNodes = (IHTMLDOMChildrenCollection) ((IHTMLDOMNode) this.Element()).childNodes;
-		if (childNodes.length > 0)
+		for (int i = 0; i < childNodes.length; i++)
 		{
-			object first = childNodes.item(0);
-			// A child that is not an element is cast to a text node; any other node type makes
-			// that cast throw.
+			object first = childNodes.item(i);
+			// The first child that is an element or a text node is used; other node types are
+			// skipped.
 			if (first is IHTMLElement)
 			{
-				return new HtmlElementNavigator(this, (IHTMLElement) first, childNodes, 0);
+				return new HtmlElementNavigator(this, (IHTMLElement) first, childNodes, i);
 			}
 
-			IHTMLDOMTextNode textNode = (IHTMLDOMTextNode) first;
-			return new DomTextNode(this, textNode, childNodes, 0);
+			IHTMLDOMTextNode textNode = first as IHTMLDOMTextNode;
+			if (textNode != null)
+			{
+				return new DomTextNode(this, textNode, childNodes, i);
+			}
 		}
 
 		return null;
@@ -174,7 +177,8 @@ internal sealed partial class HtmlElementNavigator : NodeBase
 	}
 
 	/// <summary>
-	/// Null for an index outside the list or when the lookup throws ArgumentException; a text item
+	/// Null for an index outside the list, for an item that is neither element nor text, or when
+	/// the lookup throws ArgumentException; a text item
 	/// comes back as a new DomTextNode sharing this list and index.
 	/// </summary>
 	private NodeBase ResolveCurrent()
@@ -195,8 +199,8 @@ internal sealed partial class HtmlElementNavigator : NodeBase
 			}
 			else
 			{
-				IHTMLDOMTextNode textNode = (IHTMLDOMTextNode) item;
-				result = new DomTextNode(this.Parent(), textNode, this.Children(), this.Index());
+				IHTMLDOMTextNode textNode = item as IHTMLDOMTextNode;
+				result = textNode == null ? null : new DomTextNode(this.Parent(), textNode, this.Children(), this.Index());
 			}
 		}
 		catch (ArgumentException)
