@@ -570,7 +570,7 @@ public sealed partial class MacroHost : IDisposable
         }
         var startInfo = new System.Diagnostics.ProcessStartInfo {
             FileName = StringTable.Get( -1313134698 ),
-            Arguments = path,
+            Arguments = "\"" + path + "\"",
             UseShellExecute = true
         };
         // When a custom editor is set, it is launched with the path as its only argument, and the
