@@ -196,7 +196,16 @@ internal sealed class ComDispatchHelper
             return false;
         }
         IntPtr idispatchA = System.Runtime.InteropServices.Marshal.GetIDispatchForObject(objA);
-        IntPtr idispatchB = System.Runtime.InteropServices.Marshal.GetIDispatchForObject(objB);
-        return !(idispatchA == IntPtr.Zero || idispatchB == IntPtr.Zero) && idispatchA == idispatchB;
+        IntPtr idispatchB = IntPtr.Zero;
+        try
+        {
+            idispatchB = System.Runtime.InteropServices.Marshal.GetIDispatchForObject(objB);
+            return !(idispatchA == IntPtr.Zero || idispatchB == IntPtr.Zero) && idispatchA == idispatchB;
+        }
+        finally
+        {
+            if (idispatchA != IntPtr.Zero) System.Runtime.InteropServices.Marshal.Release(idispatchA);
+            if (idispatchB != IntPtr.Zero) System.Runtime.InteropServices.Marshal.Release(idispatchB);
+        }
     }
 }
