@@ -176,7 +176,7 @@ internal sealed class RegistrySettingsProvider : SettingsProvider, IApplicationS
   public void Upgrade(SettingsContext context, SettingsPropertyCollection properties)
   {
     string str1 = this.GetPreviousVersionName();
-    if (string.IsNullOrEmpty(str1))
+    if (string.IsNullOrEmpty(str1) || this.GetSettingsKeyPath(str1) == this.GetSettingsKeyPath(this.GetCurrentVersion()))
       return;
     // The current values are cleared before the earlier version's values are copied in. Null
     // values are not copied.
