@@ -37,7 +37,7 @@ internal static class StringExtensions
         int index = -1;
         int start = 0;
         StringBuilder builder = new StringBuilder();
-        while ((index = text.IndexOf(oldValue, index + 1, comparison)) >= 0)
+        while ((index = text.IndexOf(oldValue, start, comparison)) >= 0)
         {
             builder.Append(text, start, index - start);
             builder.Append(newValue);
