@@ -143,6 +143,10 @@ internal static class SystemFileLocator
         // Strings are cut at 255 characters, the buffer size passed to the native call.
         StringBuilder buffer = new StringBuilder(255);
         int length = NativeMethods.avn(module, resourceId, buffer, 255);
+        if (length == 0)
+        {
+            return defaultValue;
+        }
         return buffer.ToString(0, length);
     }
 }
