@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using valdaNia.Core.WinAPI.Constants;
 using valdaNia.Core.WinAPI.Structs;
@@ -41,7 +42,17 @@ internal sealed class WindowHelpers
         }
         IntPtr lockTimeout = IntPtr.Zero;
         IntPtr noTimeout = IntPtr.Zero;
-        NativeMethods.SystemParametersInfo(SPI_GETFOREGROUNDLOCKTIMEOUT, 0, lockTimeout, 0);
+        IntPtr timeoutBuffer = Marshal.AllocHGlobal(sizeof(int));
+        try
+        {
+            Marshal.WriteInt32(timeoutBuffer, 0);
+            NativeMethods.SystemParametersInfo(SPI_GETFOREGROUNDLOCKTIMEOUT, 0, timeoutBuffer, 0);
+            lockTimeout = new IntPtr(Marshal.ReadInt32(timeoutBuffer));
+        }
+        finally
+        {
+            Marshal.FreeHGlobal(timeoutBuffer);
+        }
         // The lock timeout is zeroed for the activation and then set back to the value read before
         // it, broadcast with SPIF_SENDCHANGE each time.
         NativeMethods.SystemParametersInfo(SPI_SETFOREGROUNDLOCKTIMEOUT, 0, noTimeout, SPIF_SENDCHANGE);
