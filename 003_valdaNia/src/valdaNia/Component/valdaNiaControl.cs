@@ -738,8 +738,8 @@ namespace valdaNia.Component
 
             // Host handlers are attached for the duration of one Play call and detached below with
             // newly built delegates. This works because delegate removal matches on target and
-            // method. The detach step runs only when playback returns normally; if anything throws
-            // in between, these handlers stay attached.
+            // method. The detach step also runs when no macro is found or playback throws; an
+            // exception while resolving the macro still leaves these handlers attached.
             MacroHost.GetInstance().GetAutomationHost().AddNavigated(new NavigatedHandler(Process_TopMostRequired));
             MacroHost.GetInstance().GetAutomationHost().AddResize(new ResizeHandler(Process_BrowserResize));
             MacroHost.GetInstance().GetAutomationHost().AddError(new ErrorHandler(Process_InstructionError));
@@ -799,12 +799,22 @@ namespace valdaNia.Component
 
                 int errorCode = MacroNotFoundErrorCode;
                 settings.SetLastErrorCode(errorCode);
+                DetachHostHandlers();
                 return errorCode;
             }
             
             // The loop count is passed as 0. Only MacroException is caught inside, so any other
             // exception from playback leaves this method directly.
-            Int32 result = PlayMacroInternal(new Func<FileEntry>(holder.GetMacro), 0);
+            Int32 result;
+            try
+            {
+                result = PlayMacroInternal(new Func<FileEntry>(holder.GetMacro), 0);
+            }
+            catch
+            {
+                DetachHostHandlers();
+                throw;
+            }
 
             // The total elapsed time is measured from the host's recorded start time to now in
             // UTC. With no start time it is zero.
@@ -841,12 +851,7 @@ namespace valdaNia.Component
                 }
             }
 
-            MacroHost.GetInstance().GetAutomationHost().RemoveNavigated(new NavigatedHandler(Process_TopMostRequired));
-            MacroHost.GetInstance().GetAutomationHost().RemoveResize(new ResizeHandler(Process_BrowserResize));
-            MacroHost.GetInstance().GetAutomationHost().RemoveError(new ErrorHandler(Process_InstructionError));
-            MacroHost.GetInstance().GetAutomationHost().RemovePasswordRequested(new PasswordHandler(Process_MasterPasswordRequested));
-            MacroHost.GetInstance().RemoveStatusChanged(new StatusChangedHandler(Process_StatusChanged));
-            MacroHost.GetInstance().GetAutomationHost().RemovePlaybackStopped(new PlaybackHandler(Process_PlaybackStopped));
+            DetachHostHandlers();
 
             return result;
         }
@@ -910,6 +915,16 @@ namespace valdaNia.Component
         }
 
         #endregion
+
+        private void DetachHostHandlers()
+        {
+            MacroHost.GetInstance().GetAutomationHost().RemoveNavigated(new NavigatedHandler(Process_TopMostRequired));
+            MacroHost.GetInstance().GetAutomationHost().RemoveResize(new ResizeHandler(Process_BrowserResize));
+            MacroHost.GetInstance().GetAutomationHost().RemoveError(new ErrorHandler(Process_InstructionError));
+            MacroHost.GetInstance().GetAutomationHost().RemovePasswordRequested(new PasswordHandler(Process_MasterPasswordRequested));
+            MacroHost.GetInstance().RemoveStatusChanged(new StatusChangedHandler(Process_StatusChanged));
+            MacroHost.GetInstance().GetAutomationHost().RemovePlaybackStopped(new PlaybackHandler(Process_PlaybackStopped));
+        }
 
         private void InitializeComponent()
         {
