@@ -23,7 +23,7 @@ namespace valdaNia.Core.DialogManager.Logic
 
 		private object syncInstall = new object();
 
-		private object syncProcess = new object();
+		private static object syncProcess = new object();
 
 		/// <summary>
 		/// Static, so a window handle already seen is skipped by every hook instance, not just this
