@@ -26,7 +26,7 @@ namespace valdaNia.Core.ComInterop.Interfaces
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
         [return: MarshalAs(UnmanagedType.I4)]
-        int GetBorder([Out, MarshalAs(UnmanagedType.LPStruct)] tagRECT lprectBorder);
+        int GetBorder([Out, MarshalAs(UnmanagedType.Struct)] out tagRECT lprectBorder);
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
         [return: MarshalAs(UnmanagedType.I4)]
