@@ -112,7 +112,7 @@ namespace valdaNia.Core.DialogManager.Helpers
                     4
                 });
                 // The name is read from child 4, or from child 3 when child 4 has no children.
-                if (accessibleWrapper2.ChildCount == 0)
+                if (accessibleWrapper2 != null && accessibleWrapper2.ChildCount == 0)
                 {
                     accessibleWrapper2 = childControlByIndices.GetChildControlByIndices(new int[]
                     {
