@@ -88,7 +88,7 @@ namespace valdaNia.Core.DialogManager.IEObserver
             var fileNameItem = linkToSaveFile.GetChildControlByIndices(4);
             // The file-name item is child 4 unless that item has no children, in which case child
             // 3 is used.
-            if (fileNameItem.ChildCount == 0)
+            if (fileNameItem != null && fileNameItem.ChildCount == 0)
             {
                 fileNameItem = linkToSaveFile.GetChildControlByIndices(3);
             }
