@@ -60,14 +60,16 @@ namespace valdaNia.Core.Helpers
                     // try close CSV
                     if (csvReader != null)
                     {
-                        // Both readers are disposed but not set to null, so after an empty or
-                        // missing name, CurrentRecordIndex and FieldCount still use a reader that
-                        // has been disposed.
+                        // Both readers are disposed and set to null, so after an empty or
+                        // missing name, CurrentRecordIndex and FieldCount report that no file
+                        // is open.
                         csvReader.Dispose();
+                        csvReader = null;
                     }
                     if (streamReader != null)
                     {
                         streamReader.Dispose();
+                        streamReader = null;
                     }
                     
                     // if filename is empty exit
