@@ -229,7 +229,7 @@ namespace valdaNia.Core.Helpers
                 this.folderStopwatch = value;
                 // The marker string "JavaScript:Undefined" is stored but no directory is created
                 // for it, and a null value skips creation.
-                if (value != null && !StringUtils.EqualsNoCase(value, "JavaScript:Undefined"))
+                if (!string.IsNullOrEmpty(value) && !StringUtils.EqualsNoCase(value, "JavaScript:Undefined"))
                     Directory.CreateDirectory(value);
 
             }
