@@ -165,6 +165,13 @@ namespace valdaNia.Core.Helpers
 						};
 						worker.RunWorkerCompleted += delegate (object sender, RunWorkerCompletedEventArgs e)
 						{
+							if (e.Error != null)
+							{
+								Logger.WriteLog(e.Error.ToString());
+								RemoveDownloader(currentCallback);
+								return;
+							}
+
 							ProgressInfo result = e.Result as ProgressInfo;
 
 							if (result.Exception != null)
