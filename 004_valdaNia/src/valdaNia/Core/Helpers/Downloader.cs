@@ -329,7 +329,7 @@ namespace valdaNia.Core.Helpers
 			{
 				// Completion requires the byte count to equal the announced size. A cancelled or
 				// short transfer leaves the temp file in place here.
-				IsComplete = (!IsCanceled && DownloadedBytes == DownloadSize);
+				IsComplete = (!IsCanceled && (int)hresult.ToInt64() >= 0 && DownloadedBytes == DownloadSize);
 				if (IsComplete)
 				{
 					if (System.IO.File.Exists(TempPath))
