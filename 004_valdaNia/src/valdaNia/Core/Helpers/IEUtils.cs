@@ -59,9 +59,8 @@ namespace valdaNia.Core.Helpers
           true))
         if (ieSQMKey != null)
         {
-          // The unboxing cast throws if the value is missing or not a DWORD, and this line is
-          // outside the try below.
-          var currentValue = (int)ieSQMKey.GetValue("DisablePerUserCaching") == 1024;
+          // A missing or non-DWORD value counts as not set, and this line is outside the try below.
+          var currentValue = ieSQMKey.GetValue("DisablePerUserCaching") as int? == 1024;
           if (!currentValue)
             try
             {
@@ -320,12 +319,11 @@ namespace valdaNia.Core.Helpers
       if (webBrowserHwnd == IntPtr.Zero)
         return IntPtr.Zero;
 
-      // For IE the tab is found through the tab window chain; for any other host the Internet
-      // Explorer_Server child is searched directly under the given handle, before the two descents
-      // below.
+      // For IE the tab is found through the tab window chain; for any other host the descents
+      // below start at the host's "Shell Embedding" child.
       var ieTabHwnd = isIE
           ? GetActiveTabHwnd(webBrowserHwnd, requireVisible)
-          : User32Dll.FindWindowEx(webBrowserHwnd, IntPtr.Zero, ExplorerConstants.InternetExplorerServer, null);
+          : User32Dll.FindWindowEx(webBrowserHwnd, IntPtr.Zero, "Shell Embedding", null);
 
       // Each step searches only direct children of the previous handle. If one level is missing,
       // FindWindowEx returns IntPtr.Zero and the later calls search from the desktop instead of
