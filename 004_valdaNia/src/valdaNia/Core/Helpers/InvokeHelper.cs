@@ -146,6 +146,7 @@ namespace valdaNia.Core.Helpers
                             catch (Exception ex)
                             {
                                 exception = ex;
+                                MacroManager.Instance.Player.DeferredException = ex;
                             }
                         }));
                 if (exception != null)
