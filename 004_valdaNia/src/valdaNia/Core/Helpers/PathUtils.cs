@@ -25,9 +25,8 @@ namespace valdaNia.Core.Helpers
 
             try
             {
-                // Only a rooted backup path is deleted first; for a relative path, Move fails if a
-                // .old file exists. All failures are swallowed.
-                if (Path.IsPathRooted(backupFileName))
+                // An existing .old file is deleted first. All failures are swallowed.
+                if (File.Exists(backupFileName))
                     File.Delete(backupFileName);
                 File.Move(fileName, backupFileName);
             }
