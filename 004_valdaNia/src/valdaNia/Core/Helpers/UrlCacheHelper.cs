@@ -123,7 +123,7 @@ namespace valdaNia.Core.Helpers
             public uint dwStructSize;
             [FieldOffset(4)]
             public IntPtr CacheEntryType;
-            [FieldOffset(8)]
+            [FieldOffset(4)]
             public IntPtr lpszSourceUrlName;
             [FieldOffset(12)]
             public uint dwUseCount;

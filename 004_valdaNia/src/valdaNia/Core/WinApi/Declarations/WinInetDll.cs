@@ -12,7 +12,7 @@ namespace valdaNia.Core.WinApi.Declarations
         [DllImport("wininet.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         public static extern bool DeleteUrlCacheEntry(string lpszUrlName);
 
-        [DllImport("wininet.dll", SetLastError = true)]
+        [DllImport("wininet.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         public static extern bool DeleteUrlCacheEntry(IntPtr lpszUrlName);
 
         [DllImport("wininet.dll", SetLastError = true)]
