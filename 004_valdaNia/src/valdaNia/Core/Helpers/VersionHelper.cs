@@ -14,9 +14,8 @@ namespace valdaNia.Core.Helpers
         {
             get
             {
-                // Reports the version of the assembly that calls this property, not necessarily
-                // this one.
-                return System.Reflection.Assembly.GetCallingAssembly().GetName().Version.ToString();
+                // Reports the version of the assembly that contains this class.
+                return typeof(VersionHelper).Assembly.GetName().Version.ToString();
             }
         }
 
