@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using valdaNia.Core.WinAPI.Constants;
@@ -56,7 +57,17 @@ namespace valdaNia.Core.Helpers
             IntPtr timeout = IntPtr.Zero;
             IntPtr ptrSPIF_SENDCHANGE = IntPtr.Zero;
 
-            User32Dll.SystemParametersInfo(SPI_GETFOREGROUNDLOCKTIMEOUT, 0, timeout, 0);
+            IntPtr timeoutBuffer = Marshal.AllocHGlobal(sizeof(int));
+            try
+            {
+                Marshal.WriteInt32(timeoutBuffer, 0);
+                User32Dll.SystemParametersInfo(SPI_GETFOREGROUNDLOCKTIMEOUT, 0, timeoutBuffer, 0);
+                timeout = new IntPtr(Marshal.ReadInt32(timeoutBuffer));
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(timeoutBuffer);
+            }
             User32Dll.SystemParametersInfo(SPI_SETFOREGROUNDLOCKTIMEOUT, 0, ptrSPIF_SENDCHANGE, SPIF_SENDCHANGE);
 
             User32Dll.BringWindowToTop(hWnd);
