@@ -15,8 +15,8 @@ namespace valdaNia.Core.Logic
     public static class DirectScreenParser
     {
         /// <summary>
-        /// Splits a recorded event line of the form "NAME&gt;params"; anything after a second
-        /// '&gt;' is dropped, and a line without '&gt;' yields null so the caller skips it.
+        /// Splits a recorded event line of the form "NAME&gt;params"; except for KEY events, anything
+        /// after a second '&gt;' is dropped, and a line without '&gt;' yields null so the caller skips it.
         /// </summary>
         public static Command ParseCommand(string commandStr)
         {
@@ -95,7 +95,7 @@ namespace valdaNia.Core.Logic
                 case "KEY":
                     // Drops a trailing whitespace-plus-tag token such as a final line break so the
                     // replayed keys do not end with an extra newline.
-                    var keyParam = Regex.Replace(parameter, @"([\s]+)<([^>]+)>$", string.Empty); // remove last <CRLF>
+                    var keyParam = Regex.Replace(commandStr.Substring(commandStr.IndexOf('>') + 1).Trim(), @"([\s]+)<([^>]+)>$", string.Empty); // remove last <CRLF>
                     // Each remaining space becomes the literal text \r\n, not real control
                     // characters.
                     keyParam = keyParam.Replace(" ", "\\r\\n");
