@@ -83,7 +83,7 @@ namespace valdaNia.Core.Logic.MacroCommands
                 // on failure.
                 if (!x.HasValue)
                 {
-                    var val = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters[3].Value);
+                    var val = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters[2].Value);
                     int result;
                     int.TryParse(val, out result);
                     x = result;
@@ -100,7 +100,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             {
                 if (!y.HasValue)
                 {
-                    var val = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters[4].Value);
+                    var val = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters[3].Value);
                     int result;
                     int.TryParse(val, out result);
                     y = result;
@@ -117,7 +117,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             {
                 if (content == null)
                 {
-                    string rawContent = Parameters["Content"].Value;
+                    string rawContent = Parameters[4].Value;
 
                     // An encrypted value is returned as decrypted text only, with no
                     // reserved-character restore, no variable expansion and no trim.
