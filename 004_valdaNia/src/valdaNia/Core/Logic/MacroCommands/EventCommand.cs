@@ -114,7 +114,7 @@ namespace valdaNia.Core.Logic.MacroCommands
             IHTMLElement element = null;
             // Points is read before the switch, so for a Point kind the content is parsed even on
             // paths that dispatch through base.DoPlay.
-            Point p = Points.First();
+            Point p = Points != null ? Points.FirstOrDefault() : Point.Empty;
             switch (this.Kind)
             {
                 case TypeArgument.Point:
