@@ -249,9 +249,10 @@ namespace valdaNia.Core.Logic.MacroCommands
 
                 _downloader.ShouldCancel = Cancel;
                 _downloader.ShouldWait = Wait;
-                // The handlers are attached every time the command plays. A reused downloader may
-                // therefore already carry handlers from an earlier play and raise each event more
-                // than once.
+                // The handlers are attached every time the command plays and detached again when
+                // the download finishes, so a reused downloader raises each event once.
+                _downloader.DownloadStarted -= OnDownloadStartedHandler;
+                _downloader.DownloadFinished -= OnDownloadFinishedHandler;
                 _downloader.DownloadStarted += OnDownloadStartedHandler;
                 _downloader.DownloadFinished += OnDownloadFinishedHandler;
                 downloadManager.Downloaders.Add(_downloader);
@@ -634,6 +635,11 @@ namespace valdaNia.Core.Logic.MacroCommands
             _downloadFinished = args.EventTime;
 
             var downloader = sender as Downloader;
+            if (downloader != null)
+            {
+                downloader.DownloadStarted -= OnDownloadStartedHandler;
+                downloader.DownloadFinished -= OnDownloadFinishedHandler;
+            }
 
             // Check whether download finished successfully
             bool downloadSucceed = !args.IsCanceled && args.DownloadedBytes == args.DownloadSize;
