@@ -11,6 +11,7 @@ namespace valdaNia.Core.Logic.MacroCommands
     {
         private string _disallow;
         private bool? _continue;
+        private static DialogHook _hookedDialogHook;
 
         /// <summary>
         /// Emmits name of current command
@@ -74,13 +75,15 @@ namespace valdaNia.Core.Logic.MacroCommands
             securityDialogParams.Continue = Continue;
             securityDialogParams.InvertButtons = false;
 
-            // With CONTINUE=NO, any later security dialog closing aborts the macro. The handler is
-            // never removed, so it is added again each time this command plays.
-            if (!Continue)
+            // With CONTINUE=NO, any later security dialog closing aborts the macro while the current
+            // settings still disallow continuing. The handler is added once per dialog hook.
+            if (!Continue && _hookedDialogHook != dialogHook)
             {
+                _hookedDialogHook = dialogHook;
                 dialogHook.DialogClosed += (sender, e) =>
                     {
-                        if (e.DialogType == DialogManager.Entities.Enums.DialogType.Security)
+                        if (e.DialogType == DialogManager.Entities.Enums.DialogType.Security
+                            && dialogHook.DialogSettings.InsecureConnectionParams.Continue == false)
                         {
                             throw new MacroAbortException();
                         }
