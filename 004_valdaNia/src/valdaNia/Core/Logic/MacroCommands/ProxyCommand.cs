@@ -71,7 +71,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 
 			// Accepts per-scheme lists such as "http=host:80;" or any string with a colon in the
 			// middle, such as "proxy:8080"; anything else is rejected.
-			var regex = new Regex(@"(?:http=.+;|https=.+;|ftp=.+;|socks=.+)|.:.+:.");
+			var regex = new Regex(@"(?:http=.+;|https=.+;|ftp=.+;|socks=.+)|.+:.+");
 			if (!regex.Match(condition).Success)
 				throw new BadParameterException(string.Format(Messages.WrongProxyString, condition));
 
