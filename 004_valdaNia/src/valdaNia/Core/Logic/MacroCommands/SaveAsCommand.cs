@@ -110,7 +110,8 @@ namespace valdaNia.Core.Logic.MacroCommands
                     {
                         // CreateDirectory does nothing when the folder already exists, so this
                         // also checks that the path is usable before any file is written.
-                        Directory.CreateDirectory(folder);
+                        if (!string.IsNullOrEmpty(folder))
+                            Directory.CreateDirectory(folder);
                     }
                     catch (Exception)
                     {
