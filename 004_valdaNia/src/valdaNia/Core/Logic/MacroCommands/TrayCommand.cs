@@ -23,9 +23,9 @@ namespace valdaNia.Core.Logic.MacroCommands {
             public bool Show {
                 get {
                     string param = GetParameters()[1].Value;
-                    // The regex ignores case but this switch does not, so only uppercase YES or NO
-                    // give a value; any other spelling throws BadParameterException.
-                    switch (param) {
+                    // The regex ignores case, so the parameter is upper-cased before the switch and
+                    // YES or NO in any case give a value.
+                    switch (param.ToUpperInvariant()) {
                         case "YES":
                             _show = true;
                             break;
