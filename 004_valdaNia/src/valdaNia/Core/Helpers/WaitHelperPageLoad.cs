@@ -17,12 +17,12 @@ namespace valdaNia.Core.Helpers
         }
 
         /// <summary>
-        /// True while the page of the browser is still being loaded (documents pending), so that
-        /// URL GOTO first waits for the current page before it navigates.
+        /// True once the page of the browser has loaded (no documents pending), so that URL GOTO
+        /// first waits for the current page before it navigates.
         /// </summary>
         public bool IsPageLoaded(IWebBrowser2 webBrowser)
         {
-            return !IsEventComplete(webBrowser);
+            return IsEventComplete(webBrowser);
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace valdaNia.Core.Logic.MacroCommands {
                     var waitHelper = MacroManager.Instance.WaitHelper;
                     MacroPlayer player = MacroManager.Instance.Player;
 
-                    waitHelper.WaitUntil(() => !waitHelper.IsPageLoaded(browser), player.TimeoutPage, true, true, true);
+                    waitHelper.WaitUntil(() => waitHelper.IsPageLoaded(browser), player.TimeoutPage, true, true, true);
 
                     if (MacroManager.HostAppType == HostAppType.IEPluginOld || MacroManager.HostAppType == HostAppType.IEPluginNew) {
                         //Implementation of garbage clean-up before navigating the new page. A workaround for an access violation error, it may be caused by a .Net bug
