@@ -483,7 +483,7 @@ namespace valdaNia.Core.Logic
 
       ProcessStartInfo info = new ProcessStartInfo {
         FileName = Constants.DefaultMacroEditor,
-        Arguments = fullPath,
+        Arguments = "\"" + fullPath + "\"",
         UseShellExecute = true
       };
 
@@ -502,8 +502,8 @@ namespace valdaNia.Core.Logic
           editorPath = @"%LSIIKVAIRXJP";
           break;
         }
-        // Line numbers of zero or less add no switch. For example, line 12 appends "/n12".
-        lineStr = lineNumber > 0 ? string.Format("/n{0}", lineNumber) : string.Empty;
+        // Line numbers of zero or less add no switch. For example, line 12 appends " /n12".
+        lineStr = lineNumber > 0 ? string.Format(" /n{0}", lineNumber) : string.Empty;
         if (AssemblyHelper.Install32Path != String.Empty) {
           info.FileName = Path.Combine(AssemblyHelper.Install32Path, Constants.valdaNiaEditor);
           info.Arguments = string.Format("/p \"{0}\" /f \"{1}\" /s \"{2}\"{3}", fullPath, Settings.Default.FolderDataSources, editorPath, lineStr);
