@@ -159,8 +159,9 @@ using System.IO;
 			{
 				SetLastError(ex.Message);
 				status = ImageMatchStatus.InternalError;
+				errorCode = ImageSearchErrorCodes.IR_STATUS_INTERNAL_ERROR;
 			}
-			// errorCode keeps its initial not-found value if the native call throws, so an
+			// errorCode is set to the internal error code if the native call throws, so an
 			// exception still takes the failure branch.
 			if ((int)errorCode == 0)
 			{
@@ -177,8 +178,8 @@ using System.IO;
 			{
 				SetLastError(EnumUtils.GetEnumDescription(errorCode));
 				data = new ImageMatchData[] { new ImageMatchData() };
-				// Codes not listed keep the status set earlier, which is InternalError after an
-				// exception and NotFound otherwise.
+				// Codes not listed keep the status set earlier, which is NotFound; an exception
+				// maps to InternalError through its error code.
 				switch (errorCode)
 				{
 					case ImageSearchErrorCodes.IR_STATUS_MATCH_NOT_FOUND:
