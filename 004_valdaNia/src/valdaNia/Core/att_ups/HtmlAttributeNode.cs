@@ -21,12 +21,31 @@ namespace valdaNia.Core.att_ups
         }
 
         /// <summary>
-        /// The copy holds the same enumerator object, so advancing either the copy or the original
-        /// moves both.
+        /// The copy and the original each get their own enumerator over the same attributes, at the
+        /// same position, so advancing one does not move the other.
         /// </summary>
         public HtmlAttributeNode(HtmlAttributeNode other) : base(other.GetParent())
         {
-            this.SetAttributes(other.GetAttributes());
+            IEnumerator source = other.GetAttributes();
+            List<object> items = new List<object>();
+            bool started = true;
+            try {
+                items.Add(source.Current);
+            }
+            catch (InvalidOperationException) {
+                started = false;
+            }
+            while (source.MoveNext()) {
+                items.Add(source.Current);
+            }
+            IEnumerator mine = items.GetEnumerator();
+            IEnumerator theirs = items.GetEnumerator();
+            if (started) {
+                mine.MoveNext();
+                theirs.MoveNext();
+            }
+            other.SetAttributes(theirs);
+            this.SetAttributes(mine);
         }
 
         [SpecialName]
@@ -50,7 +69,7 @@ namespace valdaNia.Core.att_ups
         [SpecialName]
         public override string GetValue()
         {
-            return ((((this.GetCurrentAttribute() != null)) ? ((string)this.GetCurrentAttribute().nodeValue) : string.Empty));
+            return ((((this.GetCurrentAttribute() != null)) ? Convert.ToString(this.GetCurrentAttribute().nodeValue) : string.Empty));
         }
 
         protected IEnumerator GetAttributes()
