@@ -11,13 +11,15 @@ namespace valdaNia.Plugin
 
         private IntPtr pOldWindowProc = IntPtr.Zero;
         private IntPtr newWndProc = IntPtr.Zero;
+        private User32Dll.WndProcDelegate wndProcDelegate;
 
         public void StartSubclass(IntPtr ieFrameHandle)
         {
-            newWndProc = Marshal.GetFunctionPointerForDelegate(new User32Dll.WndProcDelegate(subclassedWindowProc));
+            wndProcDelegate = new User32Dll.WndProcDelegate(subclassedWindowProc);
+            newWndProc = Marshal.GetFunctionPointerForDelegate(wndProcDelegate);
             // On re-install the first saved handler is kept, because the value returned now would
             // be this class's own procedure and forwarding to it would loop.
-            if (pOldWindowProc.ToInt32() != 0)
+            if (pOldWindowProc != IntPtr.Zero)
             {
                 IMD.User32Dll.SetWindowLongPtr(ieFrameHandle, User32Dll.GWL_WNDPROC, newWndProc);
                 return;
