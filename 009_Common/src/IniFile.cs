@@ -89,7 +89,7 @@ internal sealed class IniFile
                         {
                             // Key lines before the first section header are ignored, because
                             // section is still null then.
-                            section = new Section(match.Groups["section"].Value);
+                            section = new Section(match.Groups[1].Value);
                             Sections().Add(section);
                         }
                         else if (text.Contains("=") && section != null)
