@@ -141,8 +141,8 @@ internal sealed class InputDialog : Form
     {
         if (!_location.IsEmpty)
         {
-            Top = _location.X;
-            Left = _location.Y;
+            Top = _location.Y;
+            Left = _location.X;
         }
         // OK starts enabled only if SetOkEnabled(true) was called before showing; otherwise the
         // user has to type something first.
