@@ -96,7 +96,7 @@ namespace valdaNia.WinUI.Common.Helpers
 								text2 = text3.Substring(num + 1).Trim();
 								string text5 = $"{text}#{text4}".ToLower();
 								// One pair of surrounding quotes is removed: "\"x\"" becomes "x".
-								if (text2.StartsWith("\"") && text2.EndsWith("\""))
+								if (text2.Length >= 2 && text2.StartsWith("\"") && text2.EndsWith("\""))
 								{
 									text2 = text2.Substring(1, text2.Length - 2);
 								}
