@@ -1953,6 +1953,7 @@ TAG POS=1 TYPE=* ATTR=test-attr:test-value CONTENT=EVENT:SEND_KEYS";
 			ClearScreenSelection();
 
 			pictureBoxSourceImage.Dispose();
+			MacroManager.Instance.ModeChanged -= MacroManager_ModeChanged;
 			// Deletes the temporary screenshot file on close.
 			SetScreenshotFullPath(string.Empty);
 		}
