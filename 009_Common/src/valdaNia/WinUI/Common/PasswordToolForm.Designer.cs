@@ -101,7 +101,7 @@ namespace valdaNia.WinUI.Common
             _htslbl.Name = "_htslbl";
             _htslbl.Size = new System.Drawing.Size(90, 13);
             _htslbl.TabIndex = 3;
-            _htslbl.Text = "String to Encrypt:";
+            _htslbl.Text = "Key to Encrypt/Decrypt* :";
 
             _htklbl.AutoSize = true;
             _htklbl.ForeColor = System.Drawing.SystemColors.WindowText;
@@ -109,7 +109,7 @@ namespace valdaNia.WinUI.Common
             _htklbl.Name = "_htklbl";
             _htklbl.Size = new System.Drawing.Size(147, 13);
             _htklbl.TabIndex = 4;
-            _htklbl.Text = "Key to Encrypt/Decrypt* :";
+            _htklbl.Text = "String to Encrypt:";
             
             _httlbl.AutoSize = true;
             _httlbl.ForeColor = System.Drawing.SystemColors.WindowText;
