@@ -87,10 +87,10 @@ namespace valdaNia.WinUI.Common
             Point labelPoint = promptLabel.Location;
 
             // With the designer sizes, the label ends at 22 and the input starts at 47, so gap is
-            // 40 and the form grows 40 pixels. The bottom-anchored input and buttons move down
-            // with it.
+            // -10 and the form shrinks 10 pixels, leaving the input 15 pixels below the label. The
+            // bottom-anchored input and buttons move with it.
             int newHeight = (labelPoint.Y + labelSize.Height);
-            int gap = inputTextBox.Location.Y - newHeight + 15;
+            int gap = newHeight - inputTextBox.Location.Y + 15;
             int newFormHeight = (Height + gap);
 
             Size = new Size(Width, newFormHeight);
