@@ -176,8 +176,23 @@ namespace valdaNia.WinUI.Common
             }
             finally
             {
-                ((IClientChannel)service).Close();
-                fc.Close();
+                IClientChannel channel = (IClientChannel)service;
+                if ( channel.State == CommunicationState.Faulted )
+                {
+                    channel.Abort();
+                }
+                else
+                {
+                    channel.Close();
+                }
+                if ( fc.State == CommunicationState.Faulted )
+                {
+                    fc.Abort();
+                }
+                else
+                {
+                    fc.Close();
+                }
             }
         }
     }
