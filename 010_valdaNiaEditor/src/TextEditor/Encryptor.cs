@@ -53,12 +53,12 @@ namespace TextEditor
             if(IsEncrypted(cipherMessage))
             {
 				byte[] all = Convert.FromBase64String(cipherMessage); 
-				if(all.Length != Constants.EncryptionBlockSize/8+Constants.EncryptionVectorSize)
+				if(all.Length < Constants.EncryptionBlockSize/8+Constants.EncryptionVectorSize || (all.Length-Constants.EncryptionVectorSize) % (Constants.EncryptionBlockSize/8) != 0)
 					throw new ArgumentException(Constants.MsgInvalidEncryptedData);
 				
 				byte[] v=new byte[Constants.EncryptionVectorSize];
 				Array.ConstrainedCopy(all,0,v,0,Constants.EncryptionVectorSize);
-				byte[] message=new byte[Constants.EncryptionBlockSize/8];
+				byte[] message=new byte[all.Length-Constants.EncryptionVectorSize];
 				Array.ConstrainedCopy(all,Constants.EncryptionVectorSize,message,0,all.Length-Constants.EncryptionVectorSize);
 				var rm=GetEncryptionAlgorithm(password);
 				rm.IV=v;
