@@ -56,6 +56,12 @@ MessageBoxIcon icon = MessageBoxIcon.None) {
                     MsgBox.btnOK.Visible = false;
                     break;
 
+                case MessageBoxButtons.OKCancel:
+                    MsgBox.btnYes.Visible = false;
+                    MsgBox.btnNo.Visible = false;
+                    MsgBox.btnOK.Location = MsgBox.btnNo.Location;
+                    break;
+
                 default:
                     MsgBox.btnOK.Visible = false;
                     break;
