@@ -415,7 +415,8 @@ namespace valdaNiaEditor
             UpdateSettings();
             // The tab is flagged modified only if the encoding really changed. Picking the current
             // encoding again leaves the flag as it is.
-            SetModifiedFlag(ActiveEditor, originalEncoding != ActiveEditor.Encoding);
+            if (originalEncoding != ActiveEditor.Encoding)
+                SetModifiedFlag(ActiveEditor, true);
         }
 
         /// <summary>
