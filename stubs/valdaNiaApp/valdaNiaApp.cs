@@ -23,9 +23,9 @@ namespace valdaNiaEditor
         public string iimGetExtract(int index) { return string.Empty; }
         public long iimGetInterfaceVersion() { return 0; }
         public int iimTakeBrowserScreenshot(string path, int mode, int timeout) { return BrowserNotStarted; }
-        public int iimGetLastPerformance(int index, object name, object value) { return BrowserNotStarted; }
+        public int iimGetLastPerformance(int index, out object name, out object value) { name = null; value = null; return BrowserNotStarted; }
         public string iimGetPerformance() { return string.Empty; }
-        public int iimGetStopwatch(int index, object label, object timer) { return BrowserNotStarted; }
+        public int iimGetStopwatch(int index, out object label, out object timer) { label = null; timer = null; return BrowserNotStarted; }
         public ulong iimGetBrowserPid() { return 0; }
     }
 }

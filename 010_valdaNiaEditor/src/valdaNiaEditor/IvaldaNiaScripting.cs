@@ -61,16 +61,16 @@ namespace valdaNiaEditor
             int timeout);
 
         /// <summary>
-        /// The outputs are declared as object rather than ref object, so values written by the
-        /// engine do not reach the caller.
+        /// The outputs are declared as out object, so values written by the engine reach the
+        /// caller.
         /// </summary>
         int iimGetLastPerformance(
             [In]
             int index,
             [Out, MarshalAs(UnmanagedType.Struct)]
-            object name,
+            out object name,
             [Out, MarshalAs(UnmanagedType.Struct)]
-            object value);
+            out object value);
 
         [return: MarshalAs(UnmanagedType.BStr)]
         string iimGetPerformance();
@@ -98,9 +98,9 @@ namespace valdaNiaEditor
         int iimGetStopwatch(
             [In] int index,
             [Out, MarshalAs(UnmanagedType.Struct)]
-            object label,
+            out object label,
             [Out, MarshalAs(UnmanagedType.Struct)]
-            object timer);
+            out object timer);
 
         int iimClose([In] int timeout = 10);
 
