@@ -44,6 +44,7 @@ namespace valdaNiaEditor
                 // The message is shown next to the master password box and stays until that text
                 // changes.
                 errorProvider.SetError(txtPassword, ex.Message);
+                return;
             }
 
             if (!string.IsNullOrEmpty(ClearText))
