@@ -57,7 +57,7 @@ namespace valdaNiaEditor
         /// <summary>
         /// Double-quoted values are returned with the quotes removed and the body left as written.
         /// Only unquoted values get the &lt;BR&gt;, &lt;LF&gt; and &lt;SP&gt; tokens turned into
-        /// carriage return, line feed and space. useSquareBrackets is never read.
+        /// the escapes \r and \n and a space. useSquareBrackets is never read.
         /// </summary>
         private static string RestoreReservedCharacters(string s, bool useSquareBrackets=false)
         {
@@ -75,8 +75,8 @@ namespace valdaNiaEditor
                 // You can also use <SP> to mean press the SPACE key during the playback and <LF> to send the LFEED key.
                 // While are instructions parameters, the <BR>, <SP> and <LF> strings are special. For more information,
                 // please see the valdaNia User Guide.
-                s = s.Replace("<BR>", "\r", StringComparison.InvariantCultureIgnoreCase);
-                s = s.Replace("<LF>", "\n", StringComparison.InvariantCultureIgnoreCase);
+                s = s.Replace("<BR>", "\\r", StringComparison.InvariantCultureIgnoreCase);
+                s = s.Replace("<LF>", "\\n", StringComparison.InvariantCultureIgnoreCase);
                 s = s.Replace("<SP>", " ", StringComparison.InvariantCultureIgnoreCase);
             }
 
@@ -227,13 +227,13 @@ namespace valdaNiaEditor
                             continue;
                         }
 
-                        // Group numbers refer to the capture order in TagCommand. Groups 3, 4 and
-                        // 6 (FORM, the unnamed quoted string and XPATH) are read nowhere, so an
-                        // XPATH-only TAG produces only the click.
+                        // Group numbers refer to the capture order in TagCommand. Groups 3 and 4
+                        // (FORM and the unnamed quoted string) are read nowhere.
                         var tagPos = matched.Groups[1].Value;
                         var tagTypeParam = matched.Groups[2].Value;
                         var attrParam = matched.Groups[5].Value;
                         var selectorParam = matched.Groups[7].Value;
+                        var xpathParam = matched.Groups[6].Value;
                         var extract = matched.Groups[8].Value;
                         var contentParams = matched.Groups[9].Value;
 
@@ -245,6 +245,11 @@ namespace valdaNiaEditor
                         {
                             var selector = RestoreReservedCharacters(selectorParam);
                             cssSelector.AppendFormat("element = driver.findElement(By.{0}(\"{1}\"));\r\n", "cssSelector", selector);
+                        }
+                        else if (!string.IsNullOrEmpty(xpathParam))
+                        {
+                            var xpath = RestoreReservedCharacters(xpathParam);
+                            cssSelector.AppendFormat("element = driver.findElement(By.{0}(\"{1}\"));\r\n", "xpath", xpath);
                         }
                         else if (!string.IsNullOrEmpty(attrParam))
                         {
@@ -295,20 +300,21 @@ namespace valdaNiaEditor
                                     case "id":
                                     case "class":
                                     case "name":
+                                        var byName = firstAttrKeyName == "class" ? "className" : firstAttrKeyName;
                                         if (index == 1)
                                         {
                                             cssSelector.AppendFormat("element = driver.findElement(By.{0}(\"{1}\"));\r\n",
-                                                firstAttrKeyName, firstAttrValueString);
+                                                byName, firstAttrValueString);
                                         }
                                         else
                                         {
                                             cssSelector.AppendFormat("element = driver.findElements(By.{0}(\"{1}\")).get({2});\r\n",
-                                                firstAttrKeyName, firstAttrValueString, index - 1);
+                                                byName, firstAttrValueString, index - 1);
                                         }
                                         break;
                                     // Text lookup is possible only on anchors, through
-                                    // partialLinkText. The format ignores the index, so every POS
-                                    // selects the first matching link.
+                                    // partialLinkText. POS=1 takes the first matching link and any
+                                    // other position n takes link n-1 of the matches.
                                     case "txt":
                                         if (pos == "a")
                                         {
@@ -319,7 +325,7 @@ namespace valdaNiaEditor
                                             }
                                             else
                                             {
-                                                cssSelector.AppendFormat("element = driver.findElement(By.{0}(\"{1}\"));\r\n",
+                                                cssSelector.AppendFormat("element = driver.findElements(By.{0}(\"{1}\")).get({2});\r\n",
                                                     "partialLinkText", firstAttrValueString, index - 1);
                                             }
                                         }
@@ -361,7 +367,7 @@ namespace valdaNiaEditor
                                             {
                                                 case '$': cssSelector.AppendFormat("(new Select(element)).selectBy{0}(\"{1}\");\r\n", "VisibleText", s); break;
                                                 case '%': cssSelector.AppendFormat("(new Select(element)).selectBy{0}(\"{1}\");\r\n", "Value", s); break;
-                                                case '#': cssSelector.AppendFormat("(new Select(element)).selectBy{0}(\"{1}\");\r\n", "Index", s); break;
+                                                case '#': cssSelector.AppendFormat("(new Select(element)).selectBy{0}({1});\r\n", "Index", int.TryParse(s, out int optionNumber) ? (optionNumber - 1).ToString() : s); break;
                                                 default: cssSelector.AppendFormat("(new Select(element)).selectBy{0}(\"{1}\");\r\n", "Value", RestoreReservedCharacters(optionMatches[nextOption])); break;
                                             }
                                         }
