@@ -68,9 +68,10 @@ namespace valdaNia.DialogManager.Logic
                 // or higher selects IE7OpenButtonId.
                 int buttonId = VistaOpenButtonId;
                 var ieVer = IEWindowHelper.GetIEVersion();
-                // Only the first character is compared, so a version such as "10" is treated as
-                // below 7.
-                if (!string.IsNullOrEmpty(ieVer) && ieVer[0] >= '7')
+                // The major version is compared as a number, so a version such as "10" is treated
+                // as 7 or higher.
+                int major;
+                if (!string.IsNullOrEmpty(ieVer) && int.TryParse(ieVer.Split('.')[0], out major) && major >= 7)
                     buttonId = IE7OpenButtonId;
 
                 fButtonId = buttonId;
