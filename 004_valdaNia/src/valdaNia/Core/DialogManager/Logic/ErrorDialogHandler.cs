@@ -70,9 +70,9 @@ namespace valdaNia.Core.DialogManager.Logic
         {
             get
             {
-                // IEStyle dialogs are read with Win32 or accessibility calls; every other sub type
-                // is read from the dialog's HTML document.
-                return DialogSubType == ErrorDialogType.IEStyle ? GetIEErrorText() : GetErrorText();
+                // IEStyle dialogs are read from the dialog's HTML document; every other sub type
+                // is read with Win32 or accessibility calls.
+                return DialogSubType == ErrorDialogType.IEStyle ? GetErrorText() : GetIEErrorText();
             }
         }
 
@@ -193,9 +193,10 @@ namespace valdaNia.Core.DialogManager.Logic
 
             var ieVersion = IEUtils.GetIEVersion();
 
-            // Only the first character of the version string is compared, so "8" and "9" take the
-            // newer control set, but "10" or "11" start with '1' and fall back to the older one.
-            int[] dialogTestElements = !string.IsNullOrEmpty( ieVersion ) && ieVersion[0] >= '8' ?
+            // The major part of the version string is compared, so 8 and later take the newer
+            // control set.
+            int ieMajorVersion;
+            int[] dialogTestElements = !string.IsNullOrEmpty( ieVersion ) && int.TryParse( ieVersion.Split( '.' )[0], out ieMajorVersion ) && ieMajorVersion >= 8 ?
                                                                                            (new[] { 6, 7, 2002})  : 
                                                                                            (new[] { 6, 7, 20});
             return window.TestDlgItems( dialogTestElements );
@@ -386,8 +387,7 @@ namespace valdaNia.Core.DialogManager.Logic
 
         private String GetIEErrorText()
         {
-            // On IEStyle this check is always true for the sub type, so the major version alone
-            // picks the accessibility path.
+            // IEStyle is never read here, so on the ErrorText path this check is never true.
             if ( Environment.OSVersion.Version.Major >= 6 && DialogSubType == ErrorDialogType.IEStyle )
                 return GetUrlText_Vista();
 
@@ -406,7 +406,7 @@ namespace valdaNia.Core.DialogManager.Logic
             // Remove unnecessary characters
             int unnecessaryStart = errorText.IndexOf( ": " );
             if ( unnecessaryStart >= 0 )
-                errorText = errorText.Remove( 0, unnecessaryStart + 3 );
+                errorText = errorText.Remove( 0, unnecessaryStart + 2 );
 
             return errorText.Replace( "\r\n", Environment.NewLine );
         }
@@ -421,7 +421,7 @@ namespace valdaNia.Core.DialogManager.Logic
             IAccessible iAccessibleErrorDesctription = null;
 
             // Object id 0xFFFFFFFC is OBJID_CLIENT, the client area of the window.
-            OleAccDll.AccessibleObjectFromWindow( ieServerHwnd, 0x0FFFFFFCu, ref iidAccessible, ref iAccessibleErrorDesctription );
+            OleAccDll.AccessibleObjectFromWindow( ieServerHwnd, 0xFFFFFFFCu, ref iidAccessible, ref iAccessibleErrorDesctription );
             if ( iAccessibleErrorDesctription == null || iAccessibleErrorDesctription.accParent == null )
                 return string.Empty;
 
@@ -429,9 +429,8 @@ namespace valdaNia.Core.DialogManager.Logic
             var childCount = iAccessibleErrorDesctription.accChildCount;
             var iAccessibleChildrens = new object[childCount];
             int childs;
-            // Asks for childCount - 1 children, so the last child is never fetched and that array
-            // slot stays null.
-            OleAccDll.AccessibleChildren(  iAccessibleErrorDesctription, 0, childCount - 1, iAccessibleChildrens, out childs );
+            // Asks for all childCount children.
+            OleAccDll.AccessibleChildren(  iAccessibleErrorDesctription, 0, childCount, iAccessibleChildrens, out childs );
 
             foreach ( IAccessible iAccessibleChildOfIAccessibleChildren in iAccessibleChildrens )
             {
