@@ -158,9 +158,8 @@ namespace valdaNia.Core.DialogManager.Logic
                     var version = IEUtils.GetIEVersion();
                     if ( !string.IsNullOrEmpty( version ) )
                     {
-                        // This uses the same first-character test as the error handler, so "10"
-                        // and above never load the localized title and the value stays null.
-                        if ( version[0] >= '8' )
+                        // Version 8 and above, including two-digit versions, load the localized title.
+                        if ( version[0] >= '8' || ( version.Length > 1 && char.IsDigit( version[1] ) ) )
                         {
                             // The string is read from the localized ieframe resources so the title
                             // matches the dialog on a non-English system.
@@ -187,7 +186,7 @@ namespace valdaNia.Core.DialogManager.Logic
                     var version = IEUtils.GetIEVersion();
                     if (!string.IsNullOrEmpty(version))
                     {
-                        if (version[0] >= '8')
+                        if (version[0] >= '8' || (version.Length > 1 && char.IsDigit(version[1])))
                         {
                             webBrowserDialogTitle = GetMessage(IEResourceDllPath, 2251);
                             if (string.IsNullOrEmpty(webBrowserDialogTitle))
@@ -358,10 +357,10 @@ namespace valdaNia.Core.DialogManager.Logic
         private static String GetMessage( string dllpath, uint uid )
         {
             const uint LoadLibraryAsDatafile = 0x00000002;
-            // A missing file throws, while a failed load returns an empty string. The callers
+            // A missing file or a failed load returns an empty string. The callers
             // substitute a default title only in the empty case.
             if ( !File.Exists( dllpath ) )
-                throw new ArgumentException( "Dll file not found", "dllpath" );
+                return string.Empty;
 
             // Loading the file as a data file maps its resources without running any of its code.
             IntPtr dllhandle = Kernel32Dll.LoadLibraryEx( dllpath, IntPtr.Zero, LoadLibraryAsDatafile );
