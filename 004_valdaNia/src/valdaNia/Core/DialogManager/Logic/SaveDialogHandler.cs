@@ -315,7 +315,7 @@ namespace valdaNia.Core.DialogManager.Logic
 			// and asking for the user's data
 			if (DialogSubType == SaveDialogType.Upload || DialogSubType == SaveDialogType.SaveDownload)
 			{
-				DialogParams.ShowHookDialog = true;
+				DialogParams.ShowHookDialog = false;
 			}
 
 			try
