@@ -318,9 +318,9 @@ namespace valdaNia.Core.Entities
         {
             string ext = Path.GetExtension(name);
             string nameWithoutExt = Path.GetFileNameWithoutExtension(name);
-            // The comparison uses the name without extension, while macro children carry the
-            // extension, so a macro name may not match an existing file.
-            while (ChildNodes.Find(delegate(MacroNode m) { return StringUtils.EqualsNoCase(m.Name, nameWithoutExt); }) != null)
+            // The comparison uses the name with its extension, as macro children carry the
+            // extension.
+            while (ChildNodes.Find(delegate(MacroNode m) { return StringUtils.EqualsNoCase(m.Name, nameWithoutExt + ext); }) != null)
             {
                 var r = new Regex(@"(.*)\((\d+)\)$");
                 Match m = r.Match(nameWithoutExt);
@@ -335,7 +335,7 @@ namespace valdaNia.Core.Entities
                 nameWithoutExt = string.Format("{0}({1})", nameWithoutExt, counter);
             }
             // The original extension is put back; an empty extension leaves the name without one.
-            return Path.ChangeExtension(nameWithoutExt, ext);
+            return nameWithoutExt + ext;
         }
     }
 }
