@@ -59,6 +59,7 @@ namespace valdaNia.Engine.Helpers
                 var listSeparator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
                 var fieldSeparator = (!String.IsNullOrEmpty(listSeparator) && _userRegionalSettings) ? (listSeparator[0]) : ',';
                 _csvReader = new CachedCsvReader(_reader, false, fieldSeparator);
+                _index = -1;
                 CurrentRecordIndex = 0;
             }
         }
