@@ -48,7 +48,7 @@ namespace valdaNia.Engine.Helpers
 
             var header = @"8c410cb96f533e482aded4a47c96a1f7";
             var separator = @"217913f66a9e6d0e142d7bce1903cdd6";
-            var str = header.Replace(separator, clearText.Length.ToString()) + clearText;
+            var str = (header + separator).Replace(separator, clearText.Length.ToString()) + clearText;
 
             var data = Encoding.UTF8.GetBytes(str);
 
