@@ -172,13 +172,12 @@ namespace valdaNia.Engine.Helpers
     /// </summary>
     public static string GetAttribute(IHTMLElement element, string attrName)
     {
-      // For this pseudo-name the element's outer HTML is returned when non-empty, not a colour
-      // value.
+      // For this pseudo-name the element's inline background colour is returned when non-empty.
       if (attrName.EqualsNoCase("style.backgroundColor"))
       {
-          var outerHtml = GetAttribute(element, "outerHTML");
-          if (!string.IsNullOrEmpty(outerHtml))
-              return outerHtml;
+          var backgroundColor = element.style.backgroundColor as string;
+          if (!string.IsNullOrEmpty(backgroundColor))
+              return backgroundColor;
       }
         
       // The style attribute is read as CSS text because its attribute node does not hold that text
@@ -278,11 +277,11 @@ namespace valdaNia.Engine.Helpers
     {
       var document3 = (IHTMLDocument3) document;
       var elements = ((System.Collections.IEnumerable) document3.getElementsByTagName("input")).Cast<IHTMLElement>();
-      // Takes the first submit input anywhere in the document; the form argument is not used, so a
-      // button from another form can be returned.
+      // Takes the first submit input in the document that belongs to the given form.
       return elements
         .Select(e => new {e, type = GetAttribute(e, "type")})
         .Where(a => a.type.EqualsNoCase("submit"))
+        .Where(a => GetParentForm(a.e) == form)
         .Select(a => a.e as IHTMLInputElement)
         .FirstOrDefault();
     }
