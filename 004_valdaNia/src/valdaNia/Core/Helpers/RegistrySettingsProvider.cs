@@ -202,6 +202,10 @@ namespace valdaNia.Core.Helpers
             // they are.
             if (String.IsNullOrEmpty(previousSection))
                 return;
+            // All versions share one key (getKeyPath ignores the section): nothing to copy, and
+            // Reset would delete the key read below.
+            if (getKeyPath(previousSection) == getKeyPath(getCurrentVersionString()))
+                return;
 
             // Current values are cleared first so the copy gives exactly the earlier values.
             Reset(context);
