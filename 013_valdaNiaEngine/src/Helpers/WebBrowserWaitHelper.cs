@@ -250,8 +250,8 @@ namespace valdaNia.Engine.Helpers
             }
 
 			// True means the predicate passed before the interval ran out. With a negative
-			// interval this is always false.
-			return timePassed < appSleepCustomInterval;
+			// interval the loop only ends when the predicate passes, so this is true.
+			return (appSleepCustomInterval < 0) || (timePassed < appSleepCustomInterval);
 		}
 
 		#endregion
