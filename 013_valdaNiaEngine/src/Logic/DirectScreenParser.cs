@@ -68,7 +68,7 @@ namespace valdaNia.Engine.Logic
                     Regex noQuotes = new Regex("^(\")(.*)(\")$");
                     // Strips one pair of surrounding quotes, then turns doubled quotes into single
                     // ones (CSV-style escaping).
-                    keyData = noQuotes.Replace(keyData, String.Empty);
+                    keyData = noQuotes.Replace(keyData, "$2");
                     keyData = keyData.Replace("\"\"", "\"");
 
                     return new DSCommand(String.Format("DS CMD=TYPE AT={0}", keyData));
@@ -83,7 +83,7 @@ namespace valdaNia.Engine.Logic
                     // Placeholder numbers are not in group order: STARTX/STARTY come from the
                     // second bracket and ENDX/ENDY from the first.
                     return new DSCommand(String.Format("DS CMD={0} STARTX={3} STARTY={4} ENDX={1} ENDY={2}", keyStr,
-                                                       m.Groups[1], m.Groups[2], m.Groups[5], m.Groups[6]));
+                                                       m.Groups[1], m.Groups[3], m.Groups[5], m.Groups[7]));
 
                 case "COMPOUNDSTART":
                 case "COMPOUNDEND":
