@@ -66,7 +66,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
                 if (!x.HasValue)
                 {
                     int value = 0;
-                    int.TryParse(MacroManager.Instance.Player.Variables.ExpandVariables(Parameters[3].Value), out value);
+                    int.TryParse(MacroManager.Instance.Player.Variables.ExpandVariables(Parameters[2].Value), out value);
                     x = value;
                 }
                 return x ?? 0;
@@ -79,13 +79,13 @@ namespace valdaNia.Engine.Logic.MacroCommands
                 if (!y.HasValue)
                 {
                     int value = 0;
-                    int.TryParse(MacroManager.Instance.Player.Variables.ExpandVariables(Parameters[4].Value), out value);
+                    int.TryParse(MacroManager.Instance.Player.Variables.ExpandVariables(Parameters[3].Value), out value);
                     y = value;
                 }
                 return y ?? 0;
             }
         }
-        public string Content { get { return this.content ?? (this.content = MacroManager.Instance.Player.Variables.ExpandVariables(StringUtils.RestoreReservedCharacters(Parameters["CONTENT"].Value, false)).Trim()); } }
+        public string Content { get { return this.content ?? (this.content = MacroManager.Instance.Player.Variables.ExpandVariables(StringUtils.RestoreReservedCharacters(Parameters[4].Value, false)).Trim()); } }
 
         #endregion
 
