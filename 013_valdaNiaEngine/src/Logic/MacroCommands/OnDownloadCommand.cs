@@ -71,7 +71,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
 								 @"(?<fileName>(?<fileParam>[-\w$%{}#/.;:\\]+))(?#!!!IMPORTANT!!! FILE must be last parameter" +
 								 @"             when WAIT and hash are not set) *" +
 								 // WAIT parameter
-								 @"*(?<wait>(\s+WAIT=" +
+								 @"(?<wait>(\s+WAIT=" +
 								 @"(?<waitParam>YES|NO))?)" +
 								 // ALGORITHM parameter
 								 @"*(?<algorithm>(\s+ALGORITHM=" +
@@ -122,7 +122,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
 
 		public bool Wait
 		{
-			get { return Parameters["wait"].Value.EqualsNoCase("YES"); }
+			get { return (Parameters["waitParam"].Value ?? String.Empty).EqualsNoCase("YES"); }
 		}
 
 		public string Algorithm
