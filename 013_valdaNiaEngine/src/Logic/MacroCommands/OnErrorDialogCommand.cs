@@ -84,10 +84,9 @@ namespace valdaNia.Engine.Logic.MacroCommands
 			{
 				if (!continueValue.HasValue)
 				{
-					string value = Parameters["cont"].Value;
-					// The match is case-sensitive, so a lower-case "yes" is rejected even though
-					// the regex ignores case.
-					switch (value)
+					string value = MacroManager.Instance.Player.Variables.ExpandVariables(Parameters["cont"].Value ?? String.Empty);
+					// The match ignores case, like the regex.
+					switch (value.ToUpperInvariant())
 					{
 
 					case "YES":
@@ -121,6 +120,7 @@ namespace valdaNia.Engine.Logic.MacroCommands
 
 			parameters.Continue = Continue;
 
+			dialogHook.DialogClosed -= onErrorDialogHandler;
 			if (Continue) return;
 			// Stop executing macro on dialog manager error
 			dialogHook.DialogClosed += onErrorDialogHandler;
