@@ -86,10 +86,12 @@ namespace valdaNia.Core.Logic.MacroCommands
             {
                 // Read again on every access, so _continue only holds the last result.
                 string value = Parameters["CONTINUE"].Value;
-                // Only the exact uppercase strings YES and NO are accepted. Lowercase values or an
-                // absent CONTINUE reach the default branch and throw.
+                // Only the exact uppercase strings YES and NO are accepted, and an absent CONTINUE
+                // means YES. Lowercase values reach the default branch and throw.
                 switch (value)
                 {
+                    case null:
+                    case "":
                     case "YES":
                         _continue = true;
                         break;
