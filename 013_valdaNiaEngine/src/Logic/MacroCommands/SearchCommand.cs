@@ -128,10 +128,9 @@ namespace valdaNia.Engine.Logic.MacroCommands
             string sourceType = Source;
             if (sourceType == Properties.Resources.PlayAsStringParamEreName)
             {
-                // The wildcard token is replaced before the text is escaped, so the replacement is
-                // escaped along with the rest of the text.
-                formatExpression = formatExpression.Replace(Properties.Resources.DownloadParameterValue, Properties.Resources.WildcardReplacement);
-                formatExpression = Regex.Escape(formatExpression);
+                // The text around each wildcard token is escaped, and the token is replaced by the
+                // wildcard pattern, which is left unescaped.
+                formatExpression = string.Join(Properties.Resources.WildcardReplacement, Array.ConvertAll(formatExpression.Split(new[] { Properties.Resources.DownloadParameterValue }, StringSplitOptions.None), s => Regex.Escape(s)));
                 expression = new Regex(formatExpression, this.Options);
             }
             else if (sourceType == Properties.Resources.PlayAsStringParamTxtName)
