@@ -860,8 +860,8 @@ namespace valdaNia.Engine.Logic.MacroCommands
         private void FillFileInput(IHTMLElement el, string fileName)
         {
             // The file is checked before the dialog is prepared. A relative path is looked up
-            // against the working directory here, but is placed in the downloads folder for the
-            // dialog.
+            // against the downloads folder, the same folder the dialog uses.
+            fileName = Path.Combine(MacroManager.Instance.Directories.FolderDownloads, fileName);
             if (!File.Exists(fileName))
                 throw new FileNotFoundException(String.Format("File '{0}' cannot be found.", fileName), fileName);
 
