@@ -26,10 +26,10 @@ namespace valdaNia.Engine.Logic.MacroCommands
         {
             get
             {
-                // The comparison is case-sensitive, so only upper-case SHOW and HIDE are accepted
-                // here even though the pattern ignores case. Any other value throws
+                // The comparison ignores case, matching the pattern, so SHOW and HIDE are accepted
+                // in any case. Any other value throws
                 // BadParameterException.
-                switch (Parameters[1].Value)
+                switch (Parameters[1].Value.ToUpperInvariant())
                 {
                     case "SHOW":
                         _show = true;
