@@ -722,7 +722,7 @@ namespace valdaNia.Engine.Logic
                 var psi = new ProcessStartInfo
                 {
                     FileName = Constants.DefaultMacroEditor,
-                    Arguments = macro.FullPath,
+                    Arguments = "\"" + macro.FullPath + "\"",
                     UseShellExecute = true
                 };
 
