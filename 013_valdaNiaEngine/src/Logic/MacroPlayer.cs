@@ -921,7 +921,7 @@ namespace valdaNia.Engine.Logic
             if (logSuccess)
             {
                 Logger.WriteLog("Macro has been played successfully");
-                MacroManager.Instance.StatusText = String.Format(Constants.StatusMacroFinished, CurrentMacro.Name);
+                MacroManager.Instance.StatusText = String.Format(Constants.StatusMacroFinished, CurrentMacro == null ? String.Empty : CurrentMacro.Name);
                 ErrorText = valdaNiaStrings.NoError;
             }
 
