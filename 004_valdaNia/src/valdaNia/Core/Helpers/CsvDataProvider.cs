@@ -51,9 +51,10 @@ namespace valdaNia.Core.Helpers
             }
             set
             {
-                // Assigning the same name again is ignored, so it neither reopens the file nor
-                // rewinds to the first record.
-                if (fileName != value)
+                // Assigning the same name again, also a relative one, is ignored, so it neither
+                // reopens the file nor rewinds to the first record.
+                if (fileName != value && !(!string.IsNullOrEmpty(value) && !Path.IsPathRooted(value) &&
+                    fileName == Path.Combine(MacroManager.Instance.Directories.FolderDataSources, value)))
                 {
                     fileName = value;
 
