@@ -417,6 +417,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 
 		protected override void DoPlay()
 		{
+			bool queued = false;
 			try
 			{
 				MacroManager macroManager = MacroManager.Instance;
@@ -437,13 +438,21 @@ namespace valdaNia.Core.Logic.MacroCommands
 				}
 				if (HTMLElement != null)
 				{
-					// The element is acted on asynchronously. The finally block below then clears
-					// the parsed state, so ProcessElement reads Action, Content and similar values
-					// from a command that may already be reset.
-					macroManager.InvokeHelper.InvokeAsync(new System.Action(() => ProcessElement(HTMLElement)));
+					// The element is acted on asynchronously. When the action is queued, the parsed
+					// state is cleared after ProcessElement has run, not in the finally block below.
+					macroManager.InvokeHelper.InvokeAsync(new System.Action(() => { try { ProcessElement(HTMLElement); } finally { ClearParsedState(); } }));
+					queued = true;
 				}
 			}
 			finally
+			{
+				if (!queued)
+					ClearParsedState();
+			}
+		}
+
+		private void ClearParsedState()
+		{
 			{
 				Action = null;
 				if (Attributes != null)
@@ -542,7 +551,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			if (current != null)
 			{
 				IHTMLElementCollection children = current.children as IHTMLElementCollection;
-				IHTMLElement lastChild = children.item(children.length, Type.Missing) as IHTMLElement;
+				IHTMLElement lastChild = children.item(children.length - 1, Type.Missing) as IHTMLElement;
 				current = (lastChild ?? current);
 				startIndex = current.sourceIndex;
 			}
@@ -727,7 +736,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 				if (Pos > 0)
 				{
 					IHTMLElementCollection children = (IHTMLElementCollection)current.children;
-					IHTMLElement lastChild = (IHTMLElement)children.item(children.length, Type.Missing);
+					IHTMLElement lastChild = (IHTMLElement)children.item(children.length - 1, Type.Missing);
 					current = (lastChild ?? current);
 				}
 				startIndex = current.sourceIndex;
