@@ -445,15 +445,6 @@ namespace valdaNia.Component
 				return -99;
 			}
 			MacroPlayer player = MacroManager.Instance.Player;
-			// Player events are wired per call and unwired after playback, so the host only sees
-			// them during Play.
-			MacroManager.Instance.Player.HostAppTopMost += MacroManager_HostAppTopMost;
-			MacroManager.Instance.Player.HostAppResize += MacroManager_HostAppResize;
-			MacroManager.Instance.Player.MacroExceptionOccurred += MacroManager_MacroExceptionOccurred;
-			MacroManager.Instance.Player.MasterPasswordRequested += MacroManager_MasterPasswordRequested;
-			MacroManager.Instance.Player.PromptRequested += MacroManager_PromptRequested;
-			MacroManager.Instance.StatusChanged += MacroManager_StatusChanged;
-			MacroManager.Instance.Player.PlayFinished += MacroManager_Player_PlayFinished;
 			Macro macro = null;
 			Func<Macro> macroPlayCode = () => macro;
 			if (macroCodeOrPath.StartsWith("!MACRO:", StringComparison.InvariantCultureIgnoreCase))
@@ -487,7 +478,25 @@ namespace valdaNia.Component
 				OnMacroErrorOccurred(message, -1110);
 				return player.ErrorCode = -1110;
 			}
-			int result = PlayLoopM(macroPlayCode, 0);
+			// Player events are wired per call, once the macro is found, and unwired after playback,
+			// also when it throws, so the host only sees them during Play.
+			MacroManager.Instance.Player.HostAppTopMost += MacroManager_HostAppTopMost;
+			MacroManager.Instance.Player.HostAppResize += MacroManager_HostAppResize;
+			MacroManager.Instance.Player.MacroExceptionOccurred += MacroManager_MacroExceptionOccurred;
+			MacroManager.Instance.Player.MasterPasswordRequested += MacroManager_MasterPasswordRequested;
+			MacroManager.Instance.Player.PromptRequested += MacroManager_PromptRequested;
+			MacroManager.Instance.StatusChanged += MacroManager_StatusChanged;
+			MacroManager.Instance.Player.PlayFinished += MacroManager_Player_PlayFinished;
+			int result;
+			try
+			{
+				result = PlayLoopM(macroPlayCode, 0);
+			}
+			catch
+			{
+				DetachPlayerHandlers();
+				throw;
+			}
 			// Zero when the player never recorded a loop start time.
 			TimeSpan timeSpan = player.PlayLoopStartTime.HasValue ? (DateTime.UtcNow - player.PlayLoopStartTime.Value) : TimeSpan.Zero;
 			// Holds the timings of the latest Play only.
@@ -511,6 +520,12 @@ namespace valdaNia.Component
 					Logger.WriteLog("MacroPlayer already has a Stopwatch with key {0}", stopwatchTimer.Key);
 				}
 			}
+			DetachPlayerHandlers();
+			return result;
+		}
+
+		private void DetachPlayerHandlers()
+		{
 			MacroManager.Instance.Player.HostAppTopMost -= MacroManager_HostAppTopMost;
 			MacroManager.Instance.Player.HostAppResize -= MacroManager_HostAppResize;
 			MacroManager.Instance.Player.MacroExceptionOccurred -= MacroManager_MacroExceptionOccurred;
@@ -518,7 +533,6 @@ namespace valdaNia.Component
 			MacroManager.Instance.Player.PromptRequested -= MacroManager_PromptRequested;
 			MacroManager.Instance.StatusChanged -= MacroManager_StatusChanged;
 			MacroManager.Instance.Player.PlayFinished -= MacroManager_Player_PlayFinished;
-			return result;
 		}
 
 		public void Stop()
