@@ -25,7 +25,7 @@ namespace valdaNia.Core.DialogManager.Logic
 		/// <summary>
 		/// sync object for the list of handled dialogs
 		/// </summary>
-		private readonly System.Object _listSyncLock = new object();
+		private static readonly System.Object _listSyncLock = new object();
 
 		/// <summary>
 		/// Handles of the dialog windows already passed to handling
