@@ -34,8 +34,8 @@ namespace valdaNia.Engine.Helpers
 
                 _fileName = value;
 
-                if (_csvReader != null) _csvReader.Dispose();
-                if (_reader != null) _reader.Dispose();
+                if (_csvReader != null) { _csvReader.Dispose(); _csvReader = null; }
+                if (_reader != null) { _reader.Dispose(); _reader = null; }
 
                 if (string.IsNullOrEmpty(_fileName))
                 {
@@ -100,7 +100,7 @@ namespace valdaNia.Engine.Helpers
 
         public int FieldCount
         {
-            get { return _csvReader.FieldCount; }
+            get { return _csvReader == null ? 0 : _csvReader.FieldCount; }
         }
 
         public string GetFieldValue(int index)
