@@ -182,7 +182,7 @@ namespace valdaNia.Engine.Helpers
             set
             {
                 _folderStopwatch = value;
-                if (value != null &&
+                if (!string.IsNullOrEmpty(value) &&
                     !value.EqualsNoCase(@"C:\"))
                 {
                     Directory.CreateDirectory(value);
