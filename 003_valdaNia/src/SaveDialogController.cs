@@ -389,9 +389,8 @@ internal sealed class SaveDialogController : DialogHandlerBase
         string backupPath = Path.ChangeExtension(path, Resources.SaveDialogHook_BackupFileBeforeSaving__old);
         try
         {
-            // The existing backup is only deleted for a rooted path; File.Move fails if the target
-            // still exists, and that error is swallowed.
-            if (Path.IsPathRooted(backupPath))
+            // An existing backup is deleted first; any failure is swallowed.
+            if (File.Exists(backupPath))
                 File.Delete(backupPath);
             File.Move(path, backupPath);
         }
