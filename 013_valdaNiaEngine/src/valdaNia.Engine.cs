@@ -251,8 +251,7 @@ internal sealed class HtmlAttributeNode : HtmlNode
 
     public override string GetValue()
     {
-        // The cast assumes nodeValue holds a string or null.
-        return (string) this.attribute.nodeValue;
+        return Convert.ToString(this.attribute.nodeValue);
     }
 
     public override void SetValue(string value)
