@@ -32,7 +32,7 @@ internal sealed partial class AttributeNavigator : NodeBase
 		{
 			return string.Empty;
 		}
-		return (string)this.CurrentAttribute().nodeValue;
+		return Convert.ToString(this.CurrentAttribute().nodeValue);
 	}
 
 	protected System.Collections.IEnumerator GetEnumerator()
