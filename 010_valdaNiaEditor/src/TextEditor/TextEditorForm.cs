@@ -1421,7 +1421,8 @@ namespace TextEditor
             }
 
             UpdateSettings();
-            SetModifiedFlag(ActiveEditor, !(initialEncoding == ActiveEditor.Encoding));
+            if (initialEncoding != ActiveEditor.Encoding)
+                SetModifiedFlag(ActiveEditor, true);
         }
 
     private void miOptionsSplit_Click(object sender, EventArgs e)
