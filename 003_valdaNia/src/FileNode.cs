@@ -224,7 +224,7 @@ public partial class FileNode
             }
             matcher.baseName = string.Format("{0}{1}", matcher.baseName, number);
         }
-        return Path.ChangeExtension(matcher.baseName, extension);
+        return matcher.baseName + extension;
     }
     private sealed class NameMatcher
     {
