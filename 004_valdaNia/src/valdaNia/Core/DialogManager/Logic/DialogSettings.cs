@@ -184,6 +184,8 @@ namespace valdaNia.Core.DialogManager.Logic
             // order.
             InsecureConnectionParams.InvertButtons = true;
             InsecureConnectionParams.EnablePlayback = true;
+            InsecureConnectionParams.Continue = true;
+            SecurityDialogParams.Continue = true;
 
             ErrorDialogParams.EnablePlayback = true;
             ErrorDialogParams.Continue = true;

@@ -12,6 +12,8 @@ namespace valdaNia.Core.Logic.MacroCommands
 {
 	public class OnScriptErrorCommand : Command
 	{
+		private static DialogHook _hookedDialogHook;
+
 		public OnScriptErrorCommand()
 		{
 		}
@@ -83,14 +85,16 @@ namespace valdaNia.Core.Logic.MacroCommands
 			dialogParams.Continue = Continue;
 
 			// With CONTINUE=NO, playback is stopped after the error dialog closes, through a
-			// deferred exception.
-			if (Continue == false)
+			// deferred exception, while the current settings still disallow continuing. The
+			// handler is added once per dialog hook.
+			if (Continue == false && _hookedDialogHook != dialogHook)
 			{
+				_hookedDialogHook = dialogHook;
 				dialogHook.DialogClosed += (sender, e) =>
 				{
 					// ErrorXamlDialog can be a stub if there is a ScriptError
 					// therefore checking the DialogType is to ensure that the DialogHandler is an original ErrorDialogHandler
-					if (e.DialogType == DialogType.Error)
+					if (e.DialogType == DialogType.Error && dialogHook.DialogSettings.ErrorDialogParams.Continue == false)
 						dialogHook.MacroManager.Player.DeferredException = new DialogManagerAbortException(Localization.GetString(41100));
 				};
 			}

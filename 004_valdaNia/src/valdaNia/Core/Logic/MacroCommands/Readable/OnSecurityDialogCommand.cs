@@ -14,6 +14,7 @@ namespace valdaNia.Core.Logic.MacroCommands
     {
         private string _button;
         private bool? _continue;
+        private static DialogHook _hookedDialogHook;
 
         /// <summary>
         /// Default constructor.
@@ -112,17 +113,21 @@ namespace valdaNia.Core.Logic.MacroCommands
         {
             DialogHook hook = MacroManager.Instance.DialogHook;
             SecurityDialogParams dialogParams = hook.DialogSettings.SecurityDialogParams;
-            // Both settings are written to the shared hook state before any handler is attached,
+            // The settings are written to the shared hook state before any handler is attached,
             // so the preset answer applies even when CONTINUE is YES.
             dialogParams.EnablePlayback = true;
             dialogParams.DialogResult = DialogResultHelper.ToDialogResult(Button);
-            if (!Continue)
+            dialogParams.Continue = Continue;
+            if (!Continue && _hookedDialogHook != hook)
             {
-                // With CONTINUE=NO, closing the security dialog stops the macro by
-                // throwing from inside the hook's DialogClosed event.
+                // With CONTINUE=NO, closing the security dialog stops the macro by throwing from
+                // inside the hook's DialogClosed event, while the current settings still disallow
+                // continuing. The handler is added once per dialog hook.
+                _hookedDialogHook = hook;
                 hook.DialogClosed += (sender, args) =>
                 {
-                    if (args.DialogType == valdaNia.Core.DialogManager.Entities.Enums.DialogType.Security)
+                    if (args.DialogType == valdaNia.Core.DialogManager.Entities.Enums.DialogType.Security
+                        && hook.DialogSettings.SecurityDialogParams.Continue == false)
                     {
                         throw new MacroAbortException();
                     }
