@@ -87,11 +87,15 @@ namespace valdaNia.Tests.Component
             using (valdaNiaControl control = CreateBehindLicenceCheck())
             {
                 string raised = null;
-                control.MacroErrorOccurred += (sender, e) => raised = control.ErrorText;
+                int errors = 0;
+                control.MacroErrorOccurred += (sender, e) => { raised = control.ErrorText; errors++; };
 
                 Assert.Equal(-1110, control.Play("no-such-macro"));
                 Assert.Equal(-1110, control.ErrorCode);
                 Assert.Contains("no-such-macro.iim", raised);
+                // The miss leaves no player handler behind, so the next error is raised once.
+                Assert.Equal(-1200, control.Play("!MACRO:SET !TIMEOUT_STEP abc"));
+                Assert.Equal(2, errors);
 
                 MacroManager.Instance.Mode = PlayRecordMode.Playing;
                 try

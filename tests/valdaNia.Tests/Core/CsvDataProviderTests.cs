@@ -2,11 +2,13 @@ using System;
 using System.IO;
 using System.Text;
 using valdaNia.Core.Helpers;
+using valdaNia.Core.Logic;
 using valdaNia.IO.Csv.Exceptions;
 using Xunit;
 
 namespace valdaNia.Tests.Core
 {
+    [Collection("MacroManager")]
     public class CsvDataProviderTests : IDisposable
     {
         private readonly string _file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".csv");
@@ -29,6 +31,28 @@ namespace valdaNia.Tests.Core
             Assert.Equal(3, provider.FieldCount);
             Assert.Equal("a, \"b\"\r\nc", provider.GetFieldValue(1));
             Assert.Equal("last", provider.GetFieldValue(2));
+        }
+
+        [Fact]
+        public void TheSameRelativeNameKeepsTheRecordAndAnEmptyNameClosesTheFile()
+        {
+            string name = Path.GetRandomFileName() + ".csv";
+            string file = Path.Combine(MacroManager.Instance.Directories.FolderDataSources, name);
+            File.WriteAllText(file, "a,b\r\nc,d\r\ne,f\r\n", Encoding.Default);
+            try
+            {
+                var provider = new CsvDataProvider { FileName = name, CurrentRecordIndex = 2 };
+                provider.FileName = name;
+                Assert.Equal("e", provider.GetFieldValue(0));
+
+                provider.FileName = "";
+                Assert.Equal(0, provider.FieldCount);
+                Assert.Null(provider.GetFieldValue(0));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         [Fact]

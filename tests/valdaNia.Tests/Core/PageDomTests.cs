@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Xml.XPath;
 using mshtml;
 using SHDocVw;
 using valdaNia.Core.Entities.Enums;
@@ -44,6 +46,14 @@ namespace valdaNia.Tests.Core
             Assert.Equal("three", window.GetElementByXPath("//div[@id='b']/span[2]").innerText);
             Assert.Equal("one", window.GetElementByXPath("/html/body/div[1]/span").innerText);
             Assert.Null(window.GetElementByXPath("//div[@id='c']"));
+        }
+
+        [Fact]
+        public void AttributesSelectedByXPathKeepTheirValuesWhenCollected()
+        {
+            var attributes = new HtmlXPathNavigator((IHTMLDocument3)Document).Select("//div/@*").Cast<XPathNavigator>().Select(n => n.Clone()).ToList();
+
+            Assert.Equal(new[] { "a", "b" }, attributes.Select(n => n.Value));
         }
 
         [Fact]

@@ -16,6 +16,8 @@ namespace valdaNia.Tests.DialogManager
             settings.SecurityDialogParams.DialogResult = DialogResult.No;
             settings.InsecureConnectionParams.InvertButtons = false;
             settings.ErrorDialogParams.Continue = false;
+            settings.SecurityDialogParams.Continue = false;
+            settings.InsecureConnectionParams.Continue = false;
             settings.WebPageDialogParams.KeySequence = "{TAB}";
 
             settings.ResetDefaults();
@@ -27,6 +29,8 @@ namespace valdaNia.Tests.DialogManager
             Assert.True(settings.InsecureConnectionParams.InvertButtons);
             Assert.True(settings.ErrorDialogParams.EnablePlayback);
             Assert.True(settings.ErrorDialogParams.Continue);
+            Assert.True(settings.SecurityDialogParams.Continue);
+            Assert.True(settings.InsecureConnectionParams.Continue);
             Assert.True(settings.WebPageDialogParams.EnablePlayback);
             Assert.Equal("{WAIT 2}{CLOSE}", settings.WebPageDialogParams.KeySequence);
         }

@@ -53,6 +53,12 @@ namespace valdaNia.Tests.Editor
             Assert.Contains("public class FromvaldaNia", java);
             Assert.Contains("// VERSION BUILD=1000\r\ndriver.get(\"http://localhost/page.html\");\r\n" +
                 "element = driver.findElement(By.name(\"q\"));\r\nelement.clear();\r\nelement.sendKeys(\"hello\");\r\n", java);
+
+            java = CodeExporter.ExportToWD(EditorWith("TAG XPATH=//a\nTAG POS=2 TYPE=A ATTR=TXT:x\nTAG POS=1 TYPE=DIV ATTR=CLASS:c\nTAG POS=1 TYPE=SELECT ATTR=ID:s CONTENT=#2\n").ActiveTextAreaControl, "java");
+            Assert.Contains("driver.findElement(By.xpath(\"//a\"));", java);
+            Assert.Contains("driver.findElements(By.partialLinkText(\"x\")).get(1);", java);
+            Assert.Contains("By.className(\"c\")", java);
+            Assert.Contains("selectByIndex(1);", java);
         }
 
         [Fact]
@@ -99,6 +105,12 @@ namespace valdaNia.Tests.Editor
                 Assert.Equal("valdaNia", editor.Document.HighlightingStrategy.Name);
 
                 editor.Document.Insert(0, "' note\n");
+                Assert.Equal("start.iim*", editor.Parent.Text);
+
+                // Choosing the encoding the tab already has keeps the mark of its unsaved edit.
+                var ansi = (System.Windows.Forms.ToolStripMenuItem)typeof(EditorForm).GetField("miOptionsAnsi", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+                ansi.PerformClick();
+                ansi.PerformClick();
                 Assert.Equal("start.iim*", editor.Parent.Text);
             }
         }

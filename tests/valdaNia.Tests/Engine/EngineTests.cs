@@ -71,13 +71,16 @@ namespace valdaNia.Tests.Engine
         [Fact]
         public void MacroTextIsParsedIntoItsCommands()
         {
-            var macro = Macro.FromString("VERSION BUILD=10.4.28.1024\n# opens the start page\nURL GOTO=http://localhost/start.html\nTAB T=2\nSET !VAR1 5\nWAIT SECONDS=0.5");
+            var macro = Macro.FromString("VERSION BUILD=10.4.28.1024\n# opens the start page\nURL GOTO=http://localhost/start.html\nTAB T=2\nSET !VAR1 5\nWAIT SECONDS=0.5\nDS CMD=CY X=10 Y=20 CONTENT=abc\nTRAY yes");
 
-            Assert.Equal(new[] { typeof(VersionCommand), typeof(CommentCommand), typeof(UrlCommand), typeof(TabCommand), typeof(SetCommand), typeof(WaitCommand) },
+            Assert.Equal(new[] { typeof(VersionCommand), typeof(CommentCommand), typeof(UrlCommand), typeof(TabCommand), typeof(SetCommand), typeof(WaitCommand), typeof(DSCommand), typeof(TrayCommand) },
                 macro.Commands.Select(c => c.GetType()));
             Assert.Equal("http://localhost/start.html", ((UrlCommand)macro.Commands[2]).Url);
             Assert.Equal(2, ((TabCommand)macro.Commands[3]).TabNumber);
             Assert.Equal(0.5, ((WaitCommand)macro.Commands[5]).WaitSeconds);
+            var ds = (DSCommand)macro.Commands[6];
+            Assert.Equal(new object[] { 10, 20, "abc" }, new object[] { ds.X, ds.Y, ds.Content });
+            Assert.True(((TrayCommand)macro.Commands[7]).Show);
         }
 
         [Fact]

@@ -154,6 +154,15 @@ TAG POS=2 TYPE=INPUT:TEXT ATTR=* EXTRACT=TXT"));
         }
 
         [Fact]
+        public void RelativePositionCountsFromAfterTheAnchorsChildren()
+        {
+            Assert.Equal(1, Play($@"URL GOTO={Page("products.html")}
+TAG POS=1 TYPE=TR ATTR=TXT:*Anchor*
+TAG POS=R1 TYPE=TD ATTR=* EXTRACT=TXT"));
+            Assert.Equal(new[] { "B-200" }, Player.ExtractedValues);
+        }
+
+        [Fact]
         public void XPathSelectorAndFramesFindTheirElements()
         {
             Assert.Equal(1, Play($@"URL GOTO={Page("frames.html")}
@@ -236,16 +245,19 @@ SET !EXTRACT {{{{!EXTRACT}}}}<SP>at<SP>{{{{!URLCURRENT}}}}"));
         {
             string txt = Path.Combine(output, "page.txt"), gone = Path.Combine(output, "gone.htm"), times = Path.Combine(output, "times.csv");
             Assert.Equal(1, Play($@"SET !FOLDER_DOWNLOAD {output}
+SET !FOLDER_STOPWATCH """"
 SET !FILE_STOPWATCH {times}
 STOPWATCH ID=all
 URL GOTO={Page("result.html")}
 SAVEAS TYPE=TXT FOLDER={output} FILE=page.txt
 SAVEAS TYPE=HTM FOLDER={output} FILE=gone.htm
+SAVEAS TYPE=TXT FILE=download.txt
 SAVEITEM
 FILEDELETE FILE={gone}
 STOPWATCH ID=all"));
 
             Assert.Contains("Order received", File.ReadAllText(txt));
+            Assert.Equal(File.ReadAllText(txt), File.ReadAllText(Path.Combine(output, "download.txt")));
             Assert.False(File.Exists(gone));
             Assert.Equal(File.ReadAllText(Path.Combine(Here, "pages", "result.html")), File.ReadAllText(Path.Combine(output, "result.html")));
             var lines = File.ReadAllLines(times);
