@@ -29,13 +29,12 @@ namespace valdaNia.Core.Helpers
         {
             if (element == null || string.IsNullOrEmpty(attrName))
                 return string.Empty;
-            // For this pseudo-name the element's outer HTML is returned when non-empty, not a colour
-            // value.
+            // For this pseudo-name the element's inline background colour is returned when non-empty.
             if (attrName.EqualsNoCase("style.backgroundColor"))
             {
-                var outerHtml = GetAttribute(element, "outerHTML");
-                if (!string.IsNullOrEmpty(outerHtml))
-                    return outerHtml;
+                var backgroundColor = element.style.backgroundColor as string;
+                if (!string.IsNullOrEmpty(backgroundColor))
+                    return backgroundColor;
             }
             // The style attribute is read as CSS text because its attribute node does not hold that
             // text as a string.
