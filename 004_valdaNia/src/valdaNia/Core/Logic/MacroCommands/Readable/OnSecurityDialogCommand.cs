@@ -87,9 +87,9 @@ namespace valdaNia.Core.Logic.MacroCommands
             {
                 // Read again on every access, so _continue only holds the last result.
                 string value = Parameters["CONTINUE"].Value;
-                // Only the exact uppercase strings YES and NO are accepted, and an absent CONTINUE
-                // means YES. Lowercase values reach the default branch and throw.
-                switch (value)
+                // YES and NO are accepted in any case, like the pattern, and an absent CONTINUE
+                // means YES.
+                switch (value?.ToUpperInvariant())
                 {
                     case null:
                     case "":
