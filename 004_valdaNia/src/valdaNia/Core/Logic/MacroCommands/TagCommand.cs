@@ -1533,6 +1533,8 @@ namespace valdaNia.Core.Logic.MacroCommands
 
 		private void UploadFile(IHTMLElement htmlElement, string fileName)
 		{
+			// A relative path is looked up in the downloads folder, the folder the dialog gets.
+			fileName = Path.Combine(MacroManager.Instance.Directories.FolderDownloads, fileName);
 			if (!File.Exists(fileName))
 			{
 				throw new FileNotFoundException($"Unable to find file '{fileName}'.", fileName);
