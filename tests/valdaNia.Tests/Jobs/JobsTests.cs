@@ -140,9 +140,10 @@ TAG POS=1 TYPE=A ATTR=ID:next EXTRACT=HREF
 TAG POS=1 TYPE=A ATTR=ID:next EXTRACT=TITLE
 TAG POS=1 TYPE=IMG ATTR=SRC:*logo* EXTRACT=ALT
 TAG POS=1 TYPE=SELECT ATTR=NAME:size EXTRACT=TXTALL
-TAG POS=2 TYPE=INPUT:TEXT ATTR=* EXTRACT=TXT"));
+TAG POS=2 TYPE=INPUT:TEXT ATTR=* EXTRACT=TXT
+TAG POS=1 TYPE=P ATTR=CLASS:pri* EXTRACT=STYLE.BACKGROUNDCOLOR"));
 
-            Assert.Equal(new[] { "Total: 42.00 EUR", "<h1 id=\"head\">Order <b>now</b></h1>", "result.html", "Go on", "Shop logo", "Small|Medium|Large", "gift wrap" },
+            Assert.Equal(new[] { "Total: 42.00 EUR", "<h1 id=\"head\">Order <b>now</b></h1>", "result.html", "Go on", "Shop logo", "Small|Medium|Large", "gift wrap", "red" },
                 Player.ExtractedValues);
         }
 
@@ -266,6 +267,19 @@ STOPWATCH ID=all"));
         }
 
         [Fact]
+        public void FileInputTakesARelativeNameFromTheDownloadFolder()
+        {
+            string page = Path.Combine(output, "upload.html");
+            File.WriteAllText(page, "<html><body><input type=\"file\" id=\"f\"></body></html>");
+            File.WriteAllText(Path.Combine(output, "up.txt"), "x");
+
+            Assert.Equal(1, Play($@"SET !TIMEOUT_PAGE 1
+SET !FOLDER_DOWNLOAD {output}
+URL GOTO={new Uri(page).AbsoluteUri}
+TAG POS=1 TYPE=INPUT:FILE ATTR=ID:f CONTENT=up.txt"));
+        }
+
+        [Fact]
         public void FilterAndDialogCommandsStoreTheirAnswers()
         {
             Assert.Equal(1, Play($@"URL GOTO={Page("result.html")}
@@ -288,6 +302,9 @@ ONCERTIFICATEDIALOG C=2 BUTTON=CANCEL"));
             Assert.True(settings.InsecureConnectionParams.Continue);
             Assert.Equal(1, settings.CertificateDialogParams.SelectedCertificate);
             Assert.Equal(DialogResult.Cancel, settings.CertificateDialogParams.DialogResult);
+
+            // CONTINUE may be left out, and is read in any case.
+            Assert.Equal(1, Play("ONSECURITYDIALOG BUTTON=NO\nONSECURITYDIALOG BUTTON=YES CONTINUE=no"));
         }
 
         [Fact]
