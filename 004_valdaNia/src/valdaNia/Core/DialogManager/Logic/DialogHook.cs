@@ -477,11 +477,6 @@ namespace valdaNia.Core.DialogManager.Logic
 			RaiseDialogShow(dialogHandler, dialogType, dialogSubType, ref dialogParams);
 		}
 
-		internal void sc(BaseDialogHandler dialogHandler, DialogType dialogType, int dialogSubType, ref object dialogParams)
-		{
-			RaiseDialogShow(dialogHandler, dialogType, dialogSubType, ref dialogParams);
-		}
-
 		/// <summary>
 		/// Fires when dialog window is closed
 		/// </summary>

@@ -26,7 +26,7 @@ namespace valdaNia.Core.DialogManager.Logic
             object settings = dialogHook.DialogSettings.DownloadDialogParams;
             // The callback receives the settings by ref and may replace them; anything that is not
             // DownloadDialogParams ends up as null params.
-            this.DialogHook.sc(this, this.DialogType, (int) this.DialogSubType, ref settings);
+            this.DialogHook.SetDefaultDialogParams(this, this.DialogType, (int) this.DialogSubType, ref settings);
             this.SetDialogParams(settings as DownloadDialogParams);
             // Control ids depend on the subtype. DownloadProgress has its own pair. The
             // notification bar has no dialog controls, so it keeps both ids at zero. Every other
