@@ -61,7 +61,7 @@ namespace valdaNia.Core.DialogManager.Logic
         /// Answers the IE9+ "open or save" dialog: its buttons are the dialog's DirectUI controls,
         /// Save first and Cancel after it.
         /// </summary>
-        private void us()
+        private void ClickBeforeDownloadAeroButton()
         {
             Thread.Sleep(1000);
             ClickButton(DialogParams.DialogResult, actionButtonId, CloseButtonId, 1, 2);

@@ -234,7 +234,7 @@ namespace valdaNia.Core.DialogManager.Logic
                 }
                 case DownloadDialogType.BeforeDownloadAero:
                 {
-                    this.us();
+                    this.ClickBeforeDownloadAeroButton();
                     break;
                 }
             }
