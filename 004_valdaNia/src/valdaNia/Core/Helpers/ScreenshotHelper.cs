@@ -268,7 +268,7 @@ namespace valdaNia.Core.Helpers
         /// Saves one element of the page as a PNG image, drawn by the element itself (the TAG
         /// command's element screenshot).
         /// </summary>
-        public static void apz(mshtml.IHTMLElement2 element, string fileName)
+        public static void SaveElementImage(mshtml.IHTMLElement2 element, string fileName)
         {
             var bounds = element.getBoundingClientRect();
             using (var output = new Bitmap(bounds.right - bounds.left, bounds.bottom - bounds.top))
@@ -276,9 +276,9 @@ namespace valdaNia.Core.Helpers
                 using (Graphics g = Graphics.FromImage(output))
                 {
                     IntPtr hdc = g.GetHdc();
-                    var hr = (HRESULT)((IHTMLElementRender)element).DrawToDC(hdc);
+                    int hr = ((IHTMLElementRender)element).DrawToDC(hdc);
                     g.ReleaseHdc(hdc);
-                    Marshal.ThrowExceptionForHR((int)hr);
+                    Marshal.ThrowExceptionForHR(hr);
                 }
                 Directory.CreateDirectory(Path.GetDirectoryName(fileName));
                 output.Save(fileName, ImageFormat.Png);

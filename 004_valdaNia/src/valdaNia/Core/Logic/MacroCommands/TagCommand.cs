@@ -1171,7 +1171,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			htmlElement.style.borderWidth = "3px";
 			try
 			{
-				ScreenshotHelper.apz(htmlElement2, saveAsFileName);
+				ScreenshotHelper.SaveElementImage(htmlElement2, saveAsFileName);
 				downloadDialogParams.EnablePlayback = false;
 				childSaveDialogParams.EnablePlayback = false;
 			}
