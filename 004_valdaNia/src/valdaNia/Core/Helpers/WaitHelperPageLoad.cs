@@ -38,11 +38,6 @@ namespace valdaNia.Core.Helpers
             return WaitUntilLoadedImpl(webBrowser, showProgress);
         }
 
-        internal bool atj(WebBrowserClass webBrowser, bool showProgress)
-        {
-            return WaitUntilLoadedImpl(webBrowser, showProgress);
-        }
-
         /// <summary>
         /// The wait before a command is replayed: the interval, drawn as step progressBase of a
         /// progress that ends at progressMax.

@@ -1071,7 +1071,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 		{
 			if (MacroManager.Instance.TargetHTMLDialogWindow == null)
 			{
-				MacroManager.Instance.WaitHelper.atj(MacroManager.Instance.WebBrowser, true);
+				MacroManager.Instance.WaitHelper.WaitPageLoad(MacroManager.Instance.WebBrowser, true);
 			}
 		}
 
