@@ -105,8 +105,6 @@ namespace valdaNia.Core.Logic.MacroCommands
             SetGroups(null);
         }
 
-        internal void avn(string text) => SetCommandText(text);
-
         protected virtual Regex Regex
         {
             get { return _cachedRegex; }

@@ -388,7 +388,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				stringBuilder.AppendFormat("CONTENT={0}", content);
 			}
-			avn(stringBuilder.ToString());
+			SetCommandText(stringBuilder.ToString());
 		}
 
 		public TagCommand(IHTMLElement element, string xpath = "", string selector = "", string content = "")
@@ -407,7 +407,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				stringBuilder.AppendFormat("CONTENT={0}", content);
 			}
-			avn(stringBuilder.ToString());
+			SetCommandText(stringBuilder.ToString());
 		}
 
 		internal void SetElement(IHTMLElement htmlElement)
