@@ -103,7 +103,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (!pos.HasValue)
 				{
-					ParsePos(avo()[1].Value, out pos, out relative);
+					ParsePos(GetTagArguments()[1].Value, out pos, out relative);
 				}
 				int? num = pos;
 				// An unparsed or missing POS defaults to 1.
@@ -121,7 +121,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (!relative.HasValue)
 				{
-					ParsePos(avo()[1].Value, out pos, out relative);
+					ParsePos(GetTagArguments()[1].Value, out pos, out relative);
 				}
 				bool? flag = relative;
 				return flag.HasValue && flag.GetValueOrDefault();
@@ -138,7 +138,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (string.IsNullOrEmpty(tagName))
 				{
-					StringUtils.SplitNameValue(avo()[2].Value, out tagName, out tagType, ':');
+					StringUtils.SplitNameValue(GetTagArguments()[2].Value, out tagName, out tagType, ':');
 					tagName = MacroManager.Instance.Player.Variables.ExpandVariables(tagName, false);
 					tagType = MacroManager.Instance.Player.Variables.ExpandVariables(tagType, false);
 				}
@@ -156,7 +156,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (string.IsNullOrEmpty(tagType))
 				{
-					StringUtils.SplitNameValue(avo()[2].Value, out tagName, out tagType, ':');
+					StringUtils.SplitNameValue(GetTagArguments()[2].Value, out tagName, out tagType, ':');
 					tagName = MacroManager.Instance.Player.Variables.ExpandVariables(tagName, false);
 					tagType = MacroManager.Instance.Player.Variables.ExpandVariables(tagType, false);
 				}
@@ -174,7 +174,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (string.IsNullOrEmpty(formName))
 				{
-					StringUtils.SplitNameValue(avo()[3].Value, out formName, out formValue, ':');
+					StringUtils.SplitNameValue(GetTagArguments()[3].Value, out formName, out formValue, ':');
 					formValue = StringUtils.RestoreReservedCharacters(formValue, false);
 					formValue = MacroManager.Instance.Player.Variables.ExpandVariables(formValue, false);
 					formName = StringUtils.RestoreReservedCharacters(formName, false);
@@ -210,7 +210,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (string.IsNullOrEmpty(formValue))
 				{
-					StringUtils.SplitNameValue(avo()[3].Value, out formName, out formValue, ':');
+					StringUtils.SplitNameValue(GetTagArguments()[3].Value, out formName, out formValue, ':');
 					formValue = StringUtils.RestoreReservedCharacters(formValue, false);
 					formValue = MacroManager.Instance.Player.Variables.ExpandVariables(formValue, false);
 					formName = StringUtils.RestoreReservedCharacters(formName, false);
@@ -230,7 +230,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (attributes == null)
 				{
-					string value = avo()[4].Value;
+					string value = GetTagArguments()[4].Value;
 					value = MacroManager.Instance.Player.Variables.ExpandVariables(value, true);
 					if (!string.IsNullOrEmpty(value))
 					{
@@ -251,7 +251,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (string.IsNullOrEmpty(xPath))
 				{
-					xPath = avo()[5].Value;
+					xPath = GetTagArguments()[5].Value;
 					xPath = MacroManager.Instance.Player.Variables.ExpandVariables(xPath, false);
 					xPath = StringUtils.DequoteString(xPath);
 				}
@@ -269,7 +269,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (string.IsNullOrEmpty(selector))
 				{
-					selector = avo()[6].Value;
+					selector = GetTagArguments()[6].Value;
 					selector = MacroManager.Instance.Player.Variables.ExpandVariables(selector, false);
 					selector = StringUtils.DequoteString(selector);
 					selector = StringUtils.RemoveDoubleBackslashesInSelector(selector);
@@ -288,7 +288,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (string.IsNullOrEmpty(action))
 				{
-					action = avo()[7].Value;
+					action = GetTagArguments()[7].Value;
 				}
 				if (string.IsNullOrEmpty(action))
 				{
@@ -311,7 +311,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 				// unparsed, so an empty CONTENT is not read again.
 				if (Action.ToUpperInvariant() == "CONTENT" && content == null)
 				{
-					content = StringUtils.RestoreReservedCharacters(avo()[8].Value, false);
+					content = StringUtils.RestoreReservedCharacters(GetTagArguments()[8].Value, false);
 					content = MacroManager.Instance.Player.Variables.ExpandVariables(content, false);
 				}
 				return content;
@@ -328,7 +328,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 			{
 				if (Action == "EXTRACT" && string.IsNullOrEmpty(extract))
 				{
-					extract = avo()[8].Value;
+					extract = GetTagArguments()[8].Value;
 				}
 				return extract;
 			}
@@ -344,7 +344,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 		/// The TAG arguments split by RegexConstants.TagCommand: 1 POS, 2 TYPE, 3 FORM, 4 ATTR,
 		/// 5 XPATH, 6 SELECTOR, 7 CONTENT or EXTRACT, 8 its value. Parsed once.
 		/// </summary>
-		internal GroupCollection avo()
+		internal GroupCollection GetTagArguments()
 		{
 			if (tagArguments == null)
 			{
