@@ -401,12 +401,12 @@ namespace valdaNia.Core.Logic
       remove { NewBrowserAttachedEventHandler origine; do { origine = newBrowserAttached; } while (Interlocked.CompareExchange(ref newBrowserAttached, (NewBrowserAttachedEventHandler)Delegate.Remove(origine, value), origine) != origine); }
     }
     public event TrayCmdEventHandler TrayCmd {
-      add { TrayCmdEventHandler asem; do { asem = trayCmd; } while (Interlocked.CompareExchange(ref trayCmd, (TrayCmdEventHandler)Delegate.Combine(asem, value), asem) != asem); }
-      remove { TrayCmdEventHandler asem; do { asem = trayCmd; } while (Interlocked.CompareExchange(ref trayCmd, (TrayCmdEventHandler)Delegate.Remove(asem, value), asem) != asem); }
+      add { TrayCmdEventHandler origin; do { origin = trayCmd; } while (Interlocked.CompareExchange(ref trayCmd, (TrayCmdEventHandler)Delegate.Combine(origin, value), origin) != origin); }
+      remove { TrayCmdEventHandler origin; do { origin = trayCmd; } while (Interlocked.CompareExchange(ref trayCmd, (TrayCmdEventHandler)Delegate.Remove(origin, value), origin) != origin); }
     }
     public event ShowGuiEventHandler ShowGui {
-      add { ShowGuiEventHandler asem; do { asem = showGui; } while (Interlocked.CompareExchange(ref showGui, (ShowGuiEventHandler)Delegate.Combine(asem, value), asem) != asem); }
-      remove { ShowGuiEventHandler asem; do { asem = showGui; } while (Interlocked.CompareExchange(ref showGui, (ShowGuiEventHandler)Delegate.Remove(asem, value), asem) != asem); }
+      add { ShowGuiEventHandler origin; do { origin = showGui; } while (Interlocked.CompareExchange(ref showGui, (ShowGuiEventHandler)Delegate.Combine(origin, value), origin) != origin); }
+      remove { ShowGuiEventHandler origin; do { origin = showGui; } while (Interlocked.CompareExchange(ref showGui, (ShowGuiEventHandler)Delegate.Remove(origin, value), origin) != origin); }
     }
 
     #endregion
