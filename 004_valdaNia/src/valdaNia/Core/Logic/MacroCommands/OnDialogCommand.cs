@@ -122,7 +122,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 
 			var parameters = dialogHook.DialogSettings.JSDialogParams;
 
-			// #1473, 1977 Reset JS dialog count
+			// Reset JS dialog count
 			if (Index == 0 || !(Macro.Commands[Index - 1] is OnDialogCommand))
 			{
 				DialogManager.Logic.JSDialogHandler.InvokeCounter = 0;

@@ -73,7 +73,7 @@ namespace valdaNia.Core.Logic.MacroCommands {
 
                     if (MacroManager.HostAppType == HostAppType.IEPluginOld || MacroManager.HostAppType == HostAppType.IEPluginNew) {
                         //Implementation of garbage clean-up before navigating the new page. A workaround for an access violation error, it may be caused by a .Net bug
-                        //or a WebBrowser compatibility issue described in the following article: http://support.microsoft.com/kb/831051, also see issue #1575
+                        //or a WebBrowser compatibility issue described in the following article: http://support.microsoft.com/kb/831051
                         GC.Collect();
                         GC.WaitForPendingFinalizers();
                         // The second collection frees objects whose finalizers ran during the
