@@ -115,12 +115,6 @@ public sealed class BrowserWindowSynchronizer
         m_HackForReadyState = hack;
     }
 
-    // The name the host's callers use for IsFollowingBrowser.
-    internal bool jv()
-    {
-        return IsFollowingBrowser();
-    }
-
     /// <summary>
     /// Takes the timer lock so unhooking the events and stopping the timer happen as one step.
     /// </summary>

@@ -52,7 +52,7 @@ public class HostForm : Form
 	}
 
 	/// <summary>The sidebar's main control.</summary>
-	internal SidebarControl di()
+	internal SidebarControl GetSidebarControl()
 	{
 		return sidebarControl;
 	}
@@ -69,7 +69,7 @@ public class HostForm : Form
 		return !string.IsNullOrEmpty(ct.Macro) || !string.IsNullOrEmpty(ct.Playlist);
 	}
 
-	internal BrowserWindowSynchronizer dg()
+	internal BrowserWindowSynchronizer GetSynchronizer()
 	{
 		return synchronizer;
 	}

@@ -80,7 +80,7 @@ namespace valdaNia.Tests.Sidebar
                 Assert.Equal("Demo\\Wait", form.ct.Macro);
                 Assert.Equal(3, form.ct.Loop);
                 Assert.True(form.cu.AuthorizeAll);
-                Assert.Same(form.Controls["sidebar"], form.di());
+                Assert.Same(form.Controls["sidebar"], form.GetSidebarControl());
             }
             using (HostForm form = Start("installrip32.exe -playlist {\"a.iim\":2} -authorizeAll"))
             {

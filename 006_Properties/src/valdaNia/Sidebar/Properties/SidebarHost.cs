@@ -60,7 +60,7 @@ public sealed partial class SidebarHost : IDisposable
 	public SidebarHost(HostForm form)
 	{
 		hostForm = form;
-		sidebarControl = form.di();
+		sidebarControl = form.GetSidebarControl();
 		commandLineArgs = hostForm.ct;
 		apiCommandArgs = hostForm.cu;
 		InitializeMacroManager();
@@ -218,7 +218,7 @@ public sealed partial class SidebarHost : IDisposable
 				GetWebBrowser().Resizable = true;
 				GetWebBrowser().Width = e.Size.Width + borderWidth;
 				GetWebBrowser().Height = e.Size.Height + borderHeight;
-				if (hostForm.dg().jv())
+				if (hostForm.GetSynchronizer().IsFollowingBrowser())
 				{
 					hostForm.Height = GetWebBrowser().Height;
 				}
