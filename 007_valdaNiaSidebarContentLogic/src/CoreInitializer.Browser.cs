@@ -10,7 +10,7 @@ namespace valdaNia.Sidebar.Content.Logic
         /// Hooks the browser's events onto this class's handlers (attach) or lets them go. The quit
         /// handler made for a browser is kept in quitHandlers, so the same one is removed again.
         /// </summary>
-        internal void hy(WebBrowserClass browser, bool attach)
+        internal void HookBrowserEvents(WebBrowserClass browser, bool attach)
         {
             if (attach)
             {
@@ -39,7 +39,7 @@ namespace valdaNia.Sidebar.Content.Logic
         /// The content window of the active tab while it is still there; zero once its tab is
         /// closed, so there is nothing to reattach to.
         /// </summary>
-        internal IntPtr ia(IntPtr activeTabHandle)
+        internal IntPtr GetLiveTabHandle(IntPtr activeTabHandle)
         {
             if (activeTabHandle == IntPtr.Zero || !User32Dll.IsWindow(activeTabHandle))
                 return IntPtr.Zero;

@@ -121,17 +121,17 @@ namespace valdaNia.Sidebar.Content.Logic
         {
             lock (this.browserLock)
             {
-                WebBrowserClass v_7 = this.MacroManager.WebBrowser;
-                if (v_7 != value)
+                WebBrowserClass oldBrowser = this.MacroManager.WebBrowser;
+                if (oldBrowser != value)
                 {
-                    if (v_7 != null)
-                        this.hy(v_7, false);
+                    if (oldBrowser != null)
+                        this.HookBrowserEvents(oldBrowser, false);
                     this.MacroManager.WebBrowser = value;
                     // The handle is kept in step with the browser, and zero when the browser is
                     // cleared.
                     this.MacroManager.WebBrowserHwnd = (value != null ? new IntPtr((int)value.HWND) : IntPtr.Zero);
                     if (value != null)
-                        this.hy(value, true);
+                        this.HookBrowserEvents(value, true);
                     // The tab count is captured at attach time as the baseline for later
                     // single-tab checks.
                     this.lastTabCount = this.tabWrapper.GetTabCount();
@@ -225,7 +225,7 @@ namespace valdaNia.Sidebar.Content.Logic
 
         internal void ScheduleReattach(int value)
         {
-            IntPtr activeTabHwnd = this.ia(this.GetActiveTabHandle());
+            IntPtr activeTabHwnd = this.GetLiveTabHandle(this.GetActiveTabHandle());
             if (activeTabHwnd == IntPtr.Zero)
                 return;
             try
@@ -613,7 +613,7 @@ namespace valdaNia.Sidebar.Content.Logic
                     break;
                 }
             }
-            this.hy(this.GetBrowser(), false);
+            this.HookBrowserEvents(this.GetBrowser(), false);
             this.MacroManager.DetachBrowserEvents();
             // When the quitting browser is not the current one, the active tab did not change, so
             // no reattach or CLOSE recording is needed.
