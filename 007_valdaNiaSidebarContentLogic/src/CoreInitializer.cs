@@ -232,7 +232,7 @@ namespace valdaNia.Sidebar.Content.Logic
             {
                 this.MacroManager.InvokeHelper.Invoke(delegate
                 {
-                    this.GetSidebar().kh(activeTabHwnd);
+                    this.GetSidebar().RegisterBrowserInGlobalTable(activeTabHwnd);
                     this.SetBrowser(this.GetBrowserFromGlobalTable());
                 });
                 this.InitializeOnce();
@@ -350,7 +350,7 @@ namespace valdaNia.Sidebar.Content.Logic
             }
             if (!this.MacroManager.Licensor.CanScript)
                 return;
-            this.connectorAdapter = new ConnectorComAdapter((IConnectorEventsSink)this.GetSidebar().jy());
+            this.connectorAdapter = new ConnectorComAdapter(this.GetSidebar().GetSidebarControl());
             this.connectorAdapter.AppEnd += delegate(object sender, EventArgs e)
             {
                 this.CloseBrowserWindow();
@@ -358,7 +358,7 @@ namespace valdaNia.Sidebar.Content.Logic
             try
             {
                 // application=IE, compared without case, selects the IE mode of the connector.
-                this.connectorAdapter.Start(StringUtils.EqualsNoCase("IE", nameValueCollection["application"]), nameValueCollection["conn"], nameValueCollection["code"], (int)((Control)this.GetSidebar().jy()).Handle);
+                this.connectorAdapter.Start(StringUtils.EqualsNoCase("IE", nameValueCollection["application"]), nameValueCollection["conn"], nameValueCollection["code"], (int)this.GetSidebar().GetSidebarControl().Handle);
             }
             catch (ConnectorException ex)
             {
@@ -396,7 +396,7 @@ namespace valdaNia.Sidebar.Content.Logic
         private void ReloadSidebar()
         {
             this.GetSidebar().Destroy();
-            this.GetSidebar().kg();
+            this.GetSidebar().CreateSidebarControl();
             this.MacroManager.InvokeHelper.Invoke(new Action(this.RestoreSidebar));
         }
 
@@ -453,9 +453,9 @@ namespace valdaNia.Sidebar.Content.Logic
             lock (this.globalTableLock)
             {
                 // The cookie is read from the user-data slot (index -21, GWLP_USERDATA) of the
-                // window returned by kc; zero means nothing was registered yet, so an exception is
+                // bar's window; zero means nothing was registered yet, so an exception is
                 // thrown and ScheduleReattach's retry path handles it.
-                uint dwCookie = (uint)((int)User32Dll.GetWindowLongPtr(this.GetSidebar().kc(), -21));
+                uint dwCookie = (uint)((int)User32Dll.GetWindowLongPtr(this.GetSidebar().Handle, -21));
                 if (dwCookie != 0U)
                 {
                     if (globalInterfaceTable != null)
@@ -674,7 +674,7 @@ namespace valdaNia.Sidebar.Content.Logic
             int borderSize1 = User32Dll.GetSystemMetrics(46);
             int num2 = 2 * borderSize1;
             int height = pcy - num2;
-            IntPtr parent = User32Dll.GetParent(this.GetSidebar().kc());
+            IntPtr parent = User32Dll.GetParent(this.GetSidebar().Handle);
             RECT rect;
             User32Dll.GetWindowRect(parent, out rect);
             // The horizontal overhead also includes the width of the parent window of the sidebar,
@@ -734,7 +734,7 @@ namespace valdaNia.Sidebar.Content.Logic
 
         private void RestoreSidebar()
         {
-            this.GetSidebar().ki();
+            this.GetSidebar().AddSidebarControl();
         }
     }
 }

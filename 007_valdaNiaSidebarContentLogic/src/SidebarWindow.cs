@@ -16,8 +16,9 @@ namespace valdaNia.Sidebar.Content.Logic
     /// The explorer bar {0998ce6b-fd86-4779-8add-bb66148e8ef7}: the window the browser creates in
     /// its bar pane and sites with itself. It hosts the sidebar program's SidebarControl and, once
     /// sited, starts the CoreInitializer for the browser frame it sits in. The browser of a tab is
-    /// handed to the core through the COM global interface table: kh registers it there and keeps
-    /// the cookie in the user data of this window (kc), where the core reads it.
+    /// handed to the core through the COM global interface table: RegisterBrowserInGlobalTable
+    /// registers it there and keeps the cookie in the user data of this window (its Handle), where
+    /// the core reads it.
     /// </summary>
     [ComVisible(true), Guid("0998ce6b-fd86-4779-8add-bb66148e8ef7"), ClassInterface(ClassInterfaceType.None)]
     public class SidebarWindow : UserControl, IObjectWithSite, IOleWindow
@@ -37,8 +38,8 @@ namespace valdaNia.Sidebar.Content.Logic
         public SidebarWindow()
         {
             this.Size = new Size(200, 580);
-            this.kg();
-            this.ki();
+            this.CreateSidebarControl();
+            this.AddSidebarControl();
         }
 
         /// <summary>The core started for the frame this bar sits in; null until the bar is sited.</summary>
@@ -82,7 +83,7 @@ namespace valdaNia.Sidebar.Content.Logic
 
         public void GetWindow(out nint phwnd)
         {
-            phwnd = this.kc();
+            phwnd = this.Handle;
         }
 
         public void ContextSensitiveHelp(bool fEnterMode)
@@ -94,7 +95,7 @@ namespace valdaNia.Sidebar.Content.Logic
         /// given in the global interface table, in place of the one registered before, and keeps
         /// the cookie in this window's user data.
         /// </summary>
-        internal void kh(IntPtr ieServerHwnd)
+        internal void RegisterBrowserInGlobalTable(IntPtr ieServerHwnd)
         {
             IHTMLDocument2 document = IEUtils.IEDOMFromhWnd(ieServerHwnd);
             if (document == null)
@@ -106,17 +107,11 @@ namespace valdaNia.Sidebar.Content.Logic
                 this.globalInterfaceTable.RevokeInterfaceFromGlobal(this.cookie);
             Guid riid = ExplorerGUIDs.IID_IWebBrowser2;
             this.globalInterfaceTable.RegisterInterfaceInGlobal(browser, ref riid, out this.cookie);
-            User32Dll.SetWindowLongPtr(this.kc(), GWLP_USERDATA, new IntPtr((int)this.cookie));
-        }
-
-        /// <summary>The bar's window, which holds the cookie; its parent is the browser's bar pane.</summary>
-        internal IntPtr kc()
-        {
-            return this.Handle;
+            User32Dll.SetWindowLongPtr(this.Handle, GWLP_USERDATA, new IntPtr((int)this.cookie));
         }
 
         /// <summary>The hosted sidebar control: the connector's sink and the connector's window.</summary>
-        internal object jy()
+        internal SidebarControl GetSidebarControl()
         {
             return this.sidebarControl;
         }
@@ -132,7 +127,7 @@ namespace valdaNia.Sidebar.Content.Logic
         }
 
         /// <summary>Creates the hosted sidebar control anew (after a licence change, for one).</summary>
-        internal void kg()
+        internal void CreateSidebarControl()
         {
             this.sidebarControl = new SidebarControl
             {
@@ -145,7 +140,7 @@ namespace valdaNia.Sidebar.Content.Logic
         }
 
         /// <summary>Puts the hosted sidebar control back into the bar.</summary>
-        internal void ki()
+        internal void AddSidebarControl()
         {
             if (this.sidebarControl != null && !this.Controls.Contains(this.sidebarControl))
                 this.Controls.Add(this.sidebarControl);
