@@ -11,10 +11,10 @@ namespace valdaNia.WinUI.Common
 
         private void OnEncryptClick(object sender, EventArgs e)
         {
-            string encrypted = Encryption.EncryptPassword(_htk.Text, true, _hts.Text);
+            string encrypted = Encryption.EncryptPassword(_txtClear.Text, true, _txtPassword.Text);
             if (!string.IsNullOrEmpty(encrypted))
             {
-                _htt.Text = encrypted;
+                _txtCipher.Text = encrypted;
             }
         }
 
@@ -24,7 +24,7 @@ namespace valdaNia.WinUI.Common
             string decrypted = string.Empty;
             try
             {
-                decrypted = Encryption.DecryptPassword(_htt.Text, _hts.Text);
+                decrypted = Encryption.DecryptPassword(_txtCipher.Text, _txtPassword.Text);
             }
             catch (Exception exc)
             {
@@ -33,18 +33,18 @@ namespace valdaNia.WinUI.Common
 
             if (ex != null)
             {
-                _htkerr.SetError(_hts, ex.Message);
+                _errorProvider.SetError(_txtPassword, ex.Message);
             }
 
             if (!string.IsNullOrEmpty(decrypted))
             {
-                _htk.Text = decrypted;
+                _txtClear.Text = decrypted;
             }
         }
 
         private void OnKeyChanged(object sender, EventArgs e)
         {
-            _htkerr.Clear();
+            _errorProvider.Clear();
         }
 
         #endregion
@@ -66,116 +66,116 @@ namespace valdaNia.WinUI.Common
         {
             components = new System.ComponentModel.Container();
 
-            _hts = new System.Windows.Forms.TextBox();
-            _htk = new System.Windows.Forms.TextBox();
-            _htt = new System.Windows.Forms.TextBox();
-            _htslbl = new Label();
-            _htklbl = new Label();
-            _httlbl = new Label();
-            _htkerr = new ErrorProvider(components);
-            _htktt = new ToolTip(components);
-            _hte = new valdaNia.WinUI.Common.RoundedButton();
-            _htd = new valdaNia.WinUI.Common.RoundedButton();
-            ((System.ComponentModel.ISupportInitialize)(this._htkerr)).BeginInit();
+            _txtPassword = new System.Windows.Forms.TextBox();
+            _txtClear = new System.Windows.Forms.TextBox();
+            _txtCipher = new System.Windows.Forms.TextBox();
+            _lblPassword = new Label();
+            _lblClear = new Label();
+            _lblCipher = new Label();
+            _errorProvider = new ErrorProvider(components);
+            _tooltip = new ToolTip(components);
+            _btnDecrypt = new valdaNia.WinUI.Common.RoundedButton();
+            _btnEncrypt = new valdaNia.WinUI.Common.RoundedButton();
+            ((System.ComponentModel.ISupportInitialize)(this._errorProvider)).BeginInit();
             this.SuspendLayout();
 
-            _hts.Location = new Point(11, 32);
-            _hts.Name = "_hts";
-            _hts.Size = new Size(271, 20);
-            _hts.TabIndex = 0;
-            _hts.TextChanged += new EventHandler(OnKeyChanged);
+            _txtPassword.Location = new Point(11, 32);
+            _txtPassword.Name = "_hts";
+            _txtPassword.Size = new Size(271, 20);
+            _txtPassword.TabIndex = 0;
+            _txtPassword.TextChanged += new EventHandler(OnKeyChanged);
 
-            _htk.Location = new Point(11, 90);
-            _htk.Name = "_htk";
-            _htk.Size = new Size(271, 20);
-            _htk.TabIndex = 1;
+            _txtClear.Location = new Point(11, 90);
+            _txtClear.Name = "_htk";
+            _txtClear.Size = new Size(271, 20);
+            _txtClear.TabIndex = 1;
 
-            _htt.Location = new Point(11, 151);
-            _htt.Name = "_htt";
-            _htt.Size = new Size(271, 20);
-            _htt.TabIndex = 2;
+            _txtCipher.Location = new Point(11, 151);
+            _txtCipher.Name = "_htt";
+            _txtCipher.Size = new Size(271, 20);
+            _txtCipher.TabIndex = 2;
 
-            _htslbl.AutoSize = true;
-            _htslbl.ForeColor = System.Drawing.SystemColors.WindowText;
-            _htslbl.Location = new System.Drawing.Point(16, 17);
-            _htslbl.Name = "_htslbl";
-            _htslbl.Size = new System.Drawing.Size(90, 13);
-            _htslbl.TabIndex = 3;
-            _htslbl.Text = "Key to Encrypt/Decrypt* :";
+            _lblPassword.AutoSize = true;
+            _lblPassword.ForeColor = System.Drawing.SystemColors.WindowText;
+            _lblPassword.Location = new System.Drawing.Point(16, 17);
+            _lblPassword.Name = "_htslbl";
+            _lblPassword.Size = new System.Drawing.Size(90, 13);
+            _lblPassword.TabIndex = 3;
+            _lblPassword.Text = "Key to Encrypt/Decrypt* :";
 
-            _htklbl.AutoSize = true;
-            _htklbl.ForeColor = System.Drawing.SystemColors.WindowText;
-            _htklbl.Location = new System.Drawing.Point(16, 76);
-            _htklbl.Name = "_htklbl";
-            _htklbl.Size = new System.Drawing.Size(147, 13);
-            _htklbl.TabIndex = 4;
-            _htklbl.Text = "String to Encrypt:";
+            _lblClear.AutoSize = true;
+            _lblClear.ForeColor = System.Drawing.SystemColors.WindowText;
+            _lblClear.Location = new System.Drawing.Point(16, 76);
+            _lblClear.Name = "_htklbl";
+            _lblClear.Size = new System.Drawing.Size(147, 13);
+            _lblClear.TabIndex = 4;
+            _lblClear.Text = "String to Encrypt:";
             
-            _httlbl.AutoSize = true;
-            _httlbl.ForeColor = System.Drawing.SystemColors.WindowText;
-            _httlbl.Location = new System.Drawing.Point(16, 136);
-            _httlbl.Name = "_httlbl";
-            _httlbl.Size = new System.Drawing.Size(106, 13);
-            _httlbl.TabIndex = 5;
-            _httlbl.Text = "Encrypted String:";
+            _lblCipher.AutoSize = true;
+            _lblCipher.ForeColor = System.Drawing.SystemColors.WindowText;
+            _lblCipher.Location = new System.Drawing.Point(16, 136);
+            _lblCipher.Name = "_httlbl";
+            _lblCipher.Size = new System.Drawing.Size(106, 13);
+            _lblCipher.TabIndex = 5;
+            _lblCipher.Text = "Encrypted String:";
 
-            _htkerr.ContainerControl = this;
+            _errorProvider.ContainerControl = this;
 
-            _htktt.IsBalloon = true;
+            _tooltip.IsBalloon = true;
            
-            _hte.BackColor = Color.FromArgb(0x00, 0x7B, 0x89);
-            _hte.FlatAppearance.BorderColor = Color.FromArgb(0x00, 0x00, 0x00, 0x00);
-            _hte.FlatAppearance.BorderSize = 0;
-            _hte.FlatAppearance.MouseDownBackColor = Color.FromArgb(0x02, 0x6B, 0x78);
-            _hte.FlatAppearance.MouseOverBackColor = Color.FromArgb(0x21, 0x9C, 0xA5);
-            _hte.FlatStyle = FlatStyle.Flat;
-            _hte.Font = new System.Drawing.Font("Segoe UI Semibold", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
-            _hte.ForeColor = System.Drawing.Color.White;
-            _hte.Location = new System.Drawing.Point(182, 191);
-            _hte.Name = "htek";
-            _hte.Radius = 10;
-            _hte.Size = new System.Drawing.Size(100, 32);
-            _hte.TabIndex = 6;
-            _hte.Text = "Decrypt";
-            _hte.UseVisualStyleBackColor = false;
-            _hte.Click += new System.EventHandler(this.OnDecryptClick);
+            _btnDecrypt.BackColor = Color.FromArgb(0x00, 0x7B, 0x89);
+            _btnDecrypt.FlatAppearance.BorderColor = Color.FromArgb(0x00, 0x00, 0x00, 0x00);
+            _btnDecrypt.FlatAppearance.BorderSize = 0;
+            _btnDecrypt.FlatAppearance.MouseDownBackColor = Color.FromArgb(0x02, 0x6B, 0x78);
+            _btnDecrypt.FlatAppearance.MouseOverBackColor = Color.FromArgb(0x21, 0x9C, 0xA5);
+            _btnDecrypt.FlatStyle = FlatStyle.Flat;
+            _btnDecrypt.Font = new System.Drawing.Font("Segoe UI Semibold", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
+            _btnDecrypt.ForeColor = System.Drawing.Color.White;
+            _btnDecrypt.Location = new System.Drawing.Point(182, 191);
+            _btnDecrypt.Name = "htek";
+            _btnDecrypt.Radius = 10;
+            _btnDecrypt.Size = new System.Drawing.Size(100, 32);
+            _btnDecrypt.TabIndex = 6;
+            _btnDecrypt.Text = "Decrypt";
+            _btnDecrypt.UseVisualStyleBackColor = false;
+            _btnDecrypt.Click += new System.EventHandler(this.OnDecryptClick);
 
-            _htd.BackColor = Color.FromArgb(0x00, 0x7B, 0x89);
-            _htd.FlatAppearance.BorderColor = Color.FromArgb(0x00, 0x00, 0x00, 0x00);
-            _htd.FlatAppearance.BorderSize = 0;
-            _htd.FlatAppearance.MouseDownBackColor = Color.FromArgb(0x02, 0x6B, 0x78);
-            _htd.FlatAppearance.MouseOverBackColor = Color.FromArgb(0x21, 0x9C, 0xA5);
-            _htd.FlatStyle = FlatStyle.Flat;
-            _htd.Font = new System.Drawing.Font("Segoe UI Semibold", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
-            _htd.ForeColor = System.Drawing.Color.White;            
-            _htd.Location = new System.Drawing.Point(11, 191);
-            _htd.Name = "htdk";
-            _htd.Radius = 10;
-            _htd.Size = new System.Drawing.Size(100, 32);
-            _htd.TabIndex = 7;
-            _htd.Text = "Encrypt";
-            _htd.UseVisualStyleBackColor = false;            
-            _htd.Click += new System.EventHandler(this.OnEncryptClick);
+            _btnEncrypt.BackColor = Color.FromArgb(0x00, 0x7B, 0x89);
+            _btnEncrypt.FlatAppearance.BorderColor = Color.FromArgb(0x00, 0x00, 0x00, 0x00);
+            _btnEncrypt.FlatAppearance.BorderSize = 0;
+            _btnEncrypt.FlatAppearance.MouseDownBackColor = Color.FromArgb(0x02, 0x6B, 0x78);
+            _btnEncrypt.FlatAppearance.MouseOverBackColor = Color.FromArgb(0x21, 0x9C, 0xA5);
+            _btnEncrypt.FlatStyle = FlatStyle.Flat;
+            _btnEncrypt.Font = new System.Drawing.Font("Segoe UI Semibold", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
+            _btnEncrypt.ForeColor = System.Drawing.Color.White;            
+            _btnEncrypt.Location = new System.Drawing.Point(11, 191);
+            _btnEncrypt.Name = "htdk";
+            _btnEncrypt.Radius = 10;
+            _btnEncrypt.Size = new System.Drawing.Size(100, 32);
+            _btnEncrypt.TabIndex = 7;
+            _btnEncrypt.Text = "Encrypt";
+            _btnEncrypt.UseVisualStyleBackColor = false;            
+            _btnEncrypt.Click += new System.EventHandler(this.OnEncryptClick);
 
 
             AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             AutoScaleMode = AutoScaleMode.Font;
             ClientSize = new Size(305, 251);
-            this.Controls.Add(_htd);
-            this.Controls.Add(_hte);
-            this.Controls.Add(_httlbl);
-            this.Controls.Add(_htklbl);
-            this.Controls.Add(_htslbl);
-            this.Controls.Add(_htt);
-            this.Controls.Add(_htk);
-            this.Controls.Add(_hts);
+            this.Controls.Add(_btnEncrypt);
+            this.Controls.Add(_btnDecrypt);
+            this.Controls.Add(_lblCipher);
+            this.Controls.Add(_lblClear);
+            this.Controls.Add(_lblPassword);
+            this.Controls.Add(_txtCipher);
+            this.Controls.Add(_txtClear);
+            this.Controls.Add(_txtPassword);
             this.ForeColor = System.Drawing.Color.White;
             FormBorderStyle = FormBorderStyle.FixedToolWindow;
             this.Name = "HashTool";
             ShowIcon = false;
             ShowInTaskbar = false;
             this.Text = " Encryption/Decryption Tool";
-            ((System.ComponentModel.ISupportInitialize)(this._htkerr)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this._errorProvider)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
 
@@ -188,21 +188,21 @@ namespace valdaNia.WinUI.Common
 
         private System.ComponentModel.IContainer components;
         
-        private TextBox _hts;
-        private TextBox _htk;
+        private TextBox _txtPassword;
+        private TextBox _txtClear;
 
-        private TextBox _htt;
+        private TextBox _txtCipher;
         
-        private Label _htslbl;
-        private Label _htklbl;
-        private Label _httlbl;
+        private Label _lblPassword;
+        private Label _lblClear;
+        private Label _lblCipher;
 
-        private ErrorProvider _htkerr;
+        private ErrorProvider _errorProvider;
 
-        private ToolTip _htktt;
+        private ToolTip _tooltip;
 
-        private RoundedButton _htd;
-        private RoundedButton _hte;
+        private RoundedButton _btnEncrypt;
+        private RoundedButton _btnDecrypt;
 
         #endregion
     }
