@@ -53,8 +53,9 @@ namespace valdaNia.Core.Helpers
             {
                 // Assigning the same name again, also a relative one, is ignored, so it neither
                 // reopens the file nor rewinds to the first record.
-                if (fileName != value && !(!string.IsNullOrEmpty(value) && !Path.IsPathRooted(value) &&
-                    fileName == Path.Combine(MacroManager.Instance.Directories.FolderDataSources, value)))
+                string resolved = string.IsNullOrEmpty(value) || Path.IsPathRooted(value)
+                    ? value : Path.Combine(MacroManager.Instance.Directories.FolderDataSources, value);
+                if (fileName != resolved)
                 {
                     fileName = value;
 
