@@ -54,7 +54,7 @@ internal sealed class SecurityDialogHandler : PageStep
     {
       if (e.GetDialogType() == valdaNia.Core.DialogManager.Entities.Enums.DialogType.Security)
       {
-        throw new CancelException();
+        hook.MacroManager.GetAutomationHost().StopWithError(new CancelException());
       }
     };
   }

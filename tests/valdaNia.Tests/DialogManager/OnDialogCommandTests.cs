@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using SHDocVw;
 using valdaNia.Core.DialogManager.Entities.DialogParams;
@@ -79,6 +81,43 @@ namespace valdaNia.Tests.DialogManager
             Assert.False(settings.DownloadDialogParams.ChildSaveDialogParams.EnableOurHookDialog);
             Assert.False(settings.PrintDialogParams.EnablePlayback);
             Assert.Equal(HookDialogPlacement.Hidden, settings.HookDialogPlacement);
+        }
+
+        [Fact]
+        public void ContinueNoStopsThePlayWhenASecurityDialogClosesOnItsOwnThread()
+        {
+            var manager = MacroManager.Instance;
+            MethodInfo raiseClosed = typeof(DialogHook).GetMethod("RaiseDialogClosed", BindingFlags.NonPublic | BindingFlags.Instance);
+            // The hook raises DialogClosed on the thread that handled the dialog, not the player's.
+            PromptRequestedEventHandler closeDialog = (s, e) =>
+            {
+                var hookThread = new Thread(() =>
+                {
+                    try { raiseClosed.Invoke(manager.DialogHook, new object[] { null, DialogType.Security, 0, null }); }
+                    catch (TargetInvocationException) { }
+                });
+                hookThread.Start();
+                hookThread.Join();
+            };
+            if (manager.WebBrowser == null)
+                manager.WebBrowser = new WebBrowserClass();
+            manager.Player.PromptRequested += closeDialog;
+            manager.Mode = PlayRecordMode.Playing;
+            try
+            {
+                foreach (string answer in new[] { "ONSECURITYDIALOG BUTTON=NO CONTINUE=NO", "ONINSECURECONNECTION ACTION=NO CONTINUE=NO" })
+                {
+                    manager.Player.Variables.Vars[2] = null;
+
+                    Assert.NotEqual(1, manager.Player.Play(Macro.FromString(answer + "\nPROMPT closing\nSET !VAR2 reached")));
+                    Assert.NotEqual("reached", manager.Player.Variables.Vars[2]);
+                }
+            }
+            finally
+            {
+                manager.Mode = PlayRecordMode.None;
+                manager.Player.PromptRequested -= closeDialog;
+            }
         }
 
         [Fact]

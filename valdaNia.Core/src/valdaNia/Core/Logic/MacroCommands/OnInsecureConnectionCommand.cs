@@ -75,8 +75,9 @@ namespace valdaNia.Core.Logic.MacroCommands
             securityDialogParams.Continue = Continue;
             securityDialogParams.InvertButtons = false;
 
-            // With CONTINUE=NO, any later security dialog closing aborts the macro while the current
-            // settings still disallow continuing. The handler is added once per dialog hook.
+            // With CONTINUE=NO, any later security dialog closing aborts the macro, through a
+            // deferred exception since the close handler runs on the dialog's own thread, while the
+            // current settings still disallow continuing. The handler is added once per dialog hook.
             if (!Continue && _hookedDialogHook != dialogHook)
             {
                 _hookedDialogHook = dialogHook;
@@ -85,7 +86,7 @@ namespace valdaNia.Core.Logic.MacroCommands
                         if (e.DialogType == DialogManager.Entities.Enums.DialogType.Security
                             && dialogHook.DialogSettings.InsecureConnectionParams.Continue == false)
                         {
-                            throw new MacroAbortException();
+                            dialogHook.MacroManager.Player.DeferredException = new MacroAbortException();
                         }
                     };
             }

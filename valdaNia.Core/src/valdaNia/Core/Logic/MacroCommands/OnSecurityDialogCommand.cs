@@ -76,14 +76,14 @@ namespace valdaNia.Core.Logic.MacroCommands
 			securityDialogParams.DialogResult = DialogResultHelper.ToDialogResult(Button);
 			securityDialogParams.Continue = Continue;
 
-			// With CONTINUE=NO, closing a security dialog aborts the macro by throwing from the
-			// close handler.
+			// With CONTINUE=NO, closing a security dialog aborts the macro through a deferred
+			// exception, since the close handler runs on the dialog's own thread.
 			if (Continue == false)
 			{
 				dialogHook.DialogClosed += (sender, e) =>
 				{
 					if (e.DialogType == DialogType.Security)
-						throw new MacroAbortException();
+						dialogHook.MacroManager.Player.DeferredException = new MacroAbortException();
 				};
 			}
 		}

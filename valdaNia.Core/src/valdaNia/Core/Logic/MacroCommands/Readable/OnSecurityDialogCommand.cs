@@ -120,16 +120,17 @@ namespace valdaNia.Core.Logic.MacroCommands
             dialogParams.Continue = Continue;
             if (!Continue && _hookedDialogHook != hook)
             {
-                // With CONTINUE=NO, closing the security dialog stops the macro by throwing from
-                // inside the hook's DialogClosed event, while the current settings still disallow
-                // continuing. The handler is added once per dialog hook.
+                // With CONTINUE=NO, closing the security dialog stops the macro through a deferred
+                // exception, since the hook's DialogClosed event runs on the dialog's own thread,
+                // while the current settings still disallow continuing. The handler is added once
+                // per dialog hook.
                 _hookedDialogHook = hook;
                 hook.DialogClosed += (sender, args) =>
                 {
                     if (args.DialogType == valdaNia.Core.DialogManager.Entities.Enums.DialogType.Security
                         && hook.DialogSettings.SecurityDialogParams.Continue == false)
                     {
-                        throw new MacroAbortException();
+                        hook.MacroManager.Player.DeferredException = new MacroAbortException();
                     }
                 };
             }
