@@ -112,6 +112,24 @@ namespace valdaNia.Tests.Editor
                 ansi.PerformClick();
                 ansi.PerformClick();
                 Assert.Equal("start.iim*", editor.Parent.Text);
+
+                // An export tab whose close is cancelled keeps its code properties.
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                ((System.Windows.Forms.ToolStripMenuItem)typeof(EditorForm).GetField("miExportJs", flags).GetValue(form)).PerformClick();
+                Assert.Equal("Export1*", form.ActiveEditor.Parent.Text);
+                using (var answer = new System.Windows.Forms.Timer { Interval = 100 })
+                {
+                    // "Save changes to new file?" is answered with Cancel.
+                    answer.Tick += (s, e) =>
+                    {
+                        foreach (var box in System.Windows.Forms.Application.OpenForms.OfType<DialogBox>().ToList())
+                            box.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                    };
+                    answer.Start();
+                    ((System.Windows.Forms.ToolStripMenuItem)typeof(EditorForm).GetField("miFileClose", flags).GetValue(form)).PerformClick();
+                }
+                Assert.Equal("Export1*", form.ActiveEditor.Parent.Text);
+                Assert.True(((System.Collections.IDictionary)typeof(EditorForm).GetField("_tabFileCodeProperties", flags).GetValue(form)).Contains("Export1"));
             }
         }
 

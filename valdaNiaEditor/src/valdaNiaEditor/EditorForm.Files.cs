@@ -495,11 +495,11 @@ namespace valdaNiaEditor
 
         private void CloseActiveEditor(object sender, EventArgs e)
         {
-            // The code properties are keyed by tab text without the trailing '*' that marks
-            // unsaved changes.
-            _tabFileCodeProperties.Remove(ActiveEditor.Parent.Text.TrimEnd('*'));
             if (ActiveEditor == null)
                 return;
+            // The code properties are keyed by tab text without the trailing '*' that marks
+            // unsaved changes; they are dropped only once the tab really closes.
+            string tabTitle = ActiveEditor.Parent.Text.TrimEnd('*');
             if (IsModified(ActiveEditor))
             {
                 var result = DialogBox.Show(String.Format("Save changes to {0}?",
@@ -515,6 +515,7 @@ namespace valdaNiaEditor
                 }
             }
 
+            _tabFileCodeProperties.Remove(tabTitle);
             RemoveFileWatcher(ActiveEditor.FileName);
             RemoveTextEditor(ActiveEditor);
             // Closing the last tab closes the window.
