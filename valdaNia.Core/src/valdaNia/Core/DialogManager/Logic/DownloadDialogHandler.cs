@@ -139,9 +139,9 @@ namespace valdaNia.Core.DialogManager.Logic
         protected override void HandleRecording()
         {
             DialogSettings dialogSettings = this.DialogHook.DialogSettings;
-            // If no swap happens below, the finally block writes BelowIEDialog into the settings
-            // rather than the previous value.
-            HookDialogPlacement hookDialogPlacement = HookDialogPlacement.BelowIEDialog;
+            // The finally block puts back the placement read here, or the one saved before the
+            // swap below.
+            HookDialogPlacement hookDialogPlacement = dialogSettings.HookDialogPlacement;
             try
             {
                 if (this.DialogHook.IE9DownloadWatcher != null)
