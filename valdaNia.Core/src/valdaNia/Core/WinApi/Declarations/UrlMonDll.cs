@@ -80,12 +80,12 @@ namespace valdaNia.Core.WinApi.Declarations
 		
 	    public static void DisableNavigationSounds()
 	    {
-		    CoInternetSetFeatureEnabled(INTERNETFEATURELIST.FEATURE_DISABLE_NAVIGATION_SOUNDS, 2, false);            
+		    CoInternetSetFeatureEnabled(INTERNETFEATURELIST.FEATURE_DISABLE_NAVIGATION_SOUNDS, 2, true);            
 	    }
 
 	    public static void EnableNavigationSounds()
 	    {
-		    CoInternetSetFeatureEnabled(INTERNETFEATURELIST.FEATURE_DISABLE_NAVIGATION_SOUNDS, 2, true);
+		    CoInternetSetFeatureEnabled(INTERNETFEATURELIST.FEATURE_DISABLE_NAVIGATION_SOUNDS, 2, false);
 	    }
     }
 }
