@@ -54,11 +54,11 @@ namespace valdaNia.Engine.Logic.MacroCommands
         {
             get
             {
-                // Group 1 is the name, which must start with '!' and contain no whitespace; group
-                // 2 is the rest of the line, spaces included. For "SET !TIMEOUT 60", name is
+                // Group 1 is the name, with an optional leading '!' and no whitespace; group 2 is
+                // the rest of the line, spaces included. For "SET !TIMEOUT 60", name is
                 // "!TIMEOUT" and value is "60".
                 return new System.Text.RegularExpressions.Regex(
-                    Constants.CommandName + @"\s+(!\S+)\s+(.+)",
+                    Constants.CommandName + @"\s+(!?\S+)\s+(.+)",
                     System.Text.RegularExpressions.RegexOptions.Compiled | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             }
         }
