@@ -12,7 +12,7 @@ public sealed class DialogEventArgs2 : EventArgs
     return mCloseResult;
   }
 
-  private void SetCloseResult(DialogCloseResult value)
+  public void SetCloseResult(DialogCloseResult value)
   {
     mCloseResult = value;
   }
