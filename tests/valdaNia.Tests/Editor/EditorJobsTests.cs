@@ -9,6 +9,9 @@ using valdaNiaEditor.Highlighting;
 using valdaNiaEditor.Playlist;
 using Xunit;
 
+// Mono's WinForms cannot run modal dialogs on two test threads at once: the editor's and the sidebar's tests would hang each other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace valdaNia.Tests.Editor
 {
     /// <summary>The macro editor's jobs, run through its own classes (the WinForms ones need an X display).</summary>
