@@ -229,15 +229,15 @@ namespace valdaNia.Core.DialogManager.Logic
                     return false;
             }
 
-            // The parent window decides the sub type. A parent that is neither a save nor a
-            // progress dialog leaves it as SimpleError.
+            // The parent window decides the sub type. A parent that is neither a save, a
+            // progress nor a download dialog leaves it as SimpleError.
             var dialogParentWindow = new WindowWrapper( window.Parent );
 
             if ( SaveDialogHandler.IsThisDialogType( dialogParentWindow ) )
                 dialogSubType = ErrorDialogType.SaveError;
             else if ( ProgressDialogHandler.IsThisDialogType( dialogParentWindow ) )
                 dialogSubType = ErrorDialogType.ProgressError;
-            else if ( ProgressDialogHandler.IsThisDialogType( dialogParentWindow ) )
+            else if ( DownloadDialogHandler.IsThisDialogType( dialogParentWindow ) )
                 dialogSubType = ErrorDialogType.DownloadError;
 
             return true;
