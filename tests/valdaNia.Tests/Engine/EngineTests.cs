@@ -121,13 +121,16 @@ namespace valdaNia.Tests.Engine
                 var player = Player;
                 MacroManager.Instance.WebBrowser.Navigate(new Uri(page).AbsoluteUri);
                 var button = (IHTMLElement2)((IHTMLDocument2)MacroManager.Instance.WebBrowser.Document).parentWindow.GetElementBySelector("#go");
-                int clicks = 0, moves = 0;
+                int clicks = 0, moves = 0, downs = 0;
                 using (HtmlEventProxy.Create(HtmlEvent.onclick, button, (s, e) => clicks++))
                 using (HtmlEventProxy.Create(HtmlEvent.onmousemove, button, (s, e) => moves++))
-                    Assert.Equal(1, Play("EVENT TYPE=CLICK SELECTOR=\"#go\" BUTTON=0\nEVENTS TYPE=MOUSEMOVE XPATH=//button POINTS=\"(1,2),(3,4)\"", out _));
+                using (HtmlEventProxy.Create(HtmlEvent.onmousedown, button, (s, e) => downs++))
+                    Assert.Equal(1, Play("EVENT TYPE=CLICK SELECTOR=\"#go\" BUTTON=0\nEVENTS TYPE=MOUSEMOVE XPATH=//button POINTS=\"(1,2),(3,4)\"\nEVENT TYPE=MOUSEDOWN SELECTOR=\"#go\" BUTTON=0", out _));
 
                 Assert.Equal(1, clicks);
                 Assert.Equal(2, moves);
+                // The click's mousedown and the MOUSEDOWN event's own.
+                Assert.Equal(2, downs);
             }
             finally
             {

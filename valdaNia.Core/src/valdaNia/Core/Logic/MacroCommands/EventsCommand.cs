@@ -423,7 +423,10 @@ namespace valdaNia.Core.Logic.MacroCommands
                 WaitHelper.RunMessageLoop(Declarations.PeekMessageOption.PM_NOREMOVE);
             }
 
-            element.FireMouseEvent(Type.ToString(), p, Modifiers, (ushort)button);
+            if (Type != EventType.MouseDown)
+            {
+                element.FireMouseEvent(Type.ToString(), p, Modifiers, (ushort)button);
+            }
 
             // Clicking an option inside a select marks it selected and raises change, so that page
             // handlers see the new value.
@@ -441,7 +444,7 @@ namespace valdaNia.Core.Logic.MacroCommands
 
         protected void DispatchKeyboardEvent(IHTMLElement element, string content, SHDocVw.WebBrowserClass webBrowser)
         {
-            ((IHTMLElement2)element).focus();
+            ((IHTMLElement2)element)?.focus();
             MacroManager.Instance.Player.InitializeDSPlayback();
 
             string str = content;
