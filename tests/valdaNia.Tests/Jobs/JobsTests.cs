@@ -341,7 +341,12 @@ ONCERTIFICATEDIALOG C=2 BUTTON=CANCEL"));
                 try
                 {
                     manager.Recorder.Start(macro, IntPtr.Zero);
-                    ((IHTMLDocument2)browser.Document).all.OfType<IHTMLElement>().First(e => Convert.ToString(e.getAttribute("id", 0)) == "next").click();
+                    var elements = ((IHTMLDocument2)browser.Document).all.OfType<IHTMLElement>().ToList();
+                    // Text typed into an input is recorded when its change event fires.
+                    var customer = elements.First(e => Convert.ToString(e.getAttribute("id", 0)) == "customer");
+                    ((IHTMLInputElement)customer).value = "Ann";
+                    valdaNia.Core.Helpers.HtmlElementHelper.FireEvent(customer, "change", false);
+                    elements.First(e => Convert.ToString(e.getAttribute("id", 0)) == "next").click();
                     manager.Recorder.Stop();
                 }
                 finally
@@ -352,7 +357,10 @@ ONCERTIFICATEDIALOG C=2 BUTTON=CANCEL"));
                 Assert.Equal(server.Url + "result.html", browser.LocationURL);
                 Assert.Contains(macro.Commands.OfType<UrlCommand>(), c => c.Url == server.Url + "form.html");
             }
-            var click = macro.Commands.OfType<TagCommand>().Single().ToString();
+            var tags = macro.Commands.OfType<TagCommand>().Select(c => c.ToString()).ToList();
+            Assert.Equal(2, tags.Count);
+            Assert.Contains("CONTENT=Ann", tags[0]);
+            var click = tags[1];
             Assert.Contains("TYPE=A", click);
             Assert.Contains("ID:next", click);
         }

@@ -756,7 +756,8 @@ namespace valdaNia.Core.Logic
 				{
 					"BUTTON",
 					"FILE",
-					"PASSWORD"
+					"PASSWORD",
+					"TEXT"
 				}))
 				{
 					this.RecordTagCommand(element, HtmlElementHelper.GetAttribute(element, "value"), true);
