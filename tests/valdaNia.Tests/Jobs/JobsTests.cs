@@ -302,6 +302,9 @@ ONCERTIFICATEDIALOG C=2 BUTTON=CANCEL"));
             Assert.True(settings.InsecureConnectionParams.Continue);
             Assert.Equal(1, settings.CertificateDialogParams.SelectedCertificate);
             Assert.Equal(DialogResult.Cancel, settings.CertificateDialogParams.DialogResult);
+            // C=* picks the first certificate.
+            Assert.Equal(1, Play("ONCERTIFICATEDIALOG C=* BUTTON=OK"));
+            Assert.Equal(0, settings.CertificateDialogParams.SelectedCertificate);
 
             // CONTINUE may be left out, and is read in any case.
             Assert.Equal(1, Play("ONSECURITYDIALOG BUTTON=NO\nONSECURITYDIALOG BUTTON=YES CONTINUE=no"));

@@ -65,9 +65,11 @@ namespace valdaNia.Core.Logic.MacroCommands
                     checkBox = MacroManager.Instance.Player.Variables.ExpandVariables(checkBox);
 
                     int result;
-                    // Unlike the message, an empty value or * is rejected here, because neither
-                    // parses as a positive integer.
-                    if (!int.TryParse(checkBox, out result) || result <= 0)
+                    // As the message says, an empty value or * picks the first certificate, the
+                    // dialog's default.
+                    if (checkBox.Length == 0 || checkBox == "*")
+                        result = 1;
+                    else if (!int.TryParse(checkBox, out result) || result <= 0)
                         throw new BadParameterException(Constants.MsgInvalidCertificateParam);
 
                     certificateNumber = result;
