@@ -16,6 +16,8 @@ internal sealed class SecurityDialogHandler : PageStep
 
   private Nullable<bool> mSecure;
 
+  private static DialogHook mHookedDialogHook;
+
   #endregion // Private fields
 
   #region Properties
@@ -45,14 +47,16 @@ internal sealed class SecurityDialogHandler : PageStep
     // The result comes from the upper-cased page name, after variable substitution.
     settings.SetResult(DialogResultExtensions.ParseDialogResult(GetPageName()));
 
-    if (ParseContinueFlag())
+    settings.Continue = ParseContinueFlag();
+    if (settings.Continue || mHookedDialogHook == hook)
       return;
 
-    // A handler is added on each run and is never removed, so after repeated runs several handlers
-    // fire on one close.
+    // The handler is added once per dialog hook, and stops the macro only while the current
+    // settings still disallow continuing.
+    mHookedDialogHook = hook;
     hook.DialogClosed += delegate(object sender, DialogClosedEventArgs e)
     {
-      if (e.GetDialogType() == valdaNia.Core.DialogManager.Entities.Enums.DialogType.Security)
+      if (e.GetDialogType() == valdaNia.Core.DialogManager.Entities.Enums.DialogType.Security && !hook.DialogSettings.GetSecurityDialogParams().Continue)
       {
         hook.MacroManager.GetAutomationHost().StopWithError(new CancelException());
       }

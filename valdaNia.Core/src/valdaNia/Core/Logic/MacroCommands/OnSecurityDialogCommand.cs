@@ -13,6 +13,8 @@ namespace valdaNia.Core.Logic.MacroCommands
 {
 	public class OnSecurityDialogCommand : Command
 	{
+		private static DialogHook _hookedDialogHook;
+
 		public override string Name
 		{
 			get { return Localization.GetString(41702); }
@@ -77,12 +79,14 @@ namespace valdaNia.Core.Logic.MacroCommands
 			securityDialogParams.Continue = Continue;
 
 			// With CONTINUE=NO, closing a security dialog aborts the macro through a deferred
-			// exception, since the close handler runs on the dialog's own thread.
-			if (Continue == false)
+			// exception, since the close handler runs on the dialog's own thread, while the
+			// current settings still disallow continuing. The handler is added once per dialog hook.
+			if (Continue == false && _hookedDialogHook != dialogHook)
 			{
+				_hookedDialogHook = dialogHook;
 				dialogHook.DialogClosed += (sender, e) =>
 				{
-					if (e.DialogType == DialogType.Security)
+					if (e.DialogType == DialogType.Security && dialogHook.DialogSettings.SecurityDialogParams.Continue == false)
 						dialogHook.MacroManager.Player.DeferredException = new MacroAbortException();
 				};
 			}
