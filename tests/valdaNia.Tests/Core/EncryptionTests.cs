@@ -32,6 +32,21 @@ namespace valdaNia.Tests.Core
         }
 
         [Fact]
+        public void LegacyKeyStreamPasswordDecryptsWithTheMaster()
+        {
+            // One 64-hex-digit part: AES-256 (ECB) of [2 x length, 0, 0, 0, UTF-16 text], keyed by the master's UTF-16 bytes.
+            var key = new byte[32];
+            Encoding.Unicode.GetBytes("master").CopyTo(key, 0);
+            var block = new byte[32];
+            block[0] = 2 * 6;
+            Encoding.Unicode.GetBytes("secret").CopyTo(block, 4);
+            var aes = new RijndaelManaged { BlockSize = 256, Key = key, Mode = CipherMode.ECB, Padding = PaddingMode.None };
+            string cipher = System.BitConverter.ToString(aes.CreateEncryptor().TransformFinalBlock(block, 0, 32)).Replace("-", "");
+
+            Assert.Equal("secret", Encryption.DecryptPassword(cipher, "master"));
+        }
+
+        [Fact]
         public void EncryptedMacroFileKeepsTextAndHideFlag()
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());

@@ -16,7 +16,7 @@ namespace valdaNia.Core.Helpers
 	public static class Encryption
 	{
 		private static Regex s_chiperTextPattern = new Regex(@"^[0-9a-zA-Z\+/=]{1,}$"); // used to validate base64 cipher text
-		private static Regex s_encPasswordRegex = new Regex(@"^(enc|vs|imx|im)\d$");
+		private static Regex s_encPasswordRegex = new Regex(@"^[0-9a-fA-F]+$"); // the legacy key stream: hex text, 64 characters per part
 		private static Regex s_cryptDataRegex = new Regex(@"^(\d+):"); // the "{length}:" header EncryptString_* puts in front of the text
 
 		private static readonly string s_lengthHeaderTemplate = "{length}:";
@@ -141,11 +141,11 @@ namespace valdaNia.Core.Helpers
 		/// <summary>
 		/// Decodes a password stored in the legacy key stream format
 		/// </summary>
-		private static string CreateKeyStream(string passwd)
+		private static string CreateKeyStream(string passwd, string master)
 		{
 			char[] chars;
 			string strKeyStream = null;
-			string master = MacroManager.Instance.Player.EncryptionPassword;
+			master = master ?? MacroManager.Instance.Player.EncryptionPassword;
 			int hashPartLength = 64;
 
 			// Split the cipher into parts of 64 hex characters
@@ -224,7 +224,7 @@ namespace valdaNia.Core.Helpers
 
 					// Setup a AES crypt able to decrypt the part using the encryptionpassword as key
 
-					SymmetricAlgorithm aes = GetAES_v1(null);
+					SymmetricAlgorithm aes = GetAES_v1(master);
 
 					aes.Key = key;
 					aes.Mode = CipherMode.ECB;
@@ -639,7 +639,7 @@ namespace valdaNia.Core.Helpers
 
 			if (s_encPasswordRegex.Match(cipherMessage).Success && cipherMessage.Length >= 64)
 			{
-				return CreateKeyStream(cipherMessage);
+				return CreateKeyStream(cipherMessage, master);
 			}
 			else if (Encryption.IsEncrypted(cipherMessage))
 			{
