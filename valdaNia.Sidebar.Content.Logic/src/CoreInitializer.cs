@@ -77,6 +77,10 @@ namespace valdaNia.Sidebar.Content.Logic
 
         private MacroManager macroManager;
 
+        private TabOpenEventHandler tabOpenHandler;
+
+        private TabGetNumberEventHandler tabGetNumberHandler;
+
         public CoreInitializer(SidebarWindow sidebarWindow, IntPtr hWndIEFrame)
         {
             this.SetSidebar(sidebarWindow);
@@ -169,6 +173,15 @@ namespace valdaNia.Sidebar.Content.Logic
                     this.activeTabTimer.Dispose();
                 if (disposing)
                 {
+                    // The engine outlives this window, so its handlers on the shared manager go.
+                    this.MacroManager.StatusChanged -= new StatusChangedEventHandler(this.OnStatusChanged);
+                    MacroPlayer macroPlayer = this.MacroManager.Player;
+                    macroPlayer.HostAppResize -= new ResizeEventHandler(this.OnHostAppResize);
+                    macroPlayer.TabSwitch -= new TabSwitchEventHandler(this.OnTabSwitch);
+                    macroPlayer.TabOpen -= this.tabOpenHandler;
+                    macroPlayer.TabClose -= new TabCloseEventHandler(this.OnTabClose);
+                    macroPlayer.TabCloseOthers -= new TabCloseOthersEventHandler(this.OnTabCloseOthers);
+                    macroPlayer.TabGetNumber -= this.tabGetNumberHandler;
                     if (this.GetBrowser() != null)
                     {
                         this.MacroManager.Player.PlayStop();
@@ -299,14 +312,14 @@ namespace valdaNia.Sidebar.Content.Logic
             MacroPlayer macroPlayer = this.MacroManager.Player;
             macroPlayer.HostAppResize += new ResizeEventHandler(this.OnHostAppResize);
             macroPlayer.TabSwitch += new TabSwitchEventHandler(this.OnTabSwitch);
-            macroPlayer.TabOpen += delegate(object sender, TabEventArgs e)
+            macroPlayer.TabOpen += this.tabOpenHandler = delegate(object sender, TabEventArgs e)
             {
                 this.EnsureTabbedBrowsing();
                 this.OpenTab(false, "about:blank");
             };
             macroPlayer.TabClose += new TabCloseEventHandler(this.OnTabClose);
             macroPlayer.TabCloseOthers += new TabCloseOthersEventHandler(this.OnTabCloseOthers);
-            macroPlayer.TabGetNumber += delegate(object sender, TabGetNumberEventArgs e)
+            macroPlayer.TabGetNumber += this.tabGetNumberHandler = delegate(object sender, TabGetNumberEventArgs e)
             {
                 TabGetNumberEventArgs tabGetNumberEventArgs = e;
                 int activeTabIndex = this.tabWrapper.GetActiveTabIndex();

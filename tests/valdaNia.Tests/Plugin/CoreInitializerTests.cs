@@ -16,7 +16,7 @@ namespace valdaNia.Tests.Plugin
     /// The in-browser sidebar as the browser starts it: the bar is created and sited with the
     /// browser, which starts its CoreInitializer on the engine; TAB commands then reach the
     /// core's handlers through the player. The browser's own setting says whether tabbed browsing
-    /// is on. The engine is let go afterwards, since the core stays wired to it.
+    /// is on. The engine is let go afterwards, with the browser the core attached to it.
     /// </summary>
     [Collection("MacroManager")]
     public class CoreInitializerTests
@@ -82,6 +82,10 @@ namespace valdaNia.Tests.Plugin
                 // Tab 1 is the only tab there is without tabbed browsing, and there are no others to close.
                 Assert.Equal((int)MacroErrorCodes.Ok, Play("TAB T=1"));
                 Assert.Equal((int)MacroErrorCodes.Ok, Play("TAB CLOSEALLOTHERS"));
+
+                // The closed bar's core no longer answers the engine's tab requests.
+                ((IObjectWithSite)bar).SetSite(null);
+                Assert.Equal((int)MacroErrorCodes.Ok, Play("TAB OPEN"));
             }
             finally
             {
