@@ -974,7 +974,7 @@ namespace TextEditor
                 someText = !string.IsNullOrEmpty(ActiveEditor.ActiveTextAreaControl.Document.TextContent);
             }
 
-            string editorSyntax = ActiveEditor.Document.HighlightingStrategy.Name;
+            string editorSyntax = ActiveEditor?.Document.HighlightingStrategy.Name;
             someText = someText && editorSyntax.Contains("valdaNia");
 
             var thisItem = sender as ToolStripMenuItem;
