@@ -6,6 +6,10 @@ using System;
 public sealed class WindowHandleEventArgs2 : EventArgs
 {
 	private IntPtr handle;
+	public WindowHandleEventArgs2(IntPtr value)
+	{
+		this.SetHandle(value);
+	}
 	public IntPtr Handle()
 	{
 		return this.handle;
