@@ -136,7 +136,7 @@ namespace valdaNia.DialogManager.Logic
         protected virtual void HandleRecording()
         {
             // Check window position
-            if (DialogHook.DialogSettings.HookDialogPlacement != HookDialogPlacement.None)
+            if (DialogHook.DialogSettings.HookDialogPlacement != HookDialogPlacement.Hidden)
             {
                 if (DialogParams.ShowHookDialog == true)
                 {
